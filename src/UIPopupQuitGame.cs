@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Quit-confirmation popup with only base behaviour.
+/// </summary>
+public class UIPopupQuitGame : Popup
+{
+}
