@@ -154,7 +154,7 @@ public class AppEventCommonParameters
                 int tileUnlockedCount = 0;
                 foreach(var data in TileData.Inst.dicTileSheetData.Values)
                 {
-                    if (data.LockType == TileLockType.Unlocked)
+                    if (data.LockType == TileData.TileLockType.Free)
                     {
                         ++tileUnlockedCount;
                     }

@@ -171,7 +171,7 @@ public class GameManager : MonoSingleton<GameManager>
 				TileRow component = gameObject.GetComponent<TileRow>();
 				component.transform.localPosition = new Vector3(0f, lastTileGeneratedPosition);
 				component.transform.SetAsFirstSibling();
-				component.SetData(null, i, isBonus: false, MonoSingleton<PlayerDataManager>.Inst.TileIndex);
+				component.SetData(null, i, bonusTile: false, MonoSingleton<PlayerDataManager>.Inst.TileIndex);
 			}
 			else
 			{
@@ -183,7 +183,7 @@ public class GameManager : MonoSingleton<GameManager>
 				TileRow component2 = gameObject2.GetComponent<TileRow>();
 				component2.transform.localPosition = new Vector3(0f, lastTileGeneratedPosition);
 				component2.transform.SetAsFirstSibling();
-				component2.SetData(ChordsOfCurrentRow, createdNoteRow, isBonus: false, MonoSingleton<PlayerDataManager>.Inst.TileIndex);
+				component2.SetData(ChordsOfCurrentRow, createdNoteRow, bonusTile: false, MonoSingleton<PlayerDataManager>.Inst.TileIndex);
 				createdNoteRow++;
 			}
 		}
@@ -243,12 +243,13 @@ public class GameManager : MonoSingleton<GameManager>
 					ChordsOfCurrentRow = MonoSingleton<SongParser>.Inst.GetChords(createdNoteRow);
 					lastTileGeneratedPosition += ShowingTimePerTile;
 					GameObject Obj = SpawnString.Spawn(SpawnStringType.TileRow);
+					Obj.transform.SetParent(tileRowContainer);
 					Obj.transform.localPosition = zero;
 					Obj.transform.localScale = one;
 					TileRow component = Obj.GetComponent<TileRow>();
 					component.transform.localPosition = new Vector3(0f, lastTileGeneratedPosition);
 					component.transform.SetAsFirstSibling();
-					component.SetData(ChordsOfCurrentRow, createdNoteRow, isBonus: false, MonoSingleton<PlayerDataManager>.Inst.TileIndex);
+					component.SetData(ChordsOfCurrentRow, createdNoteRow, bonusTile: false, MonoSingleton<PlayerDataManager>.Inst.TileIndex);
 					createdNoteRow++;
 				}
 				// Scroll speed is one row height per note interval, so rows reach the same spot on
@@ -353,7 +354,7 @@ public class GameManager : MonoSingleton<GameManager>
 						component.transform.SetAsFirstSibling();
 						// SetData returns the number of tiles in the row, so the count can
 						// overshoot the target by part of a row.
-						bonusTileCount += component.SetData(null, createdNoteRow, isBonus: true, MonoSingleton<PlayerDataManager>.Inst.TileIndex);
+						bonusTileCount += component.SetData(null, createdNoteRow, bonusTile: true, MonoSingleton<PlayerDataManager>.Inst.TileIndex);
 						listBonusTiled.Add(component);
 						Debug.Log("bonusTileCOunt = " + bonusTileCount);
 						createdBonusRowCount++;
@@ -554,16 +555,17 @@ public class GameManager : MonoSingleton<GameManager>
 			}
 		}
 		GameObject gameObject = SpawnString.Spawn(SpawnStringType.TileRow);
+		gameObject.transform.SetParent(tileRowContainer);
 		gameObject.transform.localPosition = new Vector3(0f, tileRow.transform.localPosition.y - ShowingTimePerTile);
 		gameObject.transform.localScale = one;
 		TileRow component2 = gameObject.GetComponent<TileRow>();
 		component2.transform.SetAsLastSibling();
-		component2.SetData(null, 0, isBonus: false, MonoSingleton<PlayerDataManager>.Inst.TileIndex);
+		component2.SetData(null, 0, bonusTile: false, MonoSingleton<PlayerDataManager>.Inst.TileIndex);
 		component2.transform.position = PosStartButton.transform.position;
 		for (int i = 0; i < tileRow.tiles.Count; i++)
 		{
 			tileRow.tiles[i].ResetTile(null, 0);
-			tileRow.tiles[i].SetBaseData(isCoverTile: false);
+			tileRow.tiles[i].SetBaseData(bonusTile: false);
 		}
 		tileRow.ResetEnabledTileCount();
 		component2.SetResumeButton();
@@ -588,15 +590,16 @@ public class GameManager : MonoSingleton<GameManager>
 				tileRow = null;
 			}
 			GameObject gameObject = SpawnString.Spawn(SpawnStringType.TileRow);
+			gameObject.transform.SetParent(tileRowContainer);
 			gameObject.transform.localPosition = new Vector3(0f, tileRow.transform.localPosition.y - ShowingTimePerTile);
 			gameObject.transform.localScale = one;
 			TileRow component = gameObject.GetComponent<TileRow>();
 			component.transform.SetAsLastSibling();
-			component.SetData(null, 0, isBonus: false, MonoSingleton<PlayerDataManager>.Inst.TileIndex);
+			component.SetData(null, 0, bonusTile: false, MonoSingleton<PlayerDataManager>.Inst.TileIndex);
 			for (int i = 0; i < tileRow.tiles.Count; i++)
 			{
 				tileRow.tiles[i].ResetTile(null, 0);
-				tileRow.tiles[i].SetBaseData(isCoverTile: false);
+				tileRow.tiles[i].SetBaseData(bonusTile: false);
 			}
 			tileRow.ResetEnabledTileCount();
 			tileRow.SetResumeButton();

@@ -113,7 +113,7 @@ public class InAppPackageData
         Debug.LogWarning("TilePackage : " + packageIndex);
         // These popup types must come back as UIPopupSpecialPackSong, because the next line
         // dereferences the result.
-        UIPopupSpecialPackSong popup = MonoSingleton<PopupManager>.Inst.Open(PopupType.PopupSpecialPackageMusic1 + (packageIndex - 1)) as UIPopupSpecialPackSong;
+        UIPopupSpecialPackSong popup = MonoSingleton<PopupManager>.Inst.Open(PopupType.PopupSpecialPackageMusic1 + (packageIndex - 4)) as UIPopupSpecialPackSong;
         popup.actionCloseEvent = closeEvent;
         return true;
       }

@@ -213,7 +213,7 @@ public class ItemListMusic : MonoBehaviour
   {
     SoundSFX.Play(SFXIndex.Click);
 
-    if (MonoSingleton<IRVManager>.Inst.CurrentNetStatus == IRVManager.NetStatus.NetOff)
+    if (MonoSingleton<IRVManager>.Inst.CurrentNetStatus == IRVManager.NetworkStatus.Offline)
     {
       MonoSingleton<PopupManager>.Inst.Open(PopupType.PopupNetworkOffline);
       return;

@@ -63,7 +63,7 @@ public class ItemListTile : MonoBehaviour
   {
     SoundSFX.Play(SFXIndex.Click);
 
-    if (MonoSingleton<IRVManager>.Inst.CurrentNetStatus == IRVManager.NetStatus.NetOff)
+    if (MonoSingleton<IRVManager>.Inst.CurrentNetStatus == IRVManager.NetworkStatus.Offline)
     {
       MonoSingleton<PopupManager>.Inst.Open(PopupType.PopupNetworkOffline);
       return;
@@ -121,7 +121,7 @@ public class ItemListTile : MonoBehaviour
   private void PlayTileSound()
   {
     // Voice is an offset from Tile_Match1, so the match sounds must be consecutive in SFXIndex.
-    SoundSFX.Play((SFXIndex)((int)SFXIndex.Tile_Match1 + MonoSingleton<TileData>.Inst.dicTileSheetData[index].Voice));
+    SoundSFX.Play((SFXIndex)((int)SFXIndex.Tile_Match1 + MonoSingleton<TileData>.Inst.dicTileSheetData[index].Voice - 1));
   }
 
   private void UnlockTile(bool isReviveForAd)

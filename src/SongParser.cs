@@ -67,9 +67,9 @@ public class SongParser : MonoSingleton<SongParser>
             return;
 
         JSONNode jsonData = null;
-        if (inputField && File.Exists(Application.dataPath + "\\Resources\\" + inputField.text + ".txt"))
+        if (inputField && File.Exists(Application.dataPath + "/Resources/" + inputField.text + ".txt"))
         {
-            jsonData = JSON.Parse(File.ReadAllText(Application.dataPath + "\\Resources\\" + inputField.text + ".txt"));
+            jsonData = JSON.Parse(File.ReadAllText(Application.dataPath + "/Resources/" + inputField.text + ".txt"));
         }
 
         if (jsonData == null)

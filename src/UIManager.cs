@@ -1,7 +1,6 @@
 using System;
 
 
-using EnumGame;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.Purchasing;

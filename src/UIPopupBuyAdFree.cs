@@ -36,7 +36,7 @@ public class UIPopupBuyAdFree : Popup
         SoundSFX.Play(SFXIndex.Click);
 
         // Checked before buying, so no loading overlay is shown while offline.
-        if (MonoSingleton<IRVManager>.Inst.CurrentNetStatus == IRVManager.NetStatus.NotReachable)
+        if (MonoSingleton<IRVManager>.Inst.CurrentNetStatus == IRVManager.NetworkStatus.Offline)
         {
             MonoSingleton<PopupManager>.Inst.Open(PopupType.PopupNetworkOffline);
             return;

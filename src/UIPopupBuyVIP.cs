@@ -34,7 +34,7 @@ public class UIPopupBuyVIP : Popup
     {
         SoundSFX.Play(SFXIndex.Click);
 
-        if (MonoSingleton<IRVManager>.Inst.CurrentNetStatus == IRVManager.NetStatus.NotReachable)
+        if (MonoSingleton<IRVManager>.Inst.CurrentNetStatus == IRVManager.NetworkStatus.Offline)
         {
             MonoSingleton<PopupManager>.Inst.Open(PopupType.PopupNetworkOffline);
             return;

@@ -181,7 +181,7 @@ public class UIPopupContinueGame : Popup
         // handed on to restart it.
         if (decreaseTime != null) StopCoroutine(decreaseTime);
 
-        if (MonoSingleton<IRVManager>.Inst.CurrentNetStatus == IRVManager.NetStatus.NotReachable)
+        if (MonoSingleton<IRVManager>.Inst.CurrentNetStatus == IRVManager.NetworkStatus.Offline)
         {
             MonoSingleton<PopupManager>.Inst.Open(PopupType.PopupNetworkOffline, null, null, DecreaseTime);
         }

@@ -100,11 +100,11 @@ public class UIPopupGameResult : Popup
         else
             MonoSingleton<QuestManager>.Inst.ClearQuest(QuestClearType.PLAY_SONG_HARD, 1);
 
-        // Tiers 0 to 2 count as 1 to 3 stars, and tiers 4 and 5 count as 2 or 3 crowns (tier minus
-        // 2). Tier 3 and tier -1 report neither.
+        // Tiers 0 to 2 count as 1 to 3 stars, and tiers 3 to 5 count as 1 to 3 crowns (tier minus
+        // 2). Tier -1 reports neither.
         if (this.Tier > -1 && this.Tier < 3)
             MonoSingleton<QuestManager>.Inst.ClearQuest(QuestClearType.GET_SONG_STAR_COUNT, this.Tier + 1);
-        else if (this.Tier > 3)
+        else if (this.Tier >= 3)
             MonoSingleton<QuestManager>.Inst.ClearQuest(QuestClearType.GET_SONG_CROWN_COUNT, this.Tier - 2);
 
 

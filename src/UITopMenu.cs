@@ -60,7 +60,7 @@ public class UITopMenu : MonoSingleton<UITopMenu>
 		SoundSFX.Play(SFXIndex.Click);
 
 		// The shop is not opened offline. An offline notice is shown instead.
-		if (MonoSingleton<IRVManager>.Inst.CurrentNetStatus == IRVManager.NetStatus.OFFLINE) {
+		if (MonoSingleton<IRVManager>.Inst.CurrentNetStatus == IRVManager.NetworkStatus.Offline) {
 			MonoSingleton<PopupManager> .Inst.Open (PopupType.PopupNetworkOffline);
 		} else {
 			// Clears the reason jewels were needed, so this shop visit is not tied to a specific

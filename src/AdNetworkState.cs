@@ -1,0 +1,9 @@
+/// <summary>
+/// How a rewarded ad ended, handled by AdNetworkManager.HandleShowResult.
+/// </summary>
+public enum AdNetworkState
+{
+    Rewarded,
+    Closed,
+    Failed,
+}

@@ -1,0 +1,45 @@
+/// <summary>
+/// Names the popup prefabs (Resources "Popup/" + name). The seven package popups are consecutive:
+/// the tile and music names count from the first popup of their kind, and the jewel package is
+/// PopupSpecialPackageTile1 + 6.
+/// </summary>
+public enum PopupType
+{
+    None,
+    PopupBuyAdFree,
+    PopupBuyPeriodEventPackChristmas,
+    PopupBuyVIPPackage,
+    PopupCommonMessage,
+    PopupContinueGame,
+    PopupCredit,
+    PopupCrossPromotion,
+    PopupCrossPromotion2,
+    PopupDailyBonus,
+    PopupDailyQuest,
+    PopupGameResult,
+    PopupGDPR,
+    PopupInterstitialAd,
+    PopupJewelShop,
+    PopupJewelShopDiscount,
+    PopupJewelShopFree,
+    PopupKoreaThanksGivingDayReward,
+    PopupNetworkOffline,
+    PopupNewSong,
+    PopupOutOfAds,
+    PopupQuitGame,
+    PopupRewardAd,
+    PopupRewardJewel,
+    PopupShareWithFriends,
+    PopupSomethingNew,
+    PopupTileCollection,
+    PopupTutorial,
+    PopupSpecialPack_1,
+    PopupSpecialPack_2,
+    PopupSpecialPack_3,
+    PopupSpecialPack_4,
+    PopupSpecialPack_5,
+    PopupSpecialPack_6,
+    PopupSpecialPack_7,
+    PopupSpecialPackageTile1 = PopupSpecialPack_1,
+    PopupSpecialPackageMusic1 = PopupSpecialPack_4,
+}

@@ -1,0 +1,5 @@
+public enum StoreMarket
+{
+    GooglePlay,
+    AppStore,
+}
