@@ -56,12 +56,12 @@ public class SceneControlManager : MonoSingleton<SceneControlManager>
         OldSceneType = loadedSceneType;
         loadedSceneType = type;
         CurrentSceneType = type;
-        CurrentScene.StartCoroutine(CurrentScene.OnSceneShow());
-
         if (effect == SceneChangeEffect.Loading)
         {
             MonoSingleton<UIManager>.Inst.HideLoading();
         }
         IsLoadingScene = false;
+
+        CurrentScene.StartCoroutine(CurrentScene.OnSceneShow());
     }
 }

@@ -24,36 +24,14 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         }
     }
 
+    // Same storage as PlayerPrefsX.
     public static class ObscuredPrefs
     {
-        public static bool GetBool(string key, bool defaultValue = false)
-        {
-            return PlayerPrefs.GetInt(key, defaultValue ? 1 : 0) == 1;
-        }
-
-        public static void SetBool(string key, bool value)
-        {
-            PlayerPrefs.SetInt(key, value ? 1 : 0);
-        }
-
-        public static int GetInt(string key, int defaultValue = 0)
-        {
-            return PlayerPrefs.GetInt(key, defaultValue);
-        }
-
-        public static void SetInt(string key, int value)
-        {
-            PlayerPrefs.SetInt(key, value);
-        }
-
-        public static string GetString(string key, string defaultValue = "")
-        {
-            return PlayerPrefs.GetString(key, defaultValue);
-        }
-
-        public static void SetString(string key, string value)
-        {
-            PlayerPrefs.SetString(key, value);
-        }
+        public static bool GetBool(string key, bool defaultValue = false) => PlayerPrefsX.GetBool(key, defaultValue);
+        public static void SetBool(string key, bool value) => PlayerPrefsX.SetBool(key, value);
+        public static int GetInt(string key, int defaultValue = 0) => PlayerPrefs.GetInt(key, defaultValue);
+        public static void SetInt(string key, int value) => PlayerPrefs.SetInt(key, value);
+        public static string GetString(string key, string defaultValue = "") => PlayerPrefs.GetString(key, defaultValue);
+        public static void SetString(string key, string value) => PlayerPrefs.SetString(key, value);
     }
 }

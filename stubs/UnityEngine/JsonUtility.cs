@@ -33,7 +33,7 @@ namespace UnityEngine
         {
             if (string.IsNullOrEmpty(json))
                 return null;
-            object obj = Activator.CreateInstance(type, true);
+            object obj = New(type);
             FromJsonOverwrite(json, obj);
             return obj;
         }
@@ -103,6 +103,13 @@ namespace UnityEngine
                 WriteObject(w, v ?? Activator.CreateInstance(t, true));
         }
 
+        // As Unity: a class without a parameterless constructor is made without running one.
+        static object New(Type t)
+        {
+            return t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
+        }
+
         static Type ElementType(Type t)
         {
             return t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
@@ -152,7 +159,7 @@ namespace UnityEngine
                 list.CopyTo(a, 0);
                 return a;
             }
-            object obj = old ?? Activator.CreateInstance(t, true);
+            object obj = old ?? New(t);
             if (e.ValueKind == JsonValueKind.Object)
                 ReadObject(e, obj);
             return obj;
