@@ -21,13 +21,16 @@ public static class GamePlayer
     // True once quit has run (by the command or the game's Application.Quit).
     public static bool Ended { get; private set; }
 
+    // Between pause and resume the app is in the background: no frames run.
+    public static bool Paused { get; private set; }
+
     // A fresh run, as a new process: engine and game statics reset, the folders and language set, the first scene
     // (FirstLoad, or TestTool) built.
     public static void Start(string dataDir = null, string lang = null, string scene = null)
     {
         EngineHost.Reset();
         ResetGameStatics();
-        Ended = false;
+        Ended = Paused = false;
         Application.dataPath = AppContext.BaseDirectory.TrimEnd('/', '\\');
         Application.persistentDataPath = dataDir ?? Path.Combine(Path.GetTempPath(), "game-persistent");
         Application.systemLanguage = lang == null ? SystemLanguage.English : (SystemLanguage)Enum.Parse(typeof(SystemLanguage), lang, true);
@@ -45,10 +48,19 @@ public static class GamePlayer
         {
             Run(words, output);
         }
-        catch (Exception e) when (e is FormatException || e is ArgumentException || e is OverflowException)
+        catch (Exception e) when (e is FormatException || e is ArgumentException || e is OverflowException || e is IndexOutOfRangeException)
         {
-            output.WriteLine("error: " + e.Message);
+            output.WriteLine("error: " + (e is IndexOutOfRangeException ? "missing argument" : e.Message) + " (" + Help + ")");
         }
+        if (Application.QuitRequested && !Ended)
+            Quit();
+    }
+
+    // One frame, as the terminal's real-time loop runs them.
+    public static void Frame()
+    {
+        if (!Paused)
+            EngineHost.Step();
         if (Application.QuitRequested && !Ended)
             Quit();
     }
@@ -70,7 +82,11 @@ public static class GamePlayer
         switch (w[0])
         {
             case "wait":
-                EngineHost.Run(float.Parse(w[1], CultureInfo.InvariantCulture));
+                float seconds = float.Parse(w[1], CultureInfo.InvariantCulture);
+                if (Paused)
+                    output.WriteLine("paused: no frames run until resume");
+                else
+                    EngineHost.Run(seconds);
                 break;
             case "tree":
                 if (w.Length > 1)
@@ -88,8 +104,8 @@ public static class GamePlayer
                 if (Refused(output))
                     return;
                 Touch(TouchPhase.Began);
-                Call(w[1], w[2], w.Skip(3).ToArray(), output);
-                EngineHost.Step();
+                if (Call(w[1], w[2], w.Skip(3).ToArray(), output))
+                    EngineHost.Step();
                 break;
             case "down":
             case "up":
@@ -103,10 +119,12 @@ public static class GamePlayer
                 EngineHost.Step();
                 break;
             case "pause":
+                Paused = true;
                 EngineHost.SendMessageToAll("OnApplicationPause", true);
                 EngineHost.SendMessageToAll("OnApplicationFocus", false);
                 break;
             case "resume":
+                Paused = false;
                 EngineHost.SendMessageToAll("OnApplicationPause", false);
                 EngineHost.SendMessageToAll("OnApplicationFocus", true);
                 break;
@@ -149,7 +167,7 @@ public static class GamePlayer
             else if (c is Image i)
                 sb.Append(" Image[").Append(i.sprite ? i.sprite.name : "none").Append(' ').Append(Hex(i.color)).Append(i.fillAmount < 1 ? " fill=" + i.fillAmount.ToString("0.##", CultureInfo.InvariantCulture) : "").Append(i.enabled ? "" : " off").Append(']');
             else if (c is RawImage r)
-                sb.Append(" RawImage[").Append(r.texture ? r.texture.name : "none").Append(']');
+                sb.Append(" RawImage[").Append(!r.texture ? "none" : string.IsNullOrEmpty(r.texture.name) ? r.texture.width + "x" + r.texture.height : r.texture.name).Append(']');
             else if (c is Toggle g)
                 sb.Append(" Toggle[").Append(g.isOn ? "on" : "off").Append(']');
             else if (c is InputField f)
@@ -228,9 +246,10 @@ public static class GamePlayer
                     else
                         ((IPointerUpHandler)h).OnPointerUp(data);
                 });
-            break;
+            EngineHost.Step();
+            return;
         }
-        EngineHost.Step();
+        output.WriteLine("no " + (down ? "IPointerDownHandler" : "IPointerUpHandler") + " on #" + id + " or above");
     }
 
     static void Set(string id, string value, TextWriter output)
@@ -256,7 +275,7 @@ public static class GamePlayer
 
     // ---- call ----
 
-    static void Call(string target, string method, string[] args, TextWriter output)
+    static bool Call(string target, string method, string[] args, TextWriter output)
     {
         object obj = null;
         Type type;
@@ -265,13 +284,13 @@ public static class GamePlayer
             // By object id: the first component on it, or above it, that has the method (as a button's target).
             GameObject go = Find(target, output);
             if (!go)
-                return;
+                return false;
             for (Transform t = go.transform; t != null && obj == null; t = t.parent)
                 obj = t.GetComponents<Component>().FirstOrDefault(c => c.GetType().GetMethods().Any(m => m.Name == method));
             if (obj == null)
             {
                 output.WriteLine("no " + method + " on #" + go.GetInstanceID() + " or above");
-                return;
+                return false;
             }
             type = obj.GetType();
         }
@@ -282,7 +301,7 @@ public static class GamePlayer
             if (type == null)
             {
                 output.WriteLine("no type " + parts[0]);
-                return;
+                return false;
             }
             int n = parts.Length > 1 ? int.Parse(parts[1], CultureInfo.InvariantCulture) : 1;
             if (typeof(Component).IsAssignableFrom(type))
@@ -295,12 +314,12 @@ public static class GamePlayer
         if (m == null)
         {
             output.WriteLine("no public " + type.Name + "." + method + " taking " + args.Length + " argument(s)");
-            return;
+            return false;
         }
         if (obj == null && !m.IsStatic)
         {
             output.WriteLine("no active " + target);
-            return;
+            return false;
         }
         ParameterInfo[] ps = m.GetParameters();
         if (ps.Length == 1 && args.Length > 1)
@@ -312,6 +331,7 @@ public static class GamePlayer
         Guard(() => result = m.Invoke(m.IsStatic ? null : obj, values));
         if (m.ReturnType != typeof(void))
             output.WriteLine("= " + (result is UnityEngine.Object u && !u ? "null" : result ?? "null"));
+        return true;
     }
 
     static bool Fits(MethodInfo m, int count)

@@ -1,6 +1,5 @@
 // The host's part of Unity's scene and prefab files (none are written here): builders that make each scene's objects
 // with the project's components, setting only what a blank placeholder can't give.
-using System;
 using System.Collections.Generic;
 using System.Reflection;
 using PathologicalGames;
