@@ -1,0 +1,49 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// One run of the game as the player starts it, in its own persistentDataPath; the game's log is kept in Log.
+public sealed class GameRun : IDisposable
+{
+    public readonly string DataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+    readonly StringWriter log = new StringWriter();
+    readonly TextWriter console = Console.Out;
+
+    public GameRun(string scene = null, string lang = null)
+    {
+        Console.SetOut(log);
+        GamePlayer.Start(DataDir, lang, scene);
+    }
+
+    public string Log => log.ToString();
+
+    // Runs player command lines; returns what they printed.
+    public string Do(params string[] lines)
+    {
+        StringWriter output = new StringWriter();
+        foreach (string line in lines)
+            GamePlayer.Execute(line, output);
+        return output.ToString();
+    }
+
+    // Launch and the first lobby show.
+    public GameRun ToLobby()
+    {
+        Do("wait 4");
+        return this;
+    }
+
+    public static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
+
+    public static string Id(Component c) => c.gameObject.GetInstanceID().ToString();
+
+    public void Dispose()
+    {
+        Console.SetOut(console);
+        EngineHost.Reset();
+        try { Directory.Delete(DataDir, true); } catch (IOException) { }
+    }
+}
