@@ -164,6 +164,7 @@ public static class Scenes
         m.AddComponent<FacebookManager>();
         m.AddComponent<GameServerLogManager>();
         m.AddComponent<LocalNotificationManager>();
+        m.AddComponent<AdNetworkManager>();
         Add<EventSystem>(shared.transform, "EventSystem");
 
         GameObject canvas = Go("UI", shared.transform);

@@ -14,6 +14,9 @@ public sealed class GameRun : IDisposable
 
     public GameRun(string scene = null, string lang = null)
     {
+        // The game's servers are never asked for real: with no server stand-in, an address on this machine nobody answers.
+        if (Environment.GetEnvironmentVariable("GAME_SERVER") == null)
+            Environment.SetEnvironmentVariable("GAME_SERVER", "http://127.0.0.1:9/");
         Console.SetOut(log);
         GamePlayer.Start(DataDir, lang, scene);
     }

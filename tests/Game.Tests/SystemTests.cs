@@ -1,0 +1,184 @@
+using System;
+using System.Linq;
+using CodeStage.AntiCheat.ObscuredTypes;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class SystemTests
+{
+    // Job 17.
+    [Fact]
+    public void TheTopMenuTogglesSoundOpensCreditsSharesAndShowsJewels()
+    {
+        using GameRun g = Steps.Lobby();
+        UITopMenu menu = GameRun.Find<UITopMenu>();
+        Assert.Equal(PlayerDataManager.Inst.JewelCount.ToString(), menu.jewelUpdate.GetComponent<Text>().text);
+        g.Do("call SROptions IncreaseJewel100", "wait 0.1");
+        Assert.Equal(PlayerDataManager.Inst.JewelCount.ToString(), menu.jewelUpdate.GetComponent<Text>().text);
+        Assert.False(menu.objVIPMail.activeSelf);
+
+        g.Do("set " + GameRun.Id(menu.toggleSound) + " off");
+        Assert.False(PlayerPrefsX.GetBool("SoundEffect", true));
+        int clicks = Steps.Count(g.Log, "SFX mcpt_common_click");
+        g.Do("call UITopMenu OnPressButtonCredits");
+        Assert.Equal(PopupType.PopupCredit, Steps.Top);
+        Assert.Equal(clicks, Steps.Count(g.Log, "SFX mcpt_common_click"));
+        Steps.CloseAll(g);
+
+        g.Do("call UITopMenu OnPressButtonShareWithFriends");
+        Assert.Equal(PopupType.PopupShareWithFriends, Steps.Top);
+        g.Do("call Popup OnEventOK");
+        Assert.Contains("NativeShare.ShareText [Share with] https://go.onelink.me/YOUR_ONELINK_ID Come and play the tiles with me!", g.Log);
+
+        g.Do("call UITopMenu OnPressVIPMail");
+        Assert.Contains("Application.OpenURL mailto:support@mail.example?subject=Support%20request&body=Please tell us what happened:", g.Log);
+    }
+
+    // Job 18.
+    [Fact]
+    public void TextsFontsAndImagesFollowTheSystemLanguage()
+    {
+        using (GameRun g = Steps.Lobby())
+        {
+            Assert.Equal(new[] { "Music", "Like" }, GameRun.Find<UILobby>().ToggleTabMenu.Select(t => t.GetComponentInChildren<Text>().text));
+            Assert.Equal("Morning Walk", GameRun.Find<ItemListMusic>().musicTitle.text);
+            Assert.NotSame(LocalizingStringManager.Inst.FontJapanese, GameRun.Find<ItemListMusic>().musicTitle.font);
+        }
+        foreach (string lang in new[] { "Japanese", "Korean" })
+            using (GameRun g = Steps.Run(null, lang).ToLobby())
+            {
+                Font japanese = LocalizingStringManager.Inst.FontJapanese;
+                var go = new GameObject("Localized");
+                Text text = go.AddComponent<Text>();
+                go.AddComponent<LocalizingFont>();
+                Image image = go.AddComponent<Image>();
+                var selector = go.AddComponent<LocalizingImageSelector>();
+                selector.SpriteJapanese = new Sprite { name = "jp" };
+                selector.SpriteKorean = new Sprite { name = "kr" };
+                g.Do("wait 0.1");
+                Assert.Equal(lang == "Japanese", text.font == japanese);
+                Assert.Equal(lang == "Japanese", GameRun.Find<UILobby>().ToggleTabMenu[0].GetComponentInChildren<Text>().font == japanese);
+                Assert.Equal(lang == "Japanese" ? "jp" : "kr", image.sprite.name);
+            }
+    }
+
+    // Job 19: in the window Dec 11-30 (local time) the event shows, outside it nothing of it.
+    [Fact]
+    public void TheChristmasEventShowsOnlyInItsWindow()
+    {
+        DateTime now = DateTime.Now;
+        bool christmas = now.Month == 12 && now.Day >= 11 && now.Day <= 30;
+        using GameRun g = LobbyShown(out bool offered);
+        Assert.Equal(christmas ? PeriodEvent.Christmas : PeriodEvent.None, UIManager.GetCurrentPeriodEvent());
+        Assert.Equal(christmas, offered);
+        Assert.Equal(christmas, GameRun.Find<UILobby>().objBuyPeriodEventPackChristmas.activeSelf);
+        Assert.Contains(christmas ? "SFX mcpt_lobby_signal_xmas" : "SFX mcpt_lobby_signal\n", g.Log.Replace("\r", ""));
+
+        var marked = new GameObject("EventOnly");
+        marked.AddComponent<UIActivateByPeriodEvent>().periodEvent = PeriodEvent.Christmas;
+        var image = marked.AddComponent<Image>();
+        image.sprite = new Sprite { name = "plain" };
+        marked.AddComponent<UIReplaceSpriteByPeriodEvent>().replaceSprites[0] = new Sprite { name = "xmas" };
+        g.Do("wait 0.1");
+        Assert.Equal(christmas, marked.activeSelf);
+        Assert.Equal(christmas ? "xmas" : "plain", image.sprite.name);
+    }
+
+    static GameRun LobbyShown(out bool offered)
+    {
+        GameRun g = Steps.Run().ToLobby();
+        offered = UnityEngine.Object.FindObjectsOfType<UIPopupPeriodEvent>().Length == 1;
+        Steps.CloseAll(g);
+        return g;
+    }
+
+    // Job 26.
+    [Fact]
+    public void TheTestToolParsesTheTypedSongFile()
+    {
+        using GameRun g = Steps.Run("TestTool");
+        SongParser parser = GameRun.Find<SongParser>();
+        g.Do("wait 0.1");
+        Assert.Equal("파일이 없어요.", parser.feedback.text);
+        g.Do("set " + GameRun.Id(parser.inputField) + " Songs/song1");
+        Assert.Equal("굿!", parser.feedback.text);
+        Assert.Equal(120, parser.bpm);
+        Assert.NotEmpty(parser.listScoreByEachTier);
+        g.Do("set " + GameRun.Id(parser.inputField) + " Songs/missing");
+        Assert.Equal("파일이 없어요.", parser.feedback.text);
+    }
+
+    // Job 27.
+    [Fact]
+    public void EachDebugOptionDoesWhatItSays()
+    {
+        using GameRun g = Steps.Lobby();
+        g.Do("call SROptions ShowRewardedVide", "wait 0.1");
+        Assert.Contains("onCompleteReward", g.Log);
+        g.Do("call SROptions ShowInterstitial");
+        Assert.Contains("Ads: interstitial shown", g.Log);
+        int jewels = PlayerDataManager.Inst.JewelCount;
+        g.Do("call SROptions IncreaseJewel100");
+        Assert.Equal(jewels + 100, PlayerDataManager.Inst.JewelCount);
+        g.Do("call SROptions ResetDailyQuest");
+        Assert.Equal(DateTime.Now.Date.AddDays(-1), Convert.ToDateTime(ObscuredPrefs.GetString("LastDailyQuestDate")).Date);
+        g.Do("call SROptions ClearQuest");
+        foreach (QuestData q in QuestManager.Inst.TodayQuestData.questDatas)
+        {
+            QuestSheetCustomData sheet = QuestManager.Inst.GetQuestSheetCustomData(q.index);
+            Assert.Equal(sheet.questClearType == QuestClearType.SHARE_WITH_FRIENDS ? 0 : Math.Min(3, sheet.Param1), q.progress);
+        }
+        Steps.CloseAll(g);
+        g.Do("call SROptions OpenDailyBonusAndReset");
+        Assert.Equal(PopupType.PopupDailyBonus, Steps.Top);
+        Assert.Equal(2, PlayerDataManager.Inst.GetDailyBonusRemainCount());
+        Steps.CloseAll(g);
+        for (int i = 1; i <= 7; i++)
+        {
+            g.Do("call SROptions PopupPackage_" + i);
+            var pack = (UIPopupSpecialPack)PopupManager.Inst.CurrentPopup;
+            Assert.Equal((i, i >= 4 && i <= 6), (pack.PackageIndex, pack is UIPopupSpecialPackSong));
+            Steps.CloseAll(g);
+        }
+        g.Do("call SROptions TestUnlockTileIndex5");
+        Assert.True(TileData.Inst.OwnedTile(5));
+        g.Do("call SROptions TestVIPMail");
+        Assert.Contains("Application.OpenURL mailto:support@mail.example", g.Log);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    // Job 28.
+    [Fact]
+    public void TheBackKeyClosesTheTopPopupThenAsksToQuit()
+    {
+        using GameRun g = Steps.Run().ToLobby();
+        Popup top = PopupManager.Inst.CurrentPopup;
+        Assert.NotNull(top);
+        g.Do("key Escape");
+        Assert.False(top);
+        Steps.CloseAll(g);
+        g.Do("key Escape");
+        Assert.Equal(PopupType.PopupQuitGame, Steps.Top);
+        g.Do("call Popup OnEventOK");
+        Assert.True(GamePlayer.Ended);
+    }
+
+    [Fact]
+    public void InAGameTheBackKeyClosesPopupsAndTheContinuePopupGoesToTheLobby()
+    {
+        using GameRun g = Steps.Lobby();
+        g.Do("call ItemListMusic OnPressButtonPlay", "wait 2", "call TileRow OnPressButtonGameStart", "wait 0.5");
+        Assert.Equal(PopupType.PopupTutorial, Steps.Top);
+        g.Do("key Escape");
+        Assert.Equal(PopupType.None, Steps.Top);
+        g.Do("key Escape", "wait 0.1");
+        Assert.Equal(PopupType.None, Steps.Top);
+        Assert.Equal(SceneType.Game, SceneControlManager.Inst.CurrentSceneType);
+        Steps.Until(g, () => Steps.Top == PopupType.PopupContinueGame);
+        g.Do("key Escape", "wait 0.5");
+        Assert.Equal(SceneType.Lobby, SceneControlManager.Inst.CurrentSceneType);
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<UIPopupGameResult>());
+        Assert.Contains("END_STATE=Failed", g.Log);
+    }
+}
