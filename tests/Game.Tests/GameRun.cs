@@ -39,6 +39,25 @@ public sealed class GameRun : IDisposable
         return this;
     }
 
+    // Every open popup closed, top first.
+    public void CloseAll()
+    {
+        for (int i = 0; i < 20 && PopupManager.Inst.CurrentPopup != null; i++)
+            Do("call " + Id(PopupManager.Inst.CurrentPopup) + " OnEventClose", "wait 0.6");
+    }
+
+    // The app quit and opened again on the same data, as a new process (the engine's error list starts anew, so it is
+    // checked first); returns where the new run's log starts.
+    public int Relaunch(string lang = null)
+    {
+        Assert.Empty(EngineHost.Errors);
+        Do("quit");
+        int from = Log.Length;
+        GamePlayer.Start(DataDir, lang);
+        ToLobby();
+        return from;
+    }
+
     public static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
 
     public static string Id(Component c) => c.gameObject.GetInstanceID().ToString();

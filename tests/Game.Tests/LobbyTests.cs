@@ -34,13 +34,13 @@ public class LobbyTests
             Assert.Null(GameRun.Find<UIPopupDailyQuest>());
             Assert.Equal("1.0.0", PlayerPrefs.GetString("PrevAppVersion"));
             Assert.Contains("Ads: banner shown", g.Log);
-            Play.CloseAll(g);
+            g.CloseAll();
             g.Do("call ItemListMusic OnPressButtonPlay", "wait 1", "call GameManager OnPressButtonStartCancel", "wait 1");
             Assert.NotNull(GameRun.Find<SceneLobby>());
             Assert.Null(GameRun.Find<UIPopupDailyBonus>());
             Assert.Null(GameRun.Find<UIPopupNewSong>());
             Assert.Equal(UIManager.GetCurrentPeriodEvent() == PeriodEvent.Christmas, GameRun.Find<UIPopupPeriodEvent>() != null);
-            Play.Relaunch(g);
+            g.Relaunch();
             Assert.Null(GameRun.Find<UIPopupNewSong>());
             Assert.NotNull(GameRun.Find<UIPopupDailyQuest>());
             Assert.NotNull(GameRun.Find<UIPopupDailyBonus>());
@@ -89,7 +89,7 @@ public class LobbyTests
             g.Do("set " + Play.Id(liked.ToggleLike) + " off", "wait 0.1");
             Assert.Empty(lobby.ObjListMenus[1].GetComponentsInChildren<ItemListMusic>());
             Assert.Equal("0,0,0,0", PlayerPrefs.GetString("ListLike"));
-            Play.Relaunch(g);
+            g.Relaunch();
             Assert.False(Play.Songs()[1].ToggleLike.isOn);
             Assert.Empty(EngineHost.Errors);
         }

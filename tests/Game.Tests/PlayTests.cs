@@ -54,21 +54,6 @@ static class Play
         g.Do("down " + GameRun.Id(row.tiles.First(t => !t.isTargetTile)), "wait 2.1");
     }
 
-    public static void CloseAll(GameRun g)
-    {
-        for (int i = 0; i < 20 && PopupManager.Inst.CurrentPopup != null; i++)
-            g.Do("call " + GameRun.Id(PopupManager.Inst.CurrentPopup) + " OnEventClose", "wait 0.6");
-    }
-
-    // The app quit and opened again on the same data (the engine's error list starts anew, so it is checked first).
-    public static void Relaunch(GameRun g)
-    {
-        Assert.Empty(EngineHost.Errors);
-        g.Do("quit");
-        GamePlayer.Start(g.DataDir);
-        g.ToLobby();
-    }
-
     public static string Id(Component c) => GameRun.Id(c);
 
     public static string Id(GameObject go) => GameRun.Id(go.transform);
@@ -150,7 +135,7 @@ public class PlayTests
         using (var g = new GameRun().ToLobby())
         {
             PlayerPrefs.SetString("ListTier", "2,-1,-1,-1");
-            Play.Relaunch(g);
+            g.Relaunch();
             Play.Start(g);
             Play.Tap(g, () => Play.Gm.isBonusPlaying);
             g.Do("pause", "resume");

@@ -22,7 +22,7 @@ static class Steps
     public static GameRun Lobby(string lang = null)
     {
         GameRun g = Run(null, lang).ToLobby();
-        CloseAll(g);
+        g.CloseAll();
         return g;
     }
 
@@ -30,30 +30,12 @@ static class Steps
 
     public static bool Loading => UIManager.Inst.modalLoading.gameObject.activeSelf;
 
-    // The back key, as often as popups are open.
-    public static void CloseAll(GameRun g)
-    {
-        for (int i = 0; i < 10 && PopupManager.Inst.CurrentPopup != null; i++)
-            g.Do("key Escape");
-    }
-
     // Frames until done() holds; answers from the server stand-in arrive in real time.
     public static void Until(GameRun g, Func<bool> done)
     {
         for (Stopwatch clock = Stopwatch.StartNew(); !done() && clock.Elapsed.TotalSeconds < 10; Thread.Sleep(5))
             g.Do("wait 0.05");
         Assert.True(done());
-    }
-
-    // Quit, then start again on the same data, as the player starts a new process; returns where its log starts.
-    public static int Relaunch(GameRun g, string lang = null)
-    {
-        g.Do("quit");
-        int from = g.Log.Length;
-        GamePlayer.Start(g.DataDir, lang);
-        g.ToLobby();
-        CloseAll(g);
-        return from;
     }
 
     public static int Count(string text, string part) => text.Split(part).Length - 1;
@@ -127,7 +109,8 @@ public class ServicesTests
         using GameRun g = Steps.Lobby();
         g.Do("call UILobby OnPressToggleTabMenu false", "call UILobby OnPressToggleTabMenu false");
         Assert.Equal(1, Steps.Count(g.Log, "STEP=03. First Time Touched"));
-        int from = Steps.Relaunch(g);
+        int from = g.Relaunch();
+        g.CloseAll();
         g.Do("call UILobby OnPressToggleTabMenu false", "call SROptions IncreaseJewel100");
         Assert.DoesNotContain("INITIAL_LAUNCH_FUNNEL", g.Log.Substring(from));
         Assert.Contains("FB.LogAppEvent JEWEL_EARNED", g.Log.Substring(from));
@@ -151,7 +134,7 @@ public class ServicesTests
         PlayerDataManager.Inst.PlayCountForInterstitialAd = 3;
         PlayerDataManager.Inst.CheckInterstitalAD();
         Assert.Contains("Ads: interstitial shown", g.Log);
-        Steps.CloseAll(g);
+        g.CloseAll();
         Assert.DoesNotContain("Ads: banner removed", g.Log);
         g.Do("call ItemListMusic OnPressButtonPlay", "wait 1");
         Assert.Contains("Ads: banner removed", g.Log);
@@ -178,14 +161,16 @@ public class ServicesTests
             Assert.Equal("DE", PlayerPrefsX.GetString("CountryCode", ""));
             Assert.True(s.Got("GET /json/"));
             // Next launch, outside the listed countries: an ad every play.
-            Steps.Relaunch(g);
+            g.Relaunch();
+            g.CloseAll();
             Assert.True(InterstitialAfter(g, 1));
             Assert.True(InterstitialAfter(g, 1));
         }
         using (new Servers("US"))
         using (GameRun g = Steps.Lobby())
         {
-            Steps.Relaunch(g);
+            g.Relaunch();
+            g.CloseAll();
             Assert.False(InterstitialAfter(g, 1));
             Assert.True(InterstitialAfter(g, 2));
             Assert.False(InterstitialAfter(g, 2));
@@ -245,7 +230,8 @@ public class ServicesTests
         using var s = new Servers("DE");
         using GameRun g = Steps.Lobby();
         Steps.Until(g, () => FFCrossPromotion.Inst.IsCompleted);
-        Steps.Relaunch(g);
+        g.Relaunch();
+        g.CloseAll();
         Steps.Until(g, () => FFCrossPromotion.Inst.IsCompleted);
         Assert.Contains("[XPM] banner image completed from local file", g.Log);
         Assert.Single(s.Log, l => l.Contains("xpm_banner.png"));
@@ -348,7 +334,8 @@ public class ServicesTests
         Assert.True(GPGSManager.Inst.IsLogin);
         Assert.Equal(boards + 1, Steps.Count(g.Log, "leaderboard UI"));
         // Only the first launch signs in by itself.
-        int from = Steps.Relaunch(g);
+        int from = g.Relaunch();
+        g.CloseAll();
         Assert.DoesNotContain("PlayGames: signed in", g.Log.Substring(from));
     }
 }

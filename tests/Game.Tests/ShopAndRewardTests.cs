@@ -24,7 +24,7 @@ public class ShopAndRewardTests
                 g.Do("call UIPopupJewelShopDiscount OnPressCat");
             Assert.Equal(jewels + 15, Play.Jewels);
             Assert.Equal("+10", GameRun.Find<UIPopupRewardJewel>().TextRecvedJewelCount.text);
-            Play.CloseAll(g);
+            g.CloseAll();
             g.Do("call UITopMenu OnPressButtonJewelShop");
             for (int i = 0; i < 10; i++)
                 g.Do("call UIPopupJewelShopDiscount OnPressCat");
@@ -48,11 +48,11 @@ public class ShopAndRewardTests
             Assert.Equal("+5", GameRun.Find<UIPopupRewardJewel>().TextRecvedJewelCount.text);
             Assert.False(t.ObjButtonFree.activeSelf);
             Assert.Matches("^0[45]:[0-5][0-9]$", t.TextRemainTime.text);
-            Play.Relaunch(g);
+            g.Relaunch();
             t = GameRun.Find<UIFreeJewelByTime>();
             Assert.True(t.ObjButtonRemainTime.activeSelf && !t.ObjButtonFree.activeSelf);
             PlayerPrefs.SetString("LastRecvFreeJewel", DateTime.Now.AddMinutes(-6).ToString());
-            Play.Relaunch(g);
+            g.Relaunch();
             Assert.True(GameRun.Find<UIFreeJewelByTime>().ObjButtonFree.activeSelf);
             Assert.Empty(EngineHost.Errors);
         }
@@ -93,7 +93,7 @@ public class ShopAndRewardTests
             g.ToLobby();
             Assert.Null(GameRun.Find<UIPopupDailyBonus>());
             PlayerPrefs.SetString("LastDailyBonus", DateTime.Now.AddDays(-1).ToString());
-            Play.Relaunch(g);
+            g.Relaunch();
             Assert.True(GameRun.Find<UIPopupDailyBonus>().ObjButtonClaim.activeSelf);
             Assert.Equal(2, PlayerPrefs.GetInt("RemainDailyBonus"));
         }
@@ -106,7 +106,7 @@ public class ShopAndRewardTests
         {
             Quests("{\"index\":1,\"progress\":2},{\"index\":2,\"progress\":1},{\"index\":6}", DateTime.Now);
             g.ToLobby();
-            Play.CloseAll(g);
+            g.CloseAll();
             Assert.False(QuestManager.Inst.objDailyQuestClearAlarm.activeSelf);
             Play.Start(g);
             Play.Miss(g);

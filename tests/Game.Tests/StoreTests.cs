@@ -29,7 +29,7 @@ public class StoreTests
             g.Do(press);
             Assert.NotEqual(PopupType.None, Steps.Top);
             Assert.False(Steps.Loading);
-            Steps.CloseAll(g);
+            g.CloseAll();
         }
         foreach (string product in new[] { "vip_package_1", "ad_free_1", "christmas_pack", "animalpackage_sale2_1", "songpackage_sale2_1" })
             Assert.Contains("IAP: purchase of " + product + " declined", g.Log);
@@ -84,7 +84,7 @@ public class StoreTests
             g.Do(press);
             Assert.Equal(PopupType.PopupNetworkOffline, Steps.Top);
             Assert.False(Steps.Loading);
-            Steps.CloseAll(g);
+            g.CloseAll();
         }
         Assert.DoesNotContain("IAP: purchase of", g.Log);
         Assert.DoesNotContain("Ads: rewarded video shown", g.Log);
@@ -130,7 +130,8 @@ public class StoreTests
         Assert.True(UnityEngine.EventSystems.EventSystem.current);
 
         // Next launch: no pass buttons, no pack offer, no banner.
-        int from = Steps.Relaunch(g);
+        int from = g.Relaunch();
+        g.CloseAll();
         lobby = GameRun.Find<UILobby>();
         Assert.Equal((false, false, false), (lobby.objBuyVIPPackageButton.activeSelf, lobby.objBuyAdFreeButton.activeSelf, lobby.objBuyPeriodEventPackChristmas.activeSelf));
         Assert.DoesNotContain("Ads: banner shown", g.Log.Substring(from));

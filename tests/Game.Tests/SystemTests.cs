@@ -24,7 +24,7 @@ public class SystemTests
         g.Do("call UITopMenu OnPressButtonCredits");
         Assert.Equal(PopupType.PopupCredit, Steps.Top);
         Assert.Equal(clicks, Steps.Count(g.Log, "SFX mcpt_common_click"));
-        Steps.CloseAll(g);
+        g.CloseAll();
 
         g.Do("call UITopMenu OnPressButtonShareWithFriends");
         Assert.Equal(PopupType.PopupShareWithFriends, Steps.Top);
@@ -89,7 +89,7 @@ public class SystemTests
     {
         GameRun g = Steps.Run().ToLobby();
         offered = UnityEngine.Object.FindObjectsOfType<UIPopupPeriodEvent>().Length == 1;
-        Steps.CloseAll(g);
+        g.CloseAll();
         return g;
     }
 
@@ -129,17 +129,17 @@ public class SystemTests
             QuestSheetCustomData sheet = QuestManager.Inst.GetQuestSheetCustomData(q.index);
             Assert.Equal(sheet.questClearType == QuestClearType.SHARE_WITH_FRIENDS ? 0 : Math.Min(3, sheet.Param1), q.progress);
         }
-        Steps.CloseAll(g);
+        g.CloseAll();
         g.Do("call SROptions OpenDailyBonusAndReset");
         Assert.Equal(PopupType.PopupDailyBonus, Steps.Top);
         Assert.Equal(2, PlayerDataManager.Inst.GetDailyBonusRemainCount());
-        Steps.CloseAll(g);
+        g.CloseAll();
         for (int i = 1; i <= 7; i++)
         {
             g.Do("call SROptions PopupPackage_" + i);
             var pack = (UIPopupSpecialPack)PopupManager.Inst.CurrentPopup;
             Assert.Equal((i, i >= 4 && i <= 6), (pack.PackageIndex, pack is UIPopupSpecialPackSong));
-            Steps.CloseAll(g);
+            g.CloseAll();
         }
         g.Do("call SROptions TestUnlockTileIndex5");
         Assert.True(TileData.Inst.OwnedTile(5));
@@ -157,7 +157,7 @@ public class SystemTests
         Assert.NotNull(top);
         g.Do("key Escape");
         Assert.False(top);
-        Steps.CloseAll(g);
+        g.CloseAll();
         g.Do("key Escape");
         Assert.Equal(PopupType.PopupQuitGame, Steps.Top);
         g.Do("call Popup OnEventOK");
