@@ -10,18 +10,22 @@ public sealed class GameRun : IDisposable
 {
     public readonly string DataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
     readonly StringWriter log = new StringWriter();
-    readonly TextWriter console = Console.Out;
+    readonly TextWriter console = Console.Out, writer;
 
     public GameRun(string scene = null, string lang = null)
     {
         // The game's servers are never asked for real: with no server stand-in, an address on this machine nobody answers.
         if (Environment.GetEnvironmentVariable("GAME_SERVER") == null)
             Environment.SetEnvironmentVariable("GAME_SERVER", "http://127.0.0.1:9/");
-        Console.SetOut(log);
+        // Synchronized: the server stand-in writes from its own thread.
+        Console.SetOut(writer = TextWriter.Synchronized(log));
         GamePlayer.Start(DataDir, lang, scene);
     }
 
-    public string Log => log.ToString();
+    public string Log
+    {
+        get { lock (writer) return log.ToString(); }
+    }
 
     // Runs player command lines; returns what they printed.
     public string Do(params string[] lines)
@@ -60,7 +64,9 @@ public sealed class GameRun : IDisposable
 
     public static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
 
-    public static string Id(Component c) => c.gameObject.GetInstanceID().ToString();
+    public static string Id(Component c) => Id(c.gameObject);
+
+    public static string Id(GameObject go) => go.GetInstanceID().ToString();
 
     public void Dispose()
     {

@@ -65,11 +65,11 @@ public class LobbyTests
             Assert.Equal("30", s[2].textPrice.text);
             Assert.True(s[3].BtnUnlockAd.activeSelf && s[3].HotBadge.activeSelf && !s[3].BtnUnlockJewel.activeSelf);
             UILobby lobby = GameRun.Find<UILobby>();
-            g.Do("set " + Play.Id(lobby.ToggleTabMenu[1]) + " on");
+            g.Do("set " + GameRun.Id(lobby.ToggleTabMenu[1]) + " on");
             Assert.False(lobby.ObjListMenus[0].activeSelf);
             Assert.True(lobby.ObjListMenus[1].activeSelf);
             Assert.Empty(lobby.ObjListMenus[1].GetComponentsInChildren<ItemListMusic>());
-            g.Do("set " + Play.Id(lobby.ToggleTabMenu[0]) + " on");
+            g.Do("set " + GameRun.Id(lobby.ToggleTabMenu[0]) + " on");
             Assert.True(lobby.ObjListMenus[0].activeSelf);
             Assert.Empty(EngineHost.Errors);
         }
@@ -81,12 +81,12 @@ public class LobbyTests
         using (var g = new GameRun().ToLobby())
         {
             UILobby lobby = GameRun.Find<UILobby>();
-            g.Do("set " + Play.Id(Play.Songs()[1].ToggleLike) + " on");
+            g.Do("set " + GameRun.Id(Play.Songs()[1].ToggleLike) + " on");
             Assert.Equal("0,1,0,0", PlayerPrefs.GetString("ListLike"));
-            g.Do("set " + Play.Id(lobby.ToggleTabMenu[1]) + " on", "wait 0.1");
+            g.Do("set " + GameRun.Id(lobby.ToggleTabMenu[1]) + " on", "wait 0.1");
             ItemListMusic liked = lobby.ObjListMenus[1].GetComponentsInChildren<ItemListMusic>().Single();
             Assert.Equal(2, liked.Index);
-            g.Do("set " + Play.Id(liked.ToggleLike) + " off", "wait 0.1");
+            g.Do("set " + GameRun.Id(liked.ToggleLike) + " off", "wait 0.1");
             Assert.Empty(lobby.ObjListMenus[1].GetComponentsInChildren<ItemListMusic>());
             Assert.Equal("0,0,0,0", PlayerPrefs.GetString("ListLike"));
             g.Relaunch();
@@ -101,7 +101,7 @@ public class LobbyTests
         using (var g = new GameRun().ToLobby())
         {
             int jewels = Play.Jewels;
-            g.Do("call " + Play.Id(Play.Songs()[2].BtnUnlockJewel) + " OnPressButtonUnlockJewel");
+            g.Do("call " + GameRun.Id(Play.Songs()[2].BtnUnlockJewel) + " OnPressButtonUnlockJewel");
             Assert.Equal(jewels - 30, Play.Jewels);
             Assert.Equal("0,1,0,1", PlayerPrefs.GetString("ListLock"));
             g.Do("wait 1.5");
@@ -109,14 +109,14 @@ public class LobbyTests
             Assert.NotNull(Play.Gm);
             g.Do("call GameManager OnPressButtonStartCancel", "wait 1");
             Assert.False(Play.Songs()[2].LockBadge.activeSelf || Play.Songs()[2].BtnUnlockJewel.activeSelf);
-            g.Do("call " + Play.Id(Play.Songs()[3].BtnUnlockAd) + " OnPressButtonUnlockAd");
+            g.Do("call " + GameRun.Id(Play.Songs()[3].BtnUnlockAd) + " OnPressButtonUnlockAd");
             Assert.Contains("Ads: rewarded video shown", g.Log);
             Assert.Equal("0,1,0,0", PlayerPrefs.GetString("ListLock"));
             g.Do("wait 1.5");
             UIPopupSpecialPackSong pack = GameRun.Find<UIPopupSpecialPackSong>();
             Assert.Equal(4, pack.PackageIndex);
             Assert.Null(Play.Gm);
-            g.Do("call " + Play.Id(pack) + " OnEventClose", "wait 1.5");
+            g.Do("call " + GameRun.Id(pack) + " OnEventClose", "wait 1.5");
             Assert.Equal(4, SongParser.Inst.curMusic.index);
             Assert.NotNull(Play.Gm);
             Assert.Equal(2, PlayerPrefs.GetInt("UnlockedSongsCount"));
@@ -131,7 +131,7 @@ public class LobbyTests
         {
             PlayerPrefs.SetInt("JewelCount", 29);
             g.ToLobby();
-            g.Do("call " + Play.Id(Play.Songs()[2].BtnUnlockJewel) + " OnPressButtonUnlockJewel", "wait 1.5");
+            g.Do("call " + GameRun.Id(Play.Songs()[2].BtnUnlockJewel) + " OnPressButtonUnlockJewel", "wait 1.5");
             Assert.NotNull(GameRun.Find<UIPopupJewelShopDiscount>());
             Assert.Equal(29, Play.Jewels);
             Assert.True(Play.Songs()[2].LockBadge.activeSelf);
@@ -151,11 +151,11 @@ public class LobbyTests
             Assert.Equal(new[] { 1, 2, 3, 4, 5 }, tiles.Select(t => t.Index));
             Assert.True(tiles[1].ObjSelectedFrame.activeSelf);
             Assert.Equal("50", tiles[3].TextJewelPrice.text);
-            g.Do("call " + Play.Id(tiles[0]) + " OnPressSelectTile");
+            g.Do("call " + GameRun.Id(tiles[0]) + " OnPressSelectTile");
             Assert.Equal(1, PlayerPrefs.GetInt("TileIndex"));
             Assert.True(tiles[0].ObjSelectedFrame.activeSelf && !tiles[1].ObjSelectedFrame.activeSelf);
             Assert.Equal("tile_lobby_1", GameRun.Find<UITileSelector>().imgSelectedTile.sprite.name);
-            g.Do("call " + Play.Id(tiles[3].ObjButtonJewel) + " OnPressBuyByJewel", "wait 1");
+            g.Do("call " + GameRun.Id(tiles[3].ObjButtonJewel) + " OnPressBuyByJewel", "wait 1");
             Assert.Equal(jewels - 50, Play.Jewels);
             Assert.Equal(4, PlayerPrefs.GetInt("TileIndex"));
             Assert.Equal("0,0,1,0,2", PlayerPrefs.GetString("TileLock"));
@@ -173,20 +173,20 @@ public class LobbyTests
         {
             g.Do("call UITileSelector OnPressTileSelect");
             ItemListTile ad = Tiles()[2];
-            g.Do("call " + Play.Id(ad) + " OnPressSelectTile");
+            g.Do("call " + GameRun.Id(ad) + " OnPressSelectTile");
             Assert.Equal(2, PlayerDataManager.Inst.TileIndex);
             Assert.Equal("3/3", ad.TextAdCount.text);
             for (int left = 2; left >= 1; left--)
             {
-                g.Do("call " + Play.Id(ad.ObjButtonAd) + " OnPressAD", "wait 1");
+                g.Do("call " + GameRun.Id(ad.ObjButtonAd) + " OnPressAD", "wait 1");
                 Assert.Equal(left + "/3", ad.TextAdCount.text);
                 Assert.Equal("0,0," + left + ",0,0", PlayerPrefs.GetString("TileAdCount"));
                 Assert.Equal(left, ad.ObjLockIcons.Count(i => i.activeSelf));
             }
             Assert.Equal(2, PlayerDataManager.Inst.TileIndex);
-            g.Do("call " + Play.Id(Tiles()[4].ObjButtonJewel) + " OnPressBuyByJewel", "wait 1");
+            g.Do("call " + GameRun.Id(Tiles()[4].ObjButtonJewel) + " OnPressBuyByJewel", "wait 1");
             Assert.Null(GameRun.Find<UIPopupSpecialPack>());
-            g.Do("call " + Play.Id(ad.ObjButtonAd) + " OnPressAD", "wait 1");
+            g.Do("call " + GameRun.Id(ad.ObjButtonAd) + " OnPressAD", "wait 1");
             Assert.Equal(3, PlayerPrefs.GetInt("TileIndex"));
             Assert.Equal("0,0,0,2,0", PlayerPrefs.GetString("TileLock"));
             Assert.Equal(1, GameRun.Find<UIPopupSpecialPack>().PackageIndex);

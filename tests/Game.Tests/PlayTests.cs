@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 // The player's moves that several tests share: starting a song from the lobby, tapping through it as a player does,
-// failing, closing popups, launching again.
+// failing; and today's quests as a saved game holds them.
 static class Play
 {
     public static GameManager Gm => GameRun.Find<GameManager>();
@@ -26,8 +26,8 @@ static class Play
     public static void PressStart(GameRun g, bool endless = false)
     {
         TileRow row = Rows().First(r => r.buttonStartNormal.activeSelf);
-        g.Do(endless ? "call " + GameRun.Id(row.buttonStartEndless.transform) + " OnPressButtonGameStartEndlessMode"
-            : "call " + GameRun.Id(row.buttonStartNormal.transform) + " OnPressButtonGameStart");
+        g.Do(endless ? "call " + GameRun.Id(row.buttonStartEndless) + " OnPressButtonGameStartEndlessMode"
+            : "call " + GameRun.Id(row.buttonStartNormal) + " OnPressButtonGameStart");
     }
 
     // Each frame presses the target tiles of the row due next (in the bonus round every gem tile) once they have scrolled
@@ -54,15 +54,17 @@ static class Play
         g.Do("down " + GameRun.Id(row.tiles.First(t => !t.isTargetTile)), "wait 2.1");
     }
 
-    public static string Id(Component c) => GameRun.Id(c);
-
-    public static string Id(GameObject go) => GameRun.Id(go.transform);
+    public static void Quests(string list)
+    {
+        PlayerPrefs.SetString("LastDailyQuestDate", DateTime.Now.ToString());
+        PlayerPrefs.SetString("DailyQuestProgress", "{\"questDatas\":[" + list + "]}");
+    }
 }
 
 public class PlayTests
 {
     [Fact]
-    public void SongParser_ReadsBpmTiersAndTileKinds_NoLaneRepeats_LoopsWrap()
+    public void SongParser_ReadsBpmTiersAndTileKinds_NoLaneRepeats_LoopsWrap_LongTileLetGoEarly()
     {
         using (var g = new GameRun().ToLobby())
         {
@@ -90,7 +92,14 @@ public class PlayTests
                 Assert.Empty(lanes.Intersect(prev));
                 prev = lanes;
             }
-            Assert.NotNull(Play.Gm);
+            // The long tile of row 8 let go at once: the score shown gets its first step only, the tier count all of it.
+            Play.PressStart(g);
+            Play.Tap(g, () => Play.Gm.clearRow == 8);
+            (int shown, int full) = (Play.Gm.curScore, Play.Gm.orgScore);
+            Tile hold = Play.Rows().Single(r => r.currentRow == 8).tiles.Single(t => t.isTargetTile);
+            g.Do("down " + GameRun.Id(hold), "up " + GameRun.Id(hold), "wait 0.5");
+            Assert.Equal((shown + 1, full + 3), (Play.Gm.curScore, Play.Gm.orgScore));
+            Assert.Equal((shown + 1).ToString(), Play.Gm.textScore.text);
             Assert.Empty(EngineHost.Errors);
         }
     }
@@ -161,8 +170,7 @@ public class PlayTests
         using (var g = new GameRun())
         {
             PlayerPrefs.SetInt("FirstPlay", 0);
-            PlayerPrefs.SetString("LastDailyQuestDate", DateTime.Now.ToString());
-            PlayerPrefs.SetString("DailyQuestProgress", "{\"questDatas\":[{\"index\":1},{\"index\":3},{\"index\":5}]}");
+            Play.Quests("{\"index\":1},{\"index\":3},{\"index\":5}");
             g.ToLobby();
             Play.Start(g, 1, endless: true);
             Assert.Equal(150f, Play.Gm.curBPM);
@@ -197,7 +205,7 @@ public class PlayTests
             UIPopupContinueGame c = GameRun.Find<UIPopupContinueGame>();
             Assert.True(c.objReviveForFree.activeSelf);
             Assert.False(c.objReviveForJewel.activeSelf || c.objReviveForAdButton.activeSelf);
-            g.Do("call " + Play.Id(c.objReviveForFree) + " OnPressOneTimeFree");
+            g.Do("call " + GameRun.Id(c.objReviveForFree) + " OnPressOneTimeFree");
             Assert.Null(GameRun.Find<UIPopupContinueGame>());
             Assert.Equal(1, Play.Gm.retryCount);
             Play.PressStart(g);
@@ -226,18 +234,18 @@ public class PlayTests
             c = GameRun.Find<UIPopupContinueGame>();
             Assert.False(c.objReviveForFree.activeSelf);
             Assert.Equal("x10", c.textPriceOfRevive.text);
-            g.Do("call " + Play.Id(c.objReviveForJewel) + " OnPressButtonReviveForJewel");
+            g.Do("call " + GameRun.Id(c.objReviveForJewel) + " OnPressButtonReviveForJewel");
             Assert.Equal(0, Play.Jewels);
             Play.PressStart(g);
             Play.Tap(g, () => Play.Gm.clearRow >= 10);
             Play.Miss(g);
             c = GameRun.Find<UIPopupContinueGame>();
             Assert.Equal("x20", c.textPriceOfRevive.text);
-            g.Do("call " + Play.Id(c.objReviveForJewel) + " OnPressButtonReviveForJewel", "wait 9");
+            g.Do("call " + GameRun.Id(c.objReviveForJewel) + " OnPressButtonReviveForJewel", "wait 9");
             Assert.Equal(0, Play.Jewels);
             Assert.NotNull(GameRun.Find<UIPopupJewelShopDiscount>());
             Assert.NotNull(GameRun.Find<UIPopupContinueGame>());
-            g.Do("call UIPopupJewelShopDiscount OnEventClose", "call " + Play.Id(c.objReviveForAdButton) + " OnPressButtonReviveForAD", "wait 0.1");
+            g.Do("call UIPopupJewelShopDiscount OnEventClose", "call " + GameRun.Id(c.objReviveForAdButton) + " OnPressButtonReviveForAD", "wait 0.1");
             Assert.Equal(3, Play.Gm.retryCount);
             Assert.True(UIManager.Inst.WatchedADInGamePlay);
             Play.PressStart(g);
@@ -268,15 +276,15 @@ public class PlayTests
             Assert.Equal(jewels + 3, Play.Jewels);
             Assert.Equal(score + ",0,0,0", PlayerPrefs.GetString("ListHighestScore"));
             Assert.Equal(1, QuestManager.Inst.TodayQuestData.questDatas[0].progress);
-            g.Do("call " + Play.Id(r.textRewardDoubleJewelByAD) + " OnPressDoubleJewelByAD", "wait 1");
+            g.Do("call " + GameRun.Id(r.textRewardDoubleJewelByAD) + " OnPressDoubleJewelByAD", "wait 1");
             Assert.Equal(jewels + 6, Play.Jewels);
             Assert.Equal("+6", r.textRewardJewel.text);
             Assert.False(r.textRewardDoubleJewelByAD.transform.parent.gameObject.activeInHierarchy);
-            g.Do("set " + Play.Id(r.ToggleLikeSong) + " on");
+            g.Do("set " + GameRun.Id(r.ToggleLikeSong) + " on");
             Assert.Equal("1,0,0,0", PlayerPrefs.GetString("ListLike"));
             Assert.Equal("Star Parade", r.textRecommendSongTitle.text);
             Assert.Equal("30", r.txtRecommendSongPrice.text);
-            g.Do("call " + Play.Id(r.btnRecommedSongUnlock) + " OnPressButtonRecommendSongUnlockJewel", "wait 1");
+            g.Do("call " + GameRun.Id(r.btnRecommedSongUnlock) + " OnPressButtonRecommendSongUnlockJewel", "wait 1");
             Assert.Equal(jewels + 6 - 30, Play.Jewels);
             Assert.Equal("0,1,0,1", PlayerPrefs.GetString("ListLock"));
             Assert.Equal(3, SongParser.Inst.curMusic.index);
@@ -324,7 +332,7 @@ public class PlayTests
             g.Do("wait 5");
             Assert.Null(GameRun.Find<UIPopupTutorial>());
             Assert.Equal(1, PlayerPrefs.GetInt("IsTutorialShown"));
-            g.Do("call " + Play.Id(Play.Gm.objButtonStartCancel) + " OnPressButtonStartCancel", "wait 1");
+            g.Do("call " + GameRun.Id(Play.Gm.objButtonStartCancel) + " OnPressButtonStartCancel", "wait 1");
             Assert.NotNull(GameRun.Find<SceneLobby>());
             Play.Start(g);
             Assert.Null(GameRun.Find<UIPopupTutorial>());

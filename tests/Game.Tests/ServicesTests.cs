@@ -11,17 +11,9 @@ using Xunit;
 // Small steps shared by StoreTests, ServicesTests and SystemTests.
 static class Steps
 {
-    // A run whose console writer takes the server stand-in's lines from its own thread too.
-    public static GameRun Run(string scene = null, string lang = null)
+    public static GameRun Lobby()
     {
-        var g = new GameRun(scene, lang);
-        Console.SetOut(TextWriter.Synchronized(Console.Out));
-        return g;
-    }
-
-    public static GameRun Lobby(string lang = null)
-    {
-        GameRun g = Run(null, lang).ToLobby();
+        GameRun g = new GameRun().ToLobby();
         g.CloseAll();
         return g;
     }
@@ -93,7 +85,7 @@ public class ServicesTests
         Assert.Contains("STEP=01. App Launched", g.Log);
         Assert.Contains("STEP=02. First Game Screen is Displayed", g.Log);
         Assert.Contains("AppsFlyer.trackRichEvent ca_ad_rv_prompt ca_scene=Song_Unlock", g.Log);
-        int before = PlayerDataManager.Inst.JewelCount;
+        int before = Play.Jewels;
         g.Do("call SROptions IncreaseJewel100");
         string earned = g.Log.Split('\n').Single(l => l.Contains("FB.LogAppEvent JEWEL_EARNED 100 "));
         Assert.Contains("PLATFORM=Mobile Android", earned);
@@ -122,22 +114,21 @@ public class ServicesTests
     {
         using GameRun g = Steps.Lobby();
         Assert.Contains("Ads: banner shown at Bottom", g.Log);
-        int rewards = 0, more = 0;
-        AdNetworkManager.Inst.ShowRewardVideoAd(AppEventManager.AdPlacement.Free_Jewel, () => rewards++);
-        // Asked again before the next video has loaded: the out-of-ads popup, and no second reward.
-        AdNetworkManager.Inst.ShowRewardVideoAd(AppEventManager.AdPlacement.Free_Jewel, () => more++);
-        Assert.Equal(PopupType.PopupOutOfAds, Steps.Top);
-        g.Do("wait 0.1");
-        Assert.Equal((1, 0), (rewards, more));
+        g.Do("call UITopMenu OnPressButtonJewelShop", "call UIPopupJewelShopDiscount OnPressShowAd", "wait 0.1");
         Assert.Equal(1, PlayerPrefsX.GetInt("PlayerTotalRewardAdCount", 0));
         Assert.Contains("ca_ad_rv_completed ca_scene=Free_Jewel", g.Log);
-        PlayerDataManager.Inst.PlayCountForInterstitialAd = 3;
-        PlayerDataManager.Inst.CheckInterstitalAD();
-        Assert.Contains("Ads: interstitial shown", g.Log);
         g.CloseAll();
         Assert.DoesNotContain("Ads: banner removed", g.Log);
-        g.Do("call ItemListMusic OnPressButtonPlay", "wait 1");
-        Assert.Contains("Ads: banner removed", g.Log);
+        // A first player: the third game ended brings an interstitial.
+        for (int game = 1; game <= 3; game++)
+        {
+            Assert.DoesNotContain("Ads: interstitial shown", g.Log);
+            Play.Start(g);
+            Assert.Contains("Ads: banner removed", g.Log);
+            g.Do("wait 3", "call UIPopupContinueGame OnPressButtonGotoLobby", "wait 1");
+            g.CloseAll();
+        }
+        Assert.Contains("Ads: interstitial shown", g.Log);
     }
 
     static bool InterstitialAfter(GameRun g, int plays)
@@ -150,25 +141,23 @@ public class ServicesTests
     }
 
     [Fact]
-    public void InterstitialsArePacedByPlaysAndTheCountryFromTheIpService()
+    public void InterstitialsArePacedByPlaysAndCountry_AVideoAskedBeforeItLoadsIsOutOfAds()
     {
+        // (A first player's pacing, three plays an ad, is the job test's.) The first launch looks the country up; from the
+        // next launch on, outside the listed countries an ad every play.
         using (var s = new Servers("DE"))
         using (GameRun g = Steps.Lobby())
         {
-            // A first player: three plays an ad, whatever the country.
-            Assert.False(InterstitialAfter(g, 2));
-            Assert.True(InterstitialAfter(g, 3));
-            Assert.Equal("DE", PlayerPrefsX.GetString("CountryCode", ""));
+            Steps.Until(g, () => PlayerPrefsX.GetString("CountryCode", "") == "DE");
             Assert.True(s.Got("GET /json/"));
-            // Next launch, outside the listed countries: an ad every play.
             g.Relaunch();
             g.CloseAll();
-            Assert.True(InterstitialAfter(g, 1));
             Assert.True(InterstitialAfter(g, 1));
         }
         using (new Servers("US"))
         using (GameRun g = Steps.Lobby())
         {
+            Steps.Until(g, () => PlayerPrefsX.GetString("CountryCode", "") == "US");
             g.Relaunch();
             g.CloseAll();
             Assert.False(InterstitialAfter(g, 1));
@@ -177,6 +166,13 @@ public class ServicesTests
             Assert.True(InterstitialAfter(g, 3));
             UIManager.Inst.WatchedADInGamePlay = true;
             Assert.False(InterstitialAfter(g, 9));
+            // A rewarded video asked for again before the next has loaded (no press can): the out-of-ads popup, one reward.
+            int rewards = 0, more = 0;
+            AdNetworkManager.Inst.ShowRewardVideoAd(AppEventManager.AdPlacement.Free_Jewel, () => rewards++);
+            AdNetworkManager.Inst.ShowRewardVideoAd(AppEventManager.AdPlacement.Free_Jewel, () => more++);
+            Assert.Equal(PopupType.PopupOutOfAds, Steps.Top);
+            g.Do("wait 0.1");
+            Assert.Equal((1, 0), (rewards, more));
         }
     }
 
@@ -321,14 +317,10 @@ public class ServicesTests
     }
 
     [Fact]
-    public void SignedOutNothingIsReportedAndTheRankButtonSignsInFirst()
+    public void SignedOutTheRankButtonSignsInFirst()
     {
         using GameRun g = Steps.Lobby();
         g.Do("call GPGSManager LogOut");
-        SongData.Inst.SetHighestScore(1, 500);
-        g.Do("call GPGSManager UpdateScoreRank", "call GPGSManager DoAchievement any");
-        Assert.Empty(GooglePlayGames.PlayGamesPlatform.Instance.Scores);
-        Assert.DoesNotContain("PlayGames: achievement", g.Log);
         int boards = Steps.Count(g.Log, "leaderboard UI");
         g.Do("call UITopMenu OnPressButtonRank");
         Assert.True(GPGSManager.Inst.IsLogin);

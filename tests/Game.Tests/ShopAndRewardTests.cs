@@ -15,7 +15,7 @@ public class ShopAndRewardTests
             UIPopupJewelShopDiscount shop = GameRun.Find<UIPopupJewelShopDiscount>();
             g.Do("call UIPopupJewelShopDiscount OnPressPurchaseButton 0", "wait 0.1");
             Assert.Matches("IAP: purchase of jewel_sale\\S+ declined", g.Log);
-            Assert.False(UIManager.Inst.modalLoading.gameObject.activeSelf);
+            Assert.False(Steps.Loading);
             Assert.Equal(jewels, Play.Jewels);
             g.Do("call UIPopupJewelShopDiscount OnPressShowAd", "wait 1.2");
             Assert.Equal(jewels + 5, Play.Jewels);
@@ -30,7 +30,7 @@ public class ShopAndRewardTests
                 g.Do("call UIPopupJewelShopDiscount OnPressCat");
             Assert.Equal(jewels + 15, Play.Jewels);
             g.Do("call UIPopupJewelShopDiscount OnPressRestorePurchase");
-            Assert.Contains("SimplePopup: ", g.Log);
+            Assert.Contains("SimplePopup: Restore your earlier purchases?", g.Log);
             Assert.Empty(EngineHost.Errors);
         }
     }
@@ -43,7 +43,7 @@ public class ShopAndRewardTests
             int jewels = Play.Jewels;
             UIFreeJewelByTime t = GameRun.Find<UIFreeJewelByTime>();
             Assert.True(t.ObjButtonFree.activeSelf);
-            g.Do("call " + Play.Id(t.ObjButtonFree) + " OnPressViewAD", "wait 0.1");
+            g.Do("call " + GameRun.Id(t.ObjButtonFree) + " OnPressViewAD", "wait 0.1");
             Assert.Equal(jewels + 5, Play.Jewels);
             Assert.Equal("+5", GameRun.Find<UIPopupRewardJewel>().TextRecvedJewelCount.text);
             Assert.False(t.ObjButtonFree.activeSelf);
@@ -67,14 +67,14 @@ public class ShopAndRewardTests
             UIPopupDailyBonus b = GameRun.Find<UIPopupDailyBonus>();
             Assert.True(b.ObjButtonClaim.activeSelf && !b.ObjButtonViewAD.activeSelf && !b.ObjCloseButton.activeSelf);
             Assert.Equal("+10", b.TextRewardJewelCount.text);
-            g.Do("call " + Play.Id(b.ObjButtonClaim) + " OnPressClaim");
+            g.Do("call " + GameRun.Id(b.ObjButtonClaim) + " OnPressClaim");
             Assert.Equal(jewels + 10, Play.Jewels);
             Assert.Equal(1, PlayerPrefs.GetInt("RemainDailyBonus"));
             g.Do("call UIPopupRewardJewel OnEventClose", "wait 0.6");
             b = GameRun.Find<UIPopupDailyBonus>();
             Assert.True(b.ObjButtonViewAD.activeSelf && b.ObjCloseButton.activeSelf && !b.ObjButtonClaim.activeSelf);
             Assert.Equal(("+20", "1"), (b.TextRewardJewelCount.text, b.TextRemainADCount.text));
-            g.Do("call " + Play.Id(b.ObjButtonViewAD) + " OnPressViewAD");
+            g.Do("call " + GameRun.Id(b.ObjButtonViewAD) + " OnPressViewAD");
             Assert.Equal(jewels + 30, Play.Jewels);
             Assert.Equal(0, PlayerPrefs.GetInt("RemainDailyBonus"));
             g.Do("call UIPopupRewardJewel OnEventClose", "wait 0.6");
@@ -104,7 +104,7 @@ public class ShopAndRewardTests
     {
         using (var g = new GameRun())
         {
-            Quests("{\"index\":1,\"progress\":2},{\"index\":2,\"progress\":1},{\"index\":6}", DateTime.Now);
+            Play.Quests("{\"index\":1,\"progress\":2},{\"index\":2,\"progress\":1},{\"index\":6}");
             g.ToLobby();
             g.CloseAll();
             Assert.False(QuestManager.Inst.objDailyQuestClearAlarm.activeSelf);
@@ -117,17 +117,17 @@ public class ShopAndRewardTests
             UIPopupDailyQuest q = GameRun.Find<UIPopupDailyQuest>();
             Assert.Equal(new[] { "3 / 3", "2 / 2", "0 / 1" }, q.TextMissionProgress.Select(t => t.text));
             Assert.True(q.ObjButtonsClaim[0].activeSelf && q.ObjButtonsClaim[1].activeSelf && q.ObjShareButton.activeSelf);
-            g.Do("call " + Play.Id(q.ObjShareButton) + " OnPressButtonShare");
-            g.Do("call " + Play.Id(PopupManager.Inst.CurrentPopup) + " OnEventOK");
+            g.Do("call " + GameRun.Id(q.ObjShareButton) + " OnPressButtonShare");
+            g.Do("call " + GameRun.Id(PopupManager.Inst.CurrentPopup) + " OnEventOK");
             Assert.Contains("NativeShare", g.Log);
             Assert.Equal(1, QuestManager.Inst.TodayQuestData.questDatas[2].progress);
-            g.Do("call " + Play.Id(PopupManager.Inst.CurrentPopup) + " OnEventClose");
+            g.Do("call " + GameRun.Id(PopupManager.Inst.CurrentPopup) + " OnEventClose");
             int jewels = Play.Jewels;
             for (int i = 0; i < 3; i++)
-                g.Do("call " + Play.Id(q.ObjButtonsClaim[i]) + " OnPressRecvRewardQuest " + i, "call UIPopupRewardJewel OnEventClose", "wait 0.6");
+                g.Do("call " + GameRun.Id(q.ObjButtonsClaim[i]) + " OnPressRecvRewardQuest " + i, "call UIPopupRewardJewel OnEventClose", "wait 0.6");
             Assert.Equal(jewels + 20, Play.Jewels);
             Assert.True(q.ObjInfoCompleted.All(o => o.activeSelf));
-            g.Do("call " + Play.Id(q.ButtonAllCompleteReward) + " OnPressRecvRewardAllCompleteByAD");
+            g.Do("call " + GameRun.Id(q.ButtonAllCompleteReward) + " OnPressRecvRewardAllCompleteByAD");
             Assert.Equal(jewels + 60, Play.Jewels);
             Assert.Null(GameRun.Find<UIPopupDailyQuest>());
             Assert.False(QuestManager.Inst.objDailyQuestClearAlarm.activeSelf);
@@ -141,7 +141,7 @@ public class ShopAndRewardTests
     {
         using (var g = new GameRun())
         {
-            Quests("{\"index\":1,\"progress\":2},{\"index\":3},{\"index\":6}", DateTime.Now);
+            Play.Quests("{\"index\":1,\"progress\":2},{\"index\":3},{\"index\":6}");
             g.ToLobby();
             g.Do("call UITopMenu OnPressButtonDailyQuest", "pause", "resume");
             Assert.Equal(2, QuestManager.Inst.TodayQuestData.questDatas[0].progress);
@@ -154,12 +154,5 @@ public class ShopAndRewardTests
             Assert.Equal(new[] { 1, 2, 3 }, quests.Select(d => QuestManager.Inst.GetQuestSheetCustomData(d.index).Type));
             Assert.Equal(DateTime.Now.Date, Convert.ToDateTime(PlayerPrefs.GetString("LastDailyQuestDate")).Date);
         }
-    }
-
-    // Today's quests as a saved game holds them.
-    static void Quests(string list, DateTime date)
-    {
-        PlayerPrefs.SetString("LastDailyQuestDate", date.ToString());
-        PlayerPrefs.SetString("DailyQuestProgress", "{\"questDatas\":[" + list + "]}");
     }
 }

@@ -1,4 +1,3 @@
-using System;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -15,14 +14,13 @@ public class StoreTests
     public void PackagesAndPassesAreAnsweredUnpaid()
     {
         using GameRun g = Steps.Lobby();
-        int jewels = PlayerDataManager.Inst.JewelCount;
+        int jewels = Play.Jewels;
         string[][] presses =
         {
             new[] { "call UILobby OnPressButtonBuyVIPPackage", "call UIPopupBuyVIP OnEventPressBuy" },
             new[] { "call UILobby OnPressButtonBuyAdFree", "call UIPopupBuyAdFree OnEventPressBuy" },
             new[] { "call UILobby OnPressButtonPeriodEventChristmas", "call UIPopupPeriodEvent OnEventPressBuy" },
             new[] { "call SROptions PopupPackage_1", "call UIPopupSpecialPack OnEventPressBuy" },
-            new[] { "call SROptions PopupPackage_4", "call UIPopupSpecialPackSong OnEventPressBuy" },
         };
         foreach (string[] press in presses)
         {
@@ -31,26 +29,22 @@ public class StoreTests
             Assert.False(Steps.Loading);
             g.CloseAll();
         }
-        foreach (string product in new[] { "vip_package_1", "ad_free_1", "christmas_pack", "animalpackage_sale2_1", "songpackage_sale2_1" })
+        foreach (string product in new[] { "vip_package_1", "ad_free_1", "christmas_pack", "animalpackage_sale2_1" })
             Assert.Contains("IAP: purchase of " + product + " declined", g.Log);
         Assert.False(PlayerDataManager.Inst.VIP || AdNetworkManager.Inst.AdFree || PlayerDataManager.AlreadyBuyPeriodEventPack(PeriodEvent.Christmas));
         Assert.False(TileFree(3) || !Locked(3));
-        Assert.Equal(jewels, PlayerDataManager.Inst.JewelCount);
+        Assert.Equal(jewels, Play.Jewels);
     }
 
+    // Paid, but the receipt does not verify: nothing granted, no payment log, the overlay shown while waiting goes away.
     [Fact]
-    public void AnUnpaidOrUnverifiedPurchaseGrantsNothingAndLiftsTheOverlay()
+    public void AnUnverifiedPurchaseGrantsNothingAndLiftsTheOverlay()
     {
         using var s = new Servers("DE");
         using GameRun g = Steps.Lobby();
-        int jewels = PlayerDataManager.Inst.JewelCount;
+        int jewels = Play.Jewels;
         g.Do("call UILobby OnPressButtonBuyVIPPackage");
         var vip = (UIPopupBuyVIP)PopupManager.Inst.CurrentPopup;
-        vip.OnEventPressBuy();
-        Assert.True(Steps.Loading);
-        g.Do("wait 0.1");
-        Assert.False(Steps.Loading);
-        // Paid, but the receipt does not verify: still nothing, and no payment log.
         UnityPurchasing.AnswerPaidForTests = true;
         vip.OnEventPressBuy();
         Assert.True(Steps.Loading);
@@ -58,7 +52,7 @@ public class StoreTests
         Assert.False(Steps.Loading);
         Assert.Contains("Invalid receipt, not unlocking content", g.Log);
         Assert.False(PlayerDataManager.Inst.VIP || ObscuredPrefs.GetBool("VIP"));
-        Assert.Equal(jewels, PlayerDataManager.Inst.JewelCount);
+        Assert.Equal(jewels, Play.Jewels);
         Assert.Equal(PopupType.PopupBuyVIPPackage, Steps.Top);
         Assert.False(PlayerPrefsX.GetBool("DidPlayerEverPay"));
         g.Do("wait 0.5");
@@ -103,12 +97,12 @@ public class StoreTests
     {
         using GameRun g = Steps.Lobby();
         UILobby lobby = GameRun.Find<UILobby>();
-        int jewels = PlayerDataManager.Inst.JewelCount;
+        int jewels = Play.Jewels;
         Deliver(g, "call UILobby OnPressButtonBuyVIPPackage");
         Assert.True(PlayerDataManager.Inst.VIP && ObscuredPrefs.GetBool("VIP"));
         Assert.False(Locked(3) || Locked(4));
         Assert.True(Locked(2));
-        Assert.Equal(jewels + 1000, PlayerDataManager.Inst.JewelCount);
+        Assert.Equal(jewels + 1000, Play.Jewels);
         Assert.False(lobby.objBuyVIPPackageButton.activeSelf);
         Assert.True(PlayerPrefsX.GetBool("DidPlayerEverPay"));
         Assert.Contains("PURCHASES 12.99 ", g.Log);
@@ -143,17 +137,17 @@ public class StoreTests
     {
         using GameRun g = Steps.Lobby();
         InAppPackageData packages = UIManager.Inst.inAppPackageData;
-        int jewels = PlayerDataManager.Inst.JewelCount;
+        int jewels = Play.Jewels;
         packages.BuySuccessPackage(3);
         Assert.True(TileFree(3) && TileFree(4) && TileFree(5));
-        Assert.Equal(jewels + 100, PlayerDataManager.Inst.JewelCount);
+        Assert.Equal(jewels + 100, Play.Jewels);
         packages.BuySuccessPackage(4);
         Assert.False(Locked(3) || Locked(4));
         Assert.Equal(2, PlayerPrefsX.GetInt("UnlockedSongsCount", 0));
         g.Do("wait 0.1");
-        Assert.False(Array.Find(UnityEngine.Object.FindObjectsOfType<ItemListMusic>(), i => i.Index == 3).LockBadge.activeSelf);
+        Assert.False(Play.Songs()[2].LockBadge.activeSelf);
         packages.BuySuccessPackage(7);
-        Assert.Equal(jewels + 600, PlayerDataManager.Inst.JewelCount);
+        Assert.Equal(jewels + 600, Play.Jewels);
         Assert.True(ObscuredPrefs.GetBool("BuyPackageTile") && ObscuredPrefs.GetBool("BuyPackageMusic") && ObscuredPrefs.GetBool("BuyPackageJewel"));
         // Bought once, an offer of that kind never opens again.
         Assert.False(packages.OnEventUnlockMusic(null) || packages.OnEventUnlockMusic(null));

@@ -13,9 +13,9 @@ public class SystemTests
     {
         using GameRun g = Steps.Lobby();
         UITopMenu menu = GameRun.Find<UITopMenu>();
-        Assert.Equal(PlayerDataManager.Inst.JewelCount.ToString(), menu.jewelUpdate.GetComponent<Text>().text);
+        Assert.Equal(Play.Jewels.ToString(), menu.jewelUpdate.GetComponent<Text>().text);
         g.Do("call SROptions IncreaseJewel100", "wait 0.1");
-        Assert.Equal(PlayerDataManager.Inst.JewelCount.ToString(), menu.jewelUpdate.GetComponent<Text>().text);
+        Assert.Equal(Play.Jewels.ToString(), menu.jewelUpdate.GetComponent<Text>().text);
         Assert.False(menu.objVIPMail.activeSelf);
 
         g.Do("set " + GameRun.Id(menu.toggleSound) + " off");
@@ -46,7 +46,7 @@ public class SystemTests
             Assert.NotSame(LocalizingStringManager.Inst.FontJapanese, GameRun.Find<ItemListMusic>().musicTitle.font);
         }
         foreach (string lang in new[] { "Japanese", "Korean" })
-            using (GameRun g = Steps.Run(null, lang).ToLobby())
+            using (GameRun g = new GameRun(null, lang).ToLobby())
             {
                 Font japanese = LocalizingStringManager.Inst.FontJapanese;
                 var go = new GameObject("Localized");
@@ -63,14 +63,16 @@ public class SystemTests
             }
     }
 
-    // Job 19: in the window Dec 11-30 (local time) the event shows, outside it nothing of it.
+    // Job 19: the game's clock decides; the window is Dec 11-30 (local time), the event shows in it and nothing of it outside.
     [Fact]
     public void TheChristmasEventShowsOnlyInItsWindow()
     {
+        using GameRun g = new GameRun().ToLobby();
+        bool offered = UnityEngine.Object.FindObjectsOfType<UIPopupPeriodEvent>().Length == 1;
+        g.CloseAll();
+        bool christmas = UIManager.GetCurrentPeriodEvent() == PeriodEvent.Christmas;
         DateTime now = DateTime.Now;
-        bool christmas = now.Month == 12 && now.Day >= 11 && now.Day <= 30;
-        using GameRun g = LobbyShown(out bool offered);
-        Assert.Equal(christmas ? PeriodEvent.Christmas : PeriodEvent.None, UIManager.GetCurrentPeriodEvent());
+        Assert.Equal(now.Month == 12 && now.Day >= 11 && now.Day <= 30, christmas);
         Assert.Equal(christmas, offered);
         Assert.Equal(christmas, GameRun.Find<UILobby>().objBuyPeriodEventPackChristmas.activeSelf);
         Assert.Contains(christmas ? "SFX mcpt_lobby_signal_xmas" : "SFX mcpt_lobby_signal\n", g.Log.Replace("\r", ""));
@@ -85,19 +87,11 @@ public class SystemTests
         Assert.Equal(christmas ? "xmas" : "plain", image.sprite.name);
     }
 
-    static GameRun LobbyShown(out bool offered)
-    {
-        GameRun g = Steps.Run().ToLobby();
-        offered = UnityEngine.Object.FindObjectsOfType<UIPopupPeriodEvent>().Length == 1;
-        g.CloseAll();
-        return g;
-    }
-
     // Job 26.
     [Fact]
     public void TheTestToolParsesTheTypedSongFile()
     {
-        using GameRun g = Steps.Run("TestTool");
+        using GameRun g = new GameRun("TestTool");
         SongParser parser = GameRun.Find<SongParser>();
         g.Do("wait 0.1");
         Assert.Equal("파일이 없어요.", parser.feedback.text);
@@ -118,9 +112,9 @@ public class SystemTests
         Assert.Contains("onCompleteReward", g.Log);
         g.Do("call SROptions ShowInterstitial");
         Assert.Contains("Ads: interstitial shown", g.Log);
-        int jewels = PlayerDataManager.Inst.JewelCount;
+        int jewels = Play.Jewels;
         g.Do("call SROptions IncreaseJewel100");
-        Assert.Equal(jewels + 100, PlayerDataManager.Inst.JewelCount);
+        Assert.Equal(jewels + 100, Play.Jewels);
         g.Do("call SROptions ResetDailyQuest");
         Assert.Equal(DateTime.Now.Date.AddDays(-1), Convert.ToDateTime(ObscuredPrefs.GetString("LastDailyQuestDate")).Date);
         g.Do("call SROptions ClearQuest");
@@ -152,7 +146,7 @@ public class SystemTests
     [Fact]
     public void TheBackKeyClosesTheTopPopupThenAsksToQuit()
     {
-        using GameRun g = Steps.Run().ToLobby();
+        using GameRun g = new GameRun().ToLobby();
         Popup top = PopupManager.Inst.CurrentPopup;
         Assert.NotNull(top);
         g.Do("key Escape");
@@ -168,14 +162,16 @@ public class SystemTests
     public void InAGameTheBackKeyClosesPopupsAndTheContinuePopupGoesToTheLobby()
     {
         using GameRun g = Steps.Lobby();
-        g.Do("call ItemListMusic OnPressButtonPlay", "wait 2", "call TileRow OnPressButtonGameStart", "wait 0.5");
+        Play.Start(g);
+        g.Do("wait 0.5");
         Assert.Equal(PopupType.PopupTutorial, Steps.Top);
         g.Do("key Escape");
         Assert.Equal(PopupType.None, Steps.Top);
         g.Do("key Escape", "wait 0.1");
         Assert.Equal(PopupType.None, Steps.Top);
         Assert.Equal(SceneType.Game, SceneControlManager.Inst.CurrentSceneType);
-        Steps.Until(g, () => Steps.Top == PopupType.PopupContinueGame);
+        g.Do("wait 3");
+        Assert.Equal(PopupType.PopupContinueGame, Steps.Top);
         g.Do("key Escape", "wait 0.5");
         Assert.Equal(SceneType.Lobby, SceneControlManager.Inst.CurrentSceneType);
         Assert.Single(UnityEngine.Object.FindObjectsOfType<UIPopupGameResult>());
