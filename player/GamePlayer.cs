@@ -119,14 +119,10 @@ public static class GamePlayer
                 EngineHost.Step();
                 break;
             case "pause":
-                Paused = true;
-                EngineHost.SendMessageToAll("OnApplicationPause", true);
-                EngineHost.SendMessageToAll("OnApplicationFocus", false);
-                break;
             case "resume":
-                Paused = false;
-                EngineHost.SendMessageToAll("OnApplicationPause", false);
-                EngineHost.SendMessageToAll("OnApplicationFocus", true);
+                Paused = w[0] == "pause";
+                EngineHost.SendMessageToAll("OnApplicationPause", Paused);
+                EngineHost.SendMessageToAll("OnApplicationFocus", !Paused);
                 break;
             case "quit":
                 Quit();
@@ -194,6 +190,12 @@ public static class GamePlayer
         return true;
     }
 
+    // The object a touch lands on, unless input is refused.
+    static GameObject Touched(string id, TextWriter output)
+    {
+        return Refused(output) ? null : Find(id, output);
+    }
+
     static void Touch(TouchPhase phase)
     {
         Input.HostTouch(new Touch { phase = phase });
@@ -226,9 +228,7 @@ public static class GamePlayer
     // A press or release on the object: its handlers, or the nearest parent's, get the pointer event (as Unity bubbles).
     static void Pointer(bool down, string id, TextWriter output)
     {
-        if (Refused(output))
-            return;
-        GameObject go = Find(id, output);
+        GameObject go = Touched(id, output);
         if (!go)
             return;
         Touch(down ? TouchPhase.Began : TouchPhase.Ended);
@@ -254,9 +254,7 @@ public static class GamePlayer
 
     static void Set(string id, string value, TextWriter output)
     {
-        if (Refused(output))
-            return;
-        GameObject go = Find(id, output);
+        GameObject go = Touched(id, output);
         if (!go)
             return;
         var toggle = go.GetComponent<Toggle>();
@@ -375,7 +373,7 @@ public static class GamePlayer
     }
 
     // Like the engine: an exception in game code is logged and the run goes on.
-    static void Guard(Action action)
+    internal static void Guard(Action action)
     {
         try
         {

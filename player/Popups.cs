@@ -9,10 +9,17 @@ using static Scenes;
 
 public static class Popups
 {
-    public static Type ClassOf(PopupType type)
+    // The pack (1..7) a PopupSpecialPack_N type opens, else 0.
+    static int Pack(PopupType type)
     {
         int pack = type - PopupType.PopupSpecialPack_1 + 1;
-        if (pack >= 1 && pack <= 7)
+        return pack >= 1 && pack <= 7 ? pack : 0;
+    }
+
+    static Type ClassOf(PopupType type)
+    {
+        int pack = Pack(type);
+        if (pack > 0)
             return pack >= 4 && pack <= 6 ? typeof(UIPopupSpecialPackSong) : typeof(UIPopupSpecialPack);
         switch (type)
         {
@@ -22,7 +29,6 @@ public static class Popups
                 return typeof(UIPopupBuyVIP);
             case PopupType.PopupBuyPeriodEventPackChristmas:
                 return typeof(UIPopupPeriodEvent);
-            case PopupType.PopupQuitGame:
             case PopupType.PopupShareWithFriends:
             case PopupType.PopupOutOfAds:
             case PopupType.PopupKoreaThanksGivingDayReward:
@@ -47,8 +53,8 @@ public static class Popups
 
     static GameObject Make(PopupType type)
     {
-        int pack = type - PopupType.PopupSpecialPack_1 + 1;
-        GameObject p = EngineHost.CreatePrefab(pack >= 1 && pack <= 7 ? "PopupSpecialPack_" + pack : type.ToString());
+        int pack = Pack(type);
+        GameObject p = EngineHost.CreatePrefab(pack > 0 ? "PopupSpecialPack_" + pack : type.ToString());
         Size(p.transform, 720, 1280);
         p.transform.localPosition = new Vector3(0, 640);
         var popup = (Popup)p.AddComponent(ClassOf(type));
@@ -90,14 +96,11 @@ public static class Popups
                 e.TextMusicLists = Texts(p.transform, "TextMusic", 5);
                 e.ObjBuyEffect = Use(e.ObjBuyEffect, Effect("BuyEffect"));
                 break;
-            case UIPopupSpecialPackSong s:
-                s.PackageIndex = pack;
-                s.TextSongLists = Texts(p.transform, "TextSong", Resources.Load<InAppPackageSheet>("InAppPackageSheet").dataArray.First(d => d.Index == pack).Rewardlist.Length);
-                s.ObjBuyEffect = Use(s.ObjBuyEffect, Effect("BuyEffect"));
-                break;
             case UIPopupSpecialPack s:
                 s.PackageIndex = pack;
                 s.ObjBuyEffect = Use(s.ObjBuyEffect, Effect("BuyEffect"));
+                if (s is UIPopupSpecialPackSong song)
+                    song.TextSongLists = Texts(p.transform, "TextSong", Resources.Load<InAppPackageSheet>("InAppPackageSheet").dataArray.First(d => d.Index == pack).Rewardlist.Length);
                 break;
             case UIPopupJewelShop j:
                 // Jewels and dollar prices of the store's products 0-2 (restoreJewelCount, strPriceDollar).

@@ -47,7 +47,7 @@ public static class Scenes
         Shared();
         GameObject root = Root("SceneLobby");
         UILobby lobby = root.AddComponent<SceneLobby>().uiLobby;
-        Size(lobby, Width, Height);
+        Size(lobby.transform, Width, Height);
         var group = Add<ToggleGroup>(lobby.transform, "TabMenu", 0, 1100);
         lobby.ToggleTabMenu = new Toggle[2];
         lobby.ObjListMenus = new GameObject[2];
@@ -324,11 +324,6 @@ public static class Scenes
         ((RectTransform)t).sizeDelta = new Vector2(w, h);
     }
 
-    static void Size(Component c, float w, float h)
-    {
-        Size(c.transform, w, h);
-    }
-
     internal static Sprite Sp(string name)
     {
         return new Sprite { name = name };
@@ -378,14 +373,6 @@ public class Wire : MonoBehaviour
 
     static void Invoke(MethodInfo m, object target, object value)
     {
-        try
-        {
-            m.Invoke(target, m.GetParameters().Length == 0 ? null : new[] { value });
-        }
-        catch (TargetInvocationException e)
-        {
-            EngineHost.Errors.Add(e.InnerException);
-            Debug.LogError(e.InnerException.ToString());
-        }
+        GamePlayer.Guard(() => m.Invoke(target, m.GetParameters().Length == 0 ? null : new[] { value }));
     }
 }

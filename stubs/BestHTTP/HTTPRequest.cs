@@ -1,5 +1,5 @@
-// Stand-in for BestHTTP: requests sent through HttpClient (to GAME_SERVER when that environment variable is set,
-// keeping their own path and query); the callback comes on the main thread, from the frame loop.
+// Stand-in for BestHTTP: requests sent through the WWW stand-in's HttpClient (to GAME_SERVER when that environment
+// variable is set, keeping their own path and query); the callback comes on the main thread, from the frame loop.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -9,33 +9,26 @@ using UnityEngine;
 
 namespace BestHTTP
 {
-    public enum HTTPMethods { Get, Head, Post, Put, Delete, Patch }
+    public enum HTTPMethods { Get, Post }
 
-    public enum HTTPRequestStates { Initial, Queued, Processing, Finished, Error, Aborted, ConnectionTimedOut, TimedOut }
+    public enum HTTPRequestStates { Initial, Processing, Finished, Error, TimedOut }
 
     public delegate void OnRequestFinishedDelegate(HTTPRequest originalRequest, HTTPResponse response);
 
     public class HTTPRequest
     {
-        private static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+        private readonly Uri uri;
+        private readonly OnRequestFinishedDelegate callback;
         private readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
 
-        public HTTPRequest(Uri uri, OnRequestFinishedDelegate callback) : this(uri, HTTPMethods.Get, callback)
+        public HTTPRequest(Uri uri, OnRequestFinishedDelegate callback)
         {
+            this.uri = uri;
+            this.callback = callback;
         }
 
-        public HTTPRequest(Uri uri, HTTPMethods methodType, OnRequestFinishedDelegate callback)
-        {
-            Uri = uri;
-            MethodType = methodType;
-            Callback = callback;
-        }
-
-        public Uri Uri { get; private set; }
         public HTTPMethods MethodType { get; set; }
-        public OnRequestFinishedDelegate Callback { get; set; }
         public HTTPRequestStates State { get; private set; }
-        public Exception Exception { get; private set; }
 
         // Sent as an url-encoded form body.
         public void AddField(string fieldName, string value)
@@ -48,29 +41,24 @@ namespace BestHTTP
         {
             State = HTTPRequestStates.Processing;
             int generation = PluginLoop.Generation;
-            PluginLoop.Hook();
-            HttpRequestMessage message = new HttpRequestMessage(new HttpMethod(MethodType.ToString().ToUpperInvariant()), WWW.Redirect(Uri.ToString()));
-            if (fields.Count > 0)
-                message.Content = new FormUrlEncodedContent(fields);
+            HttpMethod method = MethodType == HTTPMethods.Post ? HttpMethod.Post : HttpMethod.Get;
             Task.Run(async () =>
             {
                 HTTPResponse response = null;
                 HTTPRequestStates state = HTTPRequestStates.Finished;
                 try
                 {
-                    using (HttpResponseMessage answer = await client.SendAsync(message))
+                    using (HttpResponseMessage answer = await WWW.Send(uri.ToString(), method, fields))
                         response = new HTTPResponse((int)answer.StatusCode, await answer.Content.ReadAsByteArrayAsync());
                 }
                 catch (Exception e)
                 {
                     state = e is TaskCanceledException ? HTTPRequestStates.TimedOut : HTTPRequestStates.Error;
-                    Exception = e;
                 }
                 PluginLoop.Post(() =>
                 {
                     State = state;
-                    if (Callback != null)
-                        Callback(this, response);
+                    callback?.Invoke(this, response);
                 }, generation);
             });
             return this;
@@ -81,21 +69,11 @@ namespace BestHTTP
     {
         internal HTTPResponse(int statusCode, byte[] data)
         {
-            StatusCode = statusCode;
-            Data = data;
+            IsSuccess = (statusCode >= 200 && statusCode < 300) || statusCode == 304;
+            DataAsText = Encoding.UTF8.GetString(data);
         }
 
-        public int StatusCode { get; private set; }
-        public byte[] Data { get; private set; }
-
-        public bool IsSuccess
-        {
-            get { return (StatusCode >= 200 && StatusCode < 300) || StatusCode == 304; }
-        }
-
-        public string DataAsText
-        {
-            get { return Encoding.UTF8.GetString(Data); }
-        }
+        public bool IsSuccess { get; }
+        public string DataAsText { get; }
     }
 }

@@ -22,12 +22,9 @@ namespace DG.Tweening
         internal bool started, complete, killed;
         internal TweenCallback onComplete;
 
+        // The game kills without completing.
         public void Kill(bool complete = false)
         {
-            if (killed)
-                return;
-            if (complete && !this.complete)
-                Finish();
             killed = true;
         }
 
@@ -62,8 +59,7 @@ namespace DG.Tweening
             if (!Apply(1f))
                 return false;
             complete = true;
-            if (onComplete != null)
-                onComplete();
+            onComplete?.Invoke();
             return true;
         }
 
@@ -186,7 +182,7 @@ namespace DG.Tweening
         static DOTween()
         {
             EngineHost.TweenStep += Step;
-            PluginLoop.Reset += active.Clear;
+            EngineHost.ResetHooks += active.Clear;
         }
 
         public static Sequence Sequence()

@@ -12,19 +12,18 @@ namespace Facebook.Unity
     {
         static FB()
         {
-            PluginLoop.Reset += () => IsInitialized = false;
+            EngineHost.ResetHooks += () => IsInitialized = false;
         }
 
         public static bool IsInitialized { get; private set; }
 
-        public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null)
+        public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity = null)
         {
             Debug.Log("FB.Init");
             PluginLoop.Post(() =>
             {
                 IsInitialized = true;
-                if (onInitComplete != null)
-                    onInitComplete();
+                onInitComplete();
             });
         }
 

@@ -34,7 +34,7 @@ namespace GoogleMobileAds.Api
         public static readonly AdSize SmartBanner = new AdSize();
     }
 
-    public enum AdPosition { Top, Bottom }
+    public enum AdPosition { Bottom }
 
     public class AdFailedToLoadEventArgs : EventArgs
     {
@@ -43,8 +43,6 @@ namespace GoogleMobileAds.Api
 
     public class Reward : EventArgs
     {
-        public string Type { get; set; }
-        public double Amount { get; set; }
     }
 
     public class BannerView
@@ -67,9 +65,12 @@ namespace GoogleMobileAds.Api
         }
     }
 
-    public class InterstitialAd
+    // What the interstitial and the rewarded video share: loaded at once when requested (OnAdLoaded), and Show plays
+    // the ad through, from opening to close. (Not an SDK type.)
+    public abstract class FullScreenAd
     {
-        private bool loaded, destroyed;
+        private readonly string kind;
+        private bool loaded;
 
         public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
@@ -77,14 +78,13 @@ namespace GoogleMobileAds.Api
         public event EventHandler<EventArgs> OnAdClosed;
         public event EventHandler<EventArgs> OnAdLeavingApplication;
 
-        public InterstitialAd(string adUnitId)
+        internal FullScreenAd(string kind)
         {
+            this.kind = kind;
         }
 
-        public void LoadAd(AdRequest request)
+        protected void Load()
         {
-            if (destroyed)
-                return;
             loaded = true;
             OnAdLoaded?.Invoke(this, EventArgs.Empty);
         }
@@ -96,37 +96,51 @@ namespace GoogleMobileAds.Api
 
         public void Show()
         {
-            if (!loaded || destroyed)
+            if (!loaded)
                 return;
             loaded = false;
-            Debug.Log("Ads: interstitial shown");
+            Debug.Log("Ads: " + kind + " shown");
             OnAdOpening?.Invoke(this, EventArgs.Empty);
+            Play();
             OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
 
-        public void Destroy()
+        protected virtual void Play()
         {
-            destroyed = true;
-            loaded = false;
         }
     }
 
-    public class RewardBasedVideoAd
+    public class InterstitialAd : FullScreenAd
+    {
+        public InterstitialAd(string adUnitId) : base("interstitial")
+        {
+        }
+
+        public void LoadAd(AdRequest request)
+        {
+            Load();
+        }
+
+        // The game makes a new one after this.
+        public void Destroy()
+        {
+        }
+    }
+
+    public class RewardBasedVideoAd : FullScreenAd
     {
         private static RewardBasedVideoAd instance;
-        private bool loaded;
 
-        public event EventHandler<EventArgs> OnAdLoaded;
-        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-        public event EventHandler<EventArgs> OnAdOpening;
         public event EventHandler<EventArgs> OnAdStarted;
         public event EventHandler<Reward> OnAdRewarded;
-        public event EventHandler<EventArgs> OnAdClosed;
-        public event EventHandler<EventArgs> OnAdLeavingApplication;
 
         static RewardBasedVideoAd()
         {
-            PluginLoop.Reset += () => instance = null;
+            EngineHost.ResetHooks += () => instance = null;
+        }
+
+        private RewardBasedVideoAd() : base("rewarded video")
+        {
         }
 
         public static RewardBasedVideoAd Instance
@@ -136,26 +150,14 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request, string adUnitId)
         {
-            loaded = true;
-            OnAdLoaded?.Invoke(this, EventArgs.Empty);
-        }
-
-        public bool IsLoaded()
-        {
-            return loaded;
+            Load();
         }
 
         // The video is watched to the end: the reward comes before the close.
-        public void Show()
+        protected override void Play()
         {
-            if (!loaded)
-                return;
-            loaded = false;
-            Debug.Log("Ads: rewarded video shown");
-            OnAdOpening?.Invoke(this, EventArgs.Empty);
             OnAdStarted?.Invoke(this, EventArgs.Empty);
-            OnAdRewarded?.Invoke(this, new Reward { Type = "reward", Amount = 1 });
-            OnAdClosed?.Invoke(this, EventArgs.Empty);
+            OnAdRewarded?.Invoke(this, new Reward());
         }
     }
 }

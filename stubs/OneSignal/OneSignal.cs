@@ -11,20 +11,14 @@ public static class OneSignal
 
     public delegate void NotificationOpened(OSNotificationOpenedResult result);
 
+    // Set by the game; nothing is shown here either way.
     public static OSInFocusDisplayOption inFocusDisplayType = OSInFocusDisplayOption.InAppAlert;
-
-    static OneSignal()
-    {
-        PluginLoop.Reset += () => inFocusDisplayType = OSInFocusDisplayOption.InAppAlert;
-    }
 
     public class UnityBuilder
     {
-        internal NotificationOpened notificationOpenedDelegate;
-
+        // No notification is ever opened, so the handler is never called.
         public UnityBuilder HandleNotificationOpened(NotificationOpened inNotificationOpenedDelegate)
         {
-            notificationOpenedDelegate = inNotificationOpenedDelegate;
             return this;
         }
 

@@ -35,13 +35,8 @@ public static class PlayerPrefsX
         PlayerPrefs.SetString(key, value);
     }
 
-    public static int[] GetIntArray(string key)
-    {
-        return GetIntArray(key, 0, 0);
-    }
-
     // When nothing is saved under the key: defaultSize elements of defaultValue.
-    public static int[] GetIntArray(string key, int defaultValue, int defaultSize)
+    public static int[] GetIntArray(string key, int defaultValue = 0, int defaultSize = 0)
     {
         if (!PlayerPrefs.HasKey(key))
         {

@@ -1,5 +1,5 @@
-// Shared helper of the plug-in stand-ins (stands in for the SDKs' own main-thread dispatchers): runs posted
-// callbacks from the engine's frame loop and drops them on EngineHost reset.
+// Shared helper of the stand-ins (stands in for the SDKs' own main-thread dispatchers): runs posted callbacks from the
+// engine's frame loop and drops them on EngineHost reset.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -7,30 +7,22 @@ using UnityEngine;
 internal static class PluginLoop
 {
     private static readonly List<Action> queue = new List<Action>();
-    private static bool hooked;
-    private static Action reset;
 
-    // Raised when EngineHost resets; plug-ins with static state clear it here.
-    public static event Action Reset
+    static PluginLoop()
     {
-        add { Hook(); reset += value; }
-        remove { reset -= value; }
+        EngineHost.TweenStep += Run;
+        EngineHost.ResetHooks += () =>
+        {
+            lock (queue)
+            {
+                queue.Clear();
+                Generation++;
+            }
+        };
     }
 
     // Bumped on every reset, so late answers of work started before it are dropped.
     public static int Generation { get; private set; }
-
-    public static void Hook()
-    {
-        lock (queue)
-        {
-            if (hooked)
-                return;
-            hooked = true;
-        }
-        EngineHost.TweenStep += Run;
-        EngineHost.ResetHooks += Clear;
-    }
 
     // Runs the action on the main thread in the next frame (after coroutines), unless a reset came in between.
     public static void Post(Action action, int generation)
@@ -44,7 +36,6 @@ internal static class PluginLoop
 
     public static void Post(Action action)
     {
-        Hook();
         Post(action, Generation);
     }
 
@@ -58,16 +49,5 @@ internal static class PluginLoop
         }
         foreach (Action action in due)
             action();
-    }
-
-    private static void Clear()
-    {
-        lock (queue)
-        {
-            queue.Clear();
-            Generation++;
-        }
-        if (reset != null)
-            reset();
     }
 }

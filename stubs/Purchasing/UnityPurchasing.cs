@@ -2,17 +2,16 @@
 // configured products a frame later and answers every purchase unpaid (OnPurchaseFailed, PaymentDeclined).
 using System;
 using System.Collections.Generic;
-using UnityEngine;
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable, Subscription }
+    public enum ProductType { Consumable }
 
-    public enum PurchaseProcessingResult { Complete, Pending }
+    public enum PurchaseProcessingResult { Complete }
 
     public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
 
-    public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
+    public enum PurchaseFailureReason { PurchasingUnavailable, ProductUnavailable, PaymentDeclined, Unknown }
 
     public interface IStoreListener
     {
@@ -28,53 +27,44 @@ namespace UnityEngine.Purchasing
         void InitiatePurchase(Product product);
     }
 
-    public interface IStoreExtension
-    {
-    }
-
     public interface IExtensionProvider
     {
-        T GetExtension<T>() where T : IStoreExtension;
+        T GetExtension<T>();
     }
 
-    public interface IAppleExtensions : IStoreExtension
+    public interface IAppleExtensions
     {
         void RestoreTransactions(Action<bool> callback);
     }
 
-    public interface IStoreConfiguration
-    {
-    }
-
-    public interface IGooglePlayConfiguration : IStoreConfiguration
+    public interface IGooglePlayConfiguration
     {
         void SetPublicKey(string key);
     }
 
+    // Store ids are the product ids here.
     public class ProductDefinition
     {
         public string id { get; internal set; }
-        public string storeSpecificId { get; internal set; }
-        public ProductType type { get; internal set; }
+        public string storeSpecificId => id;
     }
 
     // No store answers here, so the metadata is blank: the id as title, no price text.
     public class ProductMetadata
     {
         public string localizedTitle { get; internal set; }
-        public string localizedDescription { get; internal set; } = string.Empty;
-        public string isoCurrencyCode { get; internal set; } = string.Empty;
-        public decimal localizedPrice { get; internal set; }
-        public string localizedPriceString { get; internal set; } = string.Empty;
+        public string localizedDescription => string.Empty;
+        public string isoCurrencyCode => string.Empty;
+        public decimal localizedPrice => 0m;
+        public string localizedPriceString => string.Empty;
     }
 
     public class Product
     {
         public ProductDefinition definition { get; internal set; }
         public ProductMetadata metadata { get; internal set; }
-        public bool availableToPurchase { get; internal set; }
+        public bool availableToPurchase => true;
         public string receipt { get; internal set; }
-        public string transactionID { get; internal set; }
 
         public bool hasReceipt
         {
@@ -90,11 +80,6 @@ namespace UnityEngine.Purchasing
     public class ProductCollection
     {
         public Product[] all { get; internal set; }
-
-        public Product WithID(string id)
-        {
-            return Array.Find(all, p => p.definition.id == id);
-        }
 
         public Product WithStoreSpecificID(string id)
         {
@@ -124,7 +109,7 @@ namespace UnityEngine.Purchasing
             return new ConfigurationBuilder();
         }
 
-        public T Configure<T>() where T : IStoreConfiguration
+        public T Configure<T>()
         {
             return (T)(object)this;
         }
@@ -135,7 +120,7 @@ namespace UnityEngine.Purchasing
 
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
-            products.Add(new ProductDefinition { id = id, storeSpecificId = id, type = type });
+            products.Add(new ProductDefinition { id = id });
             return this;
         }
     }
@@ -148,7 +133,7 @@ namespace UnityEngine.Purchasing
 
         static UnityPurchasing()
         {
-            PluginLoop.Reset += () => AnswerPaidForTests = false;
+            EngineHost.ResetHooks += () => AnswerPaidForTests = false;
         }
 
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
@@ -170,7 +155,7 @@ namespace UnityEngine.Purchasing
                 this.listener = listener;
                 products = new ProductCollection
                 {
-                    all = definitions.ConvertAll(d => new Product { definition = d, metadata = new ProductMetadata { localizedTitle = d.id }, availableToPurchase = true }).ToArray()
+                    all = definitions.ConvertAll(d => new Product { definition = d, metadata = new ProductMetadata { localizedTitle = d.id } }).ToArray()
                 };
             }
 
@@ -182,12 +167,11 @@ namespace UnityEngine.Purchasing
                     PluginLoop.Post(() => listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined));
                     return;
                 }
-                product.transactionID = "test-" + (++transactions);
-                product.receipt = "{\"Store\":\"test\",\"TransactionID\":\"" + product.transactionID + "\",\"Payload\":\"\"}";
+                product.receipt = "{\"Store\":\"test\",\"TransactionID\":\"test-" + (++transactions) + "\",\"Payload\":\"\"}";
                 PluginLoop.Post(() => listener.ProcessPurchase(new PurchaseEventArgs { purchasedProduct = product }));
             }
 
-            public T GetExtension<T>() where T : IStoreExtension
+            public T GetExtension<T>()
             {
                 return (T)(object)this;
             }

@@ -35,7 +35,7 @@ namespace SimpleJSON
             }
         }
 
-        public string Value
+        private string Value
         {
             get
             {
@@ -74,27 +74,17 @@ namespace SimpleJSON
             return node == null || !node.exists ? null : node.Value;
         }
 
-        // Array elements, or an object's values, in order.
+        // An array's elements, in order.
         public IEnumerator<JSONNode> GetEnumerator()
         {
-            if (!exists)
-                yield break;
-            if (element.ValueKind == JsonValueKind.Array)
+            if (exists && element.ValueKind == JsonValueKind.Array)
                 foreach (JsonElement child in element.EnumerateArray())
                     yield return new JSONNode(child, true);
-            else if (element.ValueKind == JsonValueKind.Object)
-                foreach (JsonProperty property in element.EnumerateObject())
-                    yield return new JSONNode(property.Value, true);
         }
 
         IEnumerator IEnumerable.GetEnumerator()
         {
             return GetEnumerator();
-        }
-
-        public override string ToString()
-        {
-            return exists ? element.GetRawText() : string.Empty;
         }
     }
 }

@@ -13,7 +13,7 @@ namespace SimplePopup
 
         static SimplePopupManager()
         {
-            PluginLoop.Reset += () => instance = null;
+            EngineHost.ResetHooks += () => instance = null;
         }
 
         public static SimplePopupManager Instance

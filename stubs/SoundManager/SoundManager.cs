@@ -12,17 +12,12 @@ public class SoundManager
 
     static SoundManager()
     {
-        PluginLoop.Reset += () => instance = null;
+        EngineHost.ResetHooks += () => instance = null;
     }
 
     public static SoundManager Instance
     {
-        get
-        {
-            if (instance == null)
-                instance = new SoundManager();
-            return instance;
-        }
+        get { return instance ?? (instance = new SoundManager()); }
     }
 
     // The end callback runs at once: no clip plays for any length of time here.

@@ -9,12 +9,8 @@ namespace UnityEngine
     {
         OSXEditor = 0,
         OSXPlayer = 1,
-        WindowsPlayer = 2,
-        WindowsEditor = 7,
         IPhonePlayer = 8,
-        Android = 11,
-        LinuxPlayer = 13,
-        LinuxEditor = 16
+        Android = 11
     }
 
     public enum SystemLanguage
@@ -60,17 +56,12 @@ namespace UnityEngine
             get { return true; }
         }
 
-        public static string dataPath { get; set; } = AppContext.BaseDirectory.TrimEnd('/', '\\');
+        public static string dataPath { get; set; }
 
         // Setting it makes PlayerPrefs read the prefs file of the new folder at their next use.
         public static string persistentDataPath
         {
-            get
-            {
-                if (persistentPath == null)
-                    persistentDataPath = Path.Combine(Path.GetTempPath(), "game-persistent");
-                return persistentPath;
-            }
+            get { return persistentPath; }
             set
             {
                 persistentPath = value.TrimEnd('/', '\\');
@@ -83,9 +74,7 @@ namespace UnityEngine
 
         public static int targetFrameRate { get; set; } = 60;
 
-        public static string identifier { get; set; } = "com.example.game";
-
-        public static string version { get; set; } = "1.0";
+        public static string identifier => "com.example.game";
 
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
@@ -100,23 +89,17 @@ namespace UnityEngine
             QuitRequested = true;
         }
 
-        // Answers at the end of the next frame, as the device answers later than the call.
+        // Answers in the next frame, as the device answers later than the call.
         public static bool RequestAdvertisingIdentifierAsync(AdvertisingIdentifierCallback callback)
         {
-            Action<float> once = null;
-            once = dt =>
-            {
-                EngineHost.TweenStep -= once;
-                callback(SystemInfo.deviceUniqueIdentifier, true, "");
-            };
-            EngineHost.TweenStep += once;
+            PluginLoop.Post(() => callback(SystemInfo.deviceUniqueIdentifier, true, ""));
             return true;
         }
     }
 
     public static class SystemInfo
     {
-        public static string deviceUniqueIdentifier { get; set; } = "local-device-0001";
+        public static string deviceUniqueIdentifier => "local-device-0001";
 
         public static string deviceModel
         {

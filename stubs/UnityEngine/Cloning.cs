@@ -11,7 +11,7 @@ namespace UnityEngine
     {
         const int MaxPlaceholderDepth = 2;
         static readonly Dictionary<Type, List<FieldInfo>> copiedFields = new Dictionary<Type, List<FieldInfo>>();
-        static readonly HashSet<string> blankAssetTypes = new HashSet<string> { "Sprite", "Font", "Texture2D", "TextAsset", "AudioClip" };
+        static readonly HashSet<Type> blankAssetTypes = new HashSet<Type> { typeof(Sprite), typeof(Font), typeof(Texture2D), typeof(TextAsset), typeof(AudioClip) };
 
         internal static Component AddComponent(GameObject go, Type type, int depth)
         {
@@ -52,7 +52,7 @@ namespace UnityEngine
 
         static Object Blank(Type type, Component owner, string name, int depth)
         {
-            if (blankAssetTypes.Contains(type.Name) && type.Namespace == "UnityEngine")
+            if (blankAssetTypes.Contains(type))
             {
                 var asset = (Object)Activator.CreateInstance(type);
                 asset.name = name;
@@ -70,46 +70,37 @@ namespace UnityEngine
             return AddComponent(child, type, depth + 1);
         }
 
+        // The game copies GameObjects (prefabs and scene objects) or a component's GameObject; the copy of original is returned.
         internal static Object Instantiate(Object original, Transform parent)
         {
             var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
-            if (original is GameObject || original is Component)
-            {
-                GameObject source = original as GameObject ?? ((Component)original).gameObject;
-                GameObject copy = CopyTree(source, map);
-                copy.name = source.name + "(Clone)";
-                Transform t = copy.transform;
-                if (parent != null)
-                    t.Move(parent);
-                else
-                {
-                    t.localPos = source.transform.position;
-                    t.localEuler = source.transform.eulerAngles;
-                }
-                foreach (KeyValuePair<Object, Object> pair in map)
-                    if (pair.Key is Component && !(pair.Key is Transform))
-                        CopyFields(pair.Key, pair.Value, map, 0);
-                copy.activeSelfFlag = source.activeSelfFlag;
-                Engine.Sync(copy);
-                return map[original];
-            }
-            var clone = (Object)Activator.CreateInstance(original.GetType(), true);
-            CopyFields(original, clone, map, 0);
-            clone.name = original.name + "(Clone)";
-            return clone;
+            GameObject source = original as GameObject ?? ((Component)original).gameObject;
+            GameObject copy = CopyTree(source, map);
+            copy.name = source.name + "(Clone)";
+            Transform t = copy.transform;
+            if (parent != null)
+                t.Move(parent);
+            else
+                t.localPosition = source.transform.position;
+            foreach (KeyValuePair<Object, Object> pair in map)
+                if (pair.Key is Component && !(pair.Key is Transform))
+                    CopyFields(pair.Key, pair.Value, map, 0);
+            copy.activeSelfFlag = source.activeSelfFlag;
+            Engine.Sync(copy);
+            return map[original];
         }
 
         // Builds the copied objects inactive, so that no Awake runs before every field is copied.
         static GameObject CopyTree(GameObject source, Dictionary<Object, Object> map)
         {
-            var copy = new GameObject(source.name) { tag = source.tag, activeSelfFlag = false };
+            var copy = new GameObject(source.name) { activeSelfFlag = false };
             map[source] = copy;
             Transform s = source.transform, d = copy.transform;
             map[s] = d;
-            d.localPos = s.localPos;
-            d.localScl = s.localScl;
-            d.localEuler = s.localEuler;
-            ((RectTransform)d).size = ((RectTransform)s).size;
+            d.localPosition = s.localPosition;
+            d.localScale = s.localScale;
+            d.localEulerAngles = s.localEulerAngles;
+            ((RectTransform)d).sizeDelta = ((RectTransform)s).sizeDelta;
             foreach (Component c in source.components)
             {
                 if (c is Transform)

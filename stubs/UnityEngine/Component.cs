@@ -1,6 +1,4 @@
 // Stand-in for Unity's Component and Behaviour (engine not on this machine).
-using System;
-
 namespace UnityEngine
 {
     public class Component : Object
@@ -17,25 +15,13 @@ namespace UnityEngine
             set { go.name = value; }
         }
 
-        public string tag
-        {
-            get { return go.tag; }
-            set { go.tag = value; }
-        }
-
-        public bool CompareTag(string value) => go.tag == value;
-
         public T GetComponent<T>() => go.GetComponent<T>();
-
-        public Component GetComponent(Type type) => go.GetComponent(type);
 
         public T[] GetComponents<T>() => go.GetComponents<T>();
 
         public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
-
-        public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
     }
 
     public class Behaviour : Component

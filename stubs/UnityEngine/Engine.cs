@@ -13,14 +13,12 @@ namespace UnityEngine
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<(Object obj, double due)> pendingDestroys = new List<(Object, double)>();
         internal static double gameTime;
-        internal static double realTime;
 
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         static readonly HashSet<MethodInfo> oneParameter = new HashSet<MethodInfo>();
-        static readonly Dictionary<Type, PropertyInfo> isDoneProps = new Dictionary<Type, PropertyInfo>();
 
         // Unity calls message methods whatever their access, the most derived one first.
-        internal static MethodInfo Method(Type type, string name)
+        static MethodInfo Method(Type type, string name)
         {
             if (methods.TryGetValue((type, name), out MethodInfo found))
                 return found;
@@ -38,14 +36,15 @@ namespace UnityEngine
             return found;
         }
 
-        internal static object Call(MonoBehaviour mb, string name, object arg = null)
+        // A message to a behaviour (or an asset or a plug-in's component): its method of that name, if any.
+        internal static object Call(object target, string name, object arg = null)
         {
-            MethodInfo m = Method(mb.GetType(), name);
+            MethodInfo m = Method(target.GetType(), name);
             if (m == null)
                 return null;
             try
             {
-                return m.Invoke(mb, oneParameter.Contains(m) ? new[] { arg } : null);
+                return m.Invoke(target, oneParameter.Contains(m) ? new[] { arg } : null);
             }
             catch (TargetInvocationException e)
             {
@@ -64,13 +63,18 @@ namespace UnityEngine
         // Brings Awake/OnEnable/OnDisable in line with whether the object is active, for it and its children.
         internal static void Sync(GameObject go)
         {
-            if (go.destroyed)
-                return;
+            if (!go.destroyed)
+                EachBehaviour(go, SyncBehaviour);
+        }
+
+        // Each behaviour of the object and of its children, parents first (on copies of the lists, which the calls may change).
+        static void EachBehaviour(GameObject go, Action<MonoBehaviour> action)
+        {
             foreach (Component c in go.components.ToArray())
                 if (c is MonoBehaviour mb)
-                    SyncBehaviour(mb);
+                    action(mb);
             foreach (Transform child in go.transform.children.ToArray())
-                Sync(child.gameObject);
+                EachBehaviour(child.gameObject, action);
         }
 
         internal static void SyncBehaviour(MonoBehaviour mb)
@@ -110,8 +114,6 @@ namespace UnityEngine
         {
             if (!go.activeSelf || (go.hideFlags & HideFlags.DontSave) == HideFlags.DontSave)
                 yield break;
-            if (type.IsInstanceOfType(go))
-                yield return go;
             foreach (Component c in go.components.ToArray())
                 if (type.IsInstanceOfType(c))
                     yield return c;
@@ -146,16 +148,12 @@ namespace UnityEngine
                 return;
             if (obj is GameObject go)
             {
-                Callbacks(go);
+                EachBehaviour(go, Ending);
                 if (go.destroyed)
                     return;
                 Transform t = go.transform;
                 (t.parentTransform == null ? roots : t.parentTransform.children).Remove(t);
                 MarkDestroyed(go);
-            }
-            else if (obj is Transform)
-            {
-                Debug.LogError("Destroying the transform component is not allowed.");
             }
             else if (obj is Component c)
             {
@@ -168,15 +166,6 @@ namespace UnityEngine
             {
                 obj.destroyed = true;
             }
-        }
-
-        static void Callbacks(GameObject go)
-        {
-            foreach (Component c in go.components.ToArray())
-                if (c is MonoBehaviour mb)
-                    Ending(mb);
-            foreach (Transform child in go.transform.children.ToArray())
-                Callbacks(child.gameObject);
         }
 
         static void Ending(MonoBehaviour mb)
@@ -209,7 +198,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var c = new Coroutine { owner = owner, routine = routine };
+            var c = new Coroutine { owner = owner };
             c.stack.Push(routine);
             owner.lcCoroutines.Add(c);
             coroutines.Add(c);
@@ -263,25 +252,14 @@ namespace UnityEngine
             }
         }
 
+        // Anything else yielded (null included) waits one frame.
         static bool Ready(Coroutine c)
         {
             if (Time.frameCount <= c.lastFrame)
                 return false;
-            object w = c.wait;
-            if (w == null)
-                return true;
-            if (w is WaitForSeconds)
+            if (c.wait is WaitForSeconds)
                 return gameTime >= c.waitUntil - 1e-6;
-            if (w is Coroutine other)
-                return other.done;
-            Type t = w.GetType();
-            if (!isDoneProps.TryGetValue(t, out PropertyInfo p))
-            {
-                p = t.GetProperty("isDone", BindingFlags.Instance | BindingFlags.Public);
-                isDoneProps[t] = p != null && p.PropertyType == typeof(bool) ? p : null;
-                p = isDoneProps[t];
-            }
-            return p == null || (bool)p.GetValue(w);
+            return !(c.wait is Coroutine other) || other.done;
         }
 
         internal static void RunCoroutines()
@@ -319,7 +297,7 @@ namespace UnityEngine
             behaviours.Clear();
             coroutines.Clear();
             pendingDestroys.Clear();
-            gameTime = realTime = 0;
+            gameTime = 0;
             Object.nextId = 0;
         }
     }

@@ -9,7 +9,6 @@ namespace UnityEngine
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
         static GameObject prefabHolder;
-        internal static string activeScene = "";
         internal static string pendingScene;
 
         public static event Action ResetHooks;
@@ -24,7 +23,6 @@ namespace UnityEngine
             scenes.Clear();
             prefabs.Clear();
             prefabHolder = null;
-            activeScene = "";
             pendingScene = null;
             Time.Reset();
             Errors.Clear();
@@ -35,11 +33,7 @@ namespace UnityEngine
 
         internal static bool HasScene(string name) => scenes.ContainsKey(name);
 
-        public static void LoadFirstScene(string name)
-        {
-            activeScene = name;
-            scenes[name]();
-        }
+        public static void LoadFirstScene(string name) => scenes[name]();
 
         public static GameObject CreatePrefab(string name)
         {
@@ -71,13 +65,9 @@ namespace UnityEngine
 
         public static void Step()
         {
-            int fps = Application.targetFrameRate > 0 ? Application.targetFrameRate : 60;
-            double dt = 1.0 / fps;
-            Engine.realTime += dt;
-            Engine.gameTime += dt * Time.timeScale;
-            Time.unscaledDeltaTime = (float)dt;
-            Time.deltaTime = (float)(dt * Time.timeScale);
-            Time.unscaledTime = (float)Engine.realTime;
+            double dt = 1.0 / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 60);
+            Engine.gameTime += dt;
+            Time.deltaTime = (float)dt;
             Time.time = (float)Engine.gameTime;
             Time.frameCount++;
             Engine.RunStarts();
@@ -90,11 +80,10 @@ namespace UnityEngine
                 LoadPendingScene();
         }
 
-        // Counts real (unscaled) time, so that a paused game (timeScale 0) can't hold the host.
         public static void Run(float seconds)
         {
-            double end = Engine.realTime + seconds - 1e-6;
-            while (Engine.realTime < end && !Application.QuitRequested)
+            double end = Engine.gameTime + seconds - 1e-6;
+            while (Engine.gameTime < end && !Application.QuitRequested)
                 Step();
         }
 
@@ -109,7 +98,6 @@ namespace UnityEngine
                     Engine.DestroyNow(go);
             }
             Engine.behaviours.RemoveAll(mb => mb.destroyed);
-            activeScene = name;
             scenes[name]();
         }
 

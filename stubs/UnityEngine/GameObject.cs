@@ -15,25 +15,19 @@ namespace UnityEngine
         {
         }
 
-        public GameObject(string name, params Type[] components)
+        public GameObject(string name)
         {
             this.name = name;
             rootTransform = new RectTransform();
             Attach(rootTransform);
             Engine.roots.Add(rootTransform);
-            foreach (Type t in components)
-                AddComponent(t);
         }
 
         public Transform transform => rootTransform;
 
-        public string tag { get; set; } = "Untagged";
-
         public bool activeSelf => activeSelfFlag;
 
         public bool activeInHierarchy => activeSelfFlag && (rootTransform.parentTransform == null || rootTransform.parentTransform.gameObject.activeInHierarchy);
-
-        public GameObject gameObject => this;
 
         public void SetActive(bool value)
         {
@@ -42,8 +36,6 @@ namespace UnityEngine
             activeSelfFlag = value;
             Engine.Sync(this);
         }
-
-        public bool CompareTag(string value) => tag == value;
 
         internal void Attach(Component c)
         {
@@ -63,14 +55,6 @@ namespace UnityEngine
                 if (c is T t)
                     return t;
             return default;
-        }
-
-        public Component GetComponent(Type type)
-        {
-            foreach (Component c in components)
-                if (type.IsInstanceOfType(c))
-                    return c;
-            return null;
         }
 
         public T[] GetComponents<T>()
@@ -104,17 +88,6 @@ namespace UnityEngine
                     list.Add(t);
             foreach (Transform child in go.rootTransform.children)
                 Collect(child.gameObject, includeInactive, list);
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = rootTransform; t != null; t = t.parentTransform)
-            {
-                T found = t.gameObject.GetComponent<T>();
-                if (found != null)
-                    return found;
-            }
-            return default;
         }
     }
 }

@@ -13,29 +13,23 @@ namespace UnityEngine
 {
     public static class JsonUtility
     {
-        public static string ToJson(object obj, bool prettyPrint = false)
+        public static string ToJson(object obj)
         {
             if (obj == null)
                 return "";
             var ms = new MemoryStream();
-            var options = new JsonWriterOptions { Indented = prettyPrint, IndentSize = 4, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
-            using (var w = new Utf8JsonWriter(ms, options))
+            using (var w = new Utf8JsonWriter(ms, new JsonWriterOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping }))
                 WriteObject(w, obj);
             return System.Text.Encoding.UTF8.GetString(ms.ToArray());
         }
 
         public static T FromJson<T>(string json)
         {
-            return (T)FromJson(json, typeof(T));
-        }
-
-        public static object FromJson(string json, Type type)
-        {
             if (string.IsNullOrEmpty(json))
-                return null;
-            object obj = New(type);
+                return default;
+            object obj = New(typeof(T));
             FromJsonOverwrite(json, obj);
-            return obj;
+            return (T)obj;
         }
 
         public static void FromJsonOverwrite(string json, object objectToOverwrite)
@@ -81,7 +75,7 @@ namespace UnityEngine
             else if (t == typeof(double))
                 w.WriteNumberValue((double)v);
             else if (t.IsEnum || t.IsPrimitive)
-                w.WriteNumberValue(Convert.ToDecimal(t == typeof(char) ? (int)(char)v : v, CultureInfo.InvariantCulture));
+                w.WriteNumberValue(Convert.ToDecimal(v, CultureInfo.InvariantCulture));
             else if (typeof(Object).IsAssignableFrom(t))
             {
                 w.WriteStartObject();

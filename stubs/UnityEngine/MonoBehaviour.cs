@@ -15,21 +15,8 @@ namespace UnityEngine
 
         public void StopCoroutine(Coroutine routine)
         {
-            if (routine != null && routine.owner == this)
+            if (routine != null)
                 Engine.Stop(routine);
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in lcCoroutines.ToArray())
-                if (c.routine == routine)
-                    Engine.Stop(c);
-        }
-
-        public void StopAllCoroutines()
-        {
-            foreach (Coroutine c in lcCoroutines.ToArray())
-                Engine.Stop(c);
         }
 
         public static void print(object message) => Debug.Log(message);

@@ -41,10 +41,6 @@ namespace UnityEngine
 
         static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
 
-        public static Object Instantiate(Object original) => Cloning.Instantiate(original, null);
-
-        public static Object Instantiate(Object original, Transform parent) => Cloning.Instantiate(original, parent);
-
         public static T Instantiate<T>(T original) where T : Object => (T)Cloning.Instantiate(original, null);
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloning.Instantiate(original, parent);
@@ -71,8 +67,6 @@ namespace UnityEngine
         }
 
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-
-        public static Object[] FindObjectsOfType(Type type) => new List<Object>(Engine.FindActive(type)).ToArray();
 
         public static T[] FindObjectsOfType<T>() where T : Object
         {

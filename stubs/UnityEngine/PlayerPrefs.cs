@@ -28,37 +28,26 @@ namespace UnityEngine
         }
 
         // Drops the values held in memory (unsaved changes are lost); the file is read again at the next use.
-        public static void HostReload()
+        internal static void HostReload()
         {
             values = null;
             dirty = false;
         }
 
+        // The file holds an "int" and a "string" section.
         static Dictionary<string, object> Values
         {
             get
             {
                 if (values != null)
                     return values;
-                string path = FilePath;
                 values = new Dictionary<string, object>();
-                if (File.Exists(path))
+                if (File.Exists(FilePath))
                 {
-                    using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(path)))
-                    {
+                    using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(FilePath)))
                         foreach (JsonProperty section in doc.RootElement.EnumerateObject())
-                        {
                             foreach (JsonProperty p in section.Value.EnumerateObject())
-                            {
-                                if (section.Name == "int")
-                                    values[p.Name] = p.Value.GetInt32();
-                                else if (section.Name == "float")
-                                    values[p.Name] = p.Value.GetSingle();
-                                else
-                                    values[p.Name] = p.Value.GetString();
-                            }
-                        }
-                    }
+                                values[p.Name] = section.Name == "int" ? p.Value.GetInt32() : p.Value.GetString();
                 }
                 return values;
             }
@@ -81,22 +70,12 @@ namespace UnityEngine
             Set(key, value);
         }
 
-        public static void SetFloat(string key, float value)
-        {
-            Set(key, value);
-        }
-
         public static void SetString(string key, string value)
         {
             Set(key, value ?? "");
         }
 
         public static int GetInt(string key, int defaultValue = 0)
-        {
-            return Get(key, defaultValue);
-        }
-
-        public static float GetFloat(string key, float defaultValue = 0f)
         {
             return Get(key, defaultValue);
         }
@@ -111,37 +90,22 @@ namespace UnityEngine
             return Values.ContainsKey(key);
         }
 
-        public static void DeleteKey(string key)
-        {
-            dirty |= Values.Remove(key);
-        }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            dirty = true;
-        }
-
         public static void Save()
         {
             var ms = new MemoryStream();
             using (var w = new Utf8JsonWriter(ms, new JsonWriterOptions { Indented = true }))
             {
                 w.WriteStartObject();
-                foreach (string section in new[] { "int", "float", "string" })
-                {
-                    w.WriteStartObject(section);
-                    foreach (KeyValuePair<string, object> kv in Values)
-                    {
-                        if (kv.Value is int i && section == "int")
-                            w.WriteNumber(kv.Key, i);
-                        else if (kv.Value is float f && section == "float")
-                            w.WriteNumber(kv.Key, f);
-                        else if (kv.Value is string s && section == "string")
-                            w.WriteString(kv.Key, s);
-                    }
-                    w.WriteEndObject();
-                }
+                w.WriteStartObject("int");
+                foreach (KeyValuePair<string, object> kv in Values)
+                    if (kv.Value is int i)
+                        w.WriteNumber(kv.Key, i);
+                w.WriteEndObject();
+                w.WriteStartObject("string");
+                foreach (KeyValuePair<string, object> kv in Values)
+                    if (kv.Value is string s)
+                        w.WriteString(kv.Key, s);
+                w.WriteEndObject();
                 w.WriteEndObject();
             }
             Directory.CreateDirectory(Path.GetDirectoryName(FilePath));

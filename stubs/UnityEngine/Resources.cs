@@ -9,7 +9,7 @@ namespace UnityEngine
 {
     public static class Resources
     {
-        static readonly string[] textExtensions = { ".txt", ".json", ".bytes", ".csv", ".xml" };
+        static readonly string[] textExtensions = { ".txt", ".json" };
         static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
 
         static Resources()
@@ -22,24 +22,10 @@ namespace UnityEngine
             return Load(path, typeof(T)) as T;
         }
 
-        public static Object Load(string path)
+        static Object Load(string path, Type systemTypeInstance)
         {
-            return Load(path, typeof(Object));
-        }
-
-        public static Object Load(string path, Type systemTypeInstance)
-        {
-            if (typeof(GameObject).IsAssignableFrom(systemTypeInstance) || systemTypeInstance == typeof(Object))
-            {
-                GameObject prefab = EngineHost.LoadPrefab(path);
-                if (prefab != null || systemTypeInstance != typeof(Object))
-                    return prefab;
-            }
-            else if (typeof(Component).IsAssignableFrom(systemTypeInstance))
-            {
-                GameObject prefab = EngineHost.LoadPrefab(path);
-                return prefab != null ? prefab.GetComponent(systemTypeInstance) : null;
-            }
+            if (systemTypeInstance == typeof(GameObject))
+                return EngineHost.LoadPrefab(path);
             string key = systemTypeInstance.FullName + ":" + path;
             Object cached;
             if (cache.TryGetValue(key, out cached) && cached != null)
@@ -60,8 +46,8 @@ namespace UnityEngine
             {
                 var so = (ScriptableObject)Activator.CreateInstance(type);
                 JsonUtility.FromJsonOverwrite(File.ReadAllText(file + ".json"), so);
-                ScriptableObject.SendMessage(so, "Awake");
-                ScriptableObject.SendMessage(so, "OnEnable");
+                Engine.Call(so, "Awake");
+                Engine.Call(so, "OnEnable");
                 return so;
             }
             if (type.IsAssignableFrom(typeof(TextAsset)))
@@ -69,7 +55,7 @@ namespace UnityEngine
                 foreach (string ext in textExtensions)
                 {
                     if (File.Exists(file + ext))
-                        return new TextAsset(Path.GetFileName(path), File.ReadAllBytes(file + ext));
+                        return new TextAsset { text = File.ReadAllText(file + ext) };
                 }
             }
             return null;

@@ -5,17 +5,12 @@ namespace UnityEngine
     {
         public static float deltaTime { get; internal set; }
         public static float time { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
-        public static float unscaledTime { get; internal set; }
-        public static float realtimeSinceStartup => unscaledTime;
         public static int frameCount { get; internal set; }
-        public static float timeScale { get; set; } = 1f;
 
         internal static void Reset()
         {
-            deltaTime = time = unscaledDeltaTime = unscaledTime = 0f;
+            deltaTime = time = 0f;
             frameCount = 0;
-            timeScale = 1f;
         }
     }
 }

@@ -8,57 +8,22 @@ namespace UnityEngine
     {
         internal Transform parentTransform;
         internal readonly List<Transform> children = new List<Transform>();
-        internal Vector3 localPos;
-        internal Vector3 localScl = Vector3.one;
-        internal Vector3 localEuler;
 
-        public Vector3 localPosition
-        {
-            get { return localPos; }
-            set { localPos = value; }
-        }
+        public Vector3 localPosition { get; set; }
 
-        public Vector3 localScale
-        {
-            get { return localScl; }
-            set { localScl = value; }
-        }
+        public Vector3 localScale { get; set; } = Vector3.one;
 
-        public Vector3 lossyScale => parentTransform == null ? localScl : Vector3.Scale(parentTransform.lossyScale, localScl);
+        public Vector3 localEulerAngles { get; set; }
+
+        public Vector3 lossyScale => parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale);
 
         public Vector3 position
         {
-            get { return parentTransform == null ? localPos : parentTransform.TransformPoint(localPos); }
-            set { localPos = parentTransform == null ? value : parentTransform.InverseTransformPoint(value); }
-        }
-
-        public Vector3 localEulerAngles
-        {
-            get { return localEuler; }
-            set { localEuler = value; }
-        }
-
-        public Vector3 eulerAngles
-        {
-            get { return parentTransform == null ? localEuler : parentTransform.eulerAngles + localEuler; }
-            set { localEuler = parentTransform == null ? value : value - parentTransform.eulerAngles; }
-        }
-
-        public Quaternion localRotation
-        {
-            get { return Quaternion.Euler(localEuler); }
-            set { localEuler = value.eulerAngles; }
-        }
-
-        public Quaternion rotation
-        {
-            get { return Quaternion.Euler(eulerAngles); }
-            set { eulerAngles = value.eulerAngles; }
+            get { return parentTransform == null ? localPosition : parentTransform.TransformPoint(localPosition); }
+            set { localPosition = parentTransform == null ? value : parentTransform.InverseTransformVector(value - parentTransform.position); }
         }
 
         public Vector3 TransformPoint(Vector3 p) => position + Vector3.Scale(lossyScale, p);
-
-        public Vector3 InverseTransformPoint(Vector3 p) => Divide(p - position, lossyScale);
 
         public Vector3 InverseTransformVector(Vector3 v) => Divide(v, lossyScale);
 
@@ -67,11 +32,7 @@ namespace UnityEngine
             return new Vector3(b.x == 0f ? 0f : a.x / b.x, b.y == 0f ? 0f : a.y / b.y, b.z == 0f ? 0f : a.z / b.z);
         }
 
-        public Transform parent
-        {
-            get { return parentTransform; }
-            set { SetParent(value, true); }
-        }
+        public Transform parent => parentTransform;
 
         public Transform root => parentTransform == null ? this : parentTransform.root;
 
@@ -85,13 +46,12 @@ namespace UnityEngine
         {
             if (p == parentTransform)
                 return;
-            Vector3 worldPos = position, worldScale = lossyScale, worldEuler = eulerAngles;
+            Vector3 worldPos = position, worldScale = lossyScale;
             Move(p);
             if (worldPositionStays)
             {
                 position = worldPos;
-                localScl = p == null ? worldScale : Divide(worldScale, p.lossyScale);
-                eulerAngles = worldEuler;
+                localScale = p == null ? worldScale : Divide(worldScale, p.lossyScale);
             }
             Engine.Sync(gameObject);
         }
@@ -106,26 +66,16 @@ namespace UnityEngine
 
         List<Transform> Siblings => parentTransform == null ? Engine.roots : parentTransform.children;
 
-        public int GetSiblingIndex() => Siblings.IndexOf(this);
-
-        public void SetSiblingIndex(int index)
+        void SetSiblingIndex(int index)
         {
             List<Transform> list = Siblings;
             list.Remove(this);
-            list.Insert(Mathf.Clamp(index, 0, list.Count), this);
+            list.Insert(index < 0 ? list.Count : index, this);
         }
 
         public void SetAsFirstSibling() => SetSiblingIndex(0);
 
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
-        public bool IsChildOf(Transform p)
-        {
-            for (Transform t = this; t != null; t = t.parentTransform)
-                if (t == p)
-                    return true;
-            return false;
-        }
+        public void SetAsLastSibling() => SetSiblingIndex(-1);
 
         // Like Unity's: walks by index, so children moved away while walking are skipped.
         public IEnumerator GetEnumerator()
@@ -137,20 +87,8 @@ namespace UnityEngine
 
     public sealed class RectTransform : Transform
     {
-        internal Vector2 size = new Vector2(100f, 100f);
+        public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
 
-        public Vector2 sizeDelta
-        {
-            get { return size; }
-            set { size = value; }
-        }
-
-        public Vector2 anchoredPosition
-        {
-            get { return new Vector2(localPos.x, localPos.y); }
-            set { localPos = new Vector3(value.x, value.y, localPos.z); }
-        }
-
-        public Rect rect => new Rect(-size.x * 0.5f, -size.y * 0.5f, size.x, size.y);
+        public Rect rect => new Rect(-sizeDelta.x * 0.5f, -sizeDelta.y * 0.5f, sizeDelta.x, sizeDelta.y);
     }
 }

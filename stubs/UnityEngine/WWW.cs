@@ -11,28 +11,11 @@ namespace UnityEngine
 {
     public class WWWForm
     {
-        readonly StringBuilder body = new StringBuilder();
+        internal readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
 
         public void AddField(string fieldName, string value)
         {
-            if (body.Length > 0)
-                body.Append('&');
-            body.Append(WebUtility.UrlEncode(fieldName)).Append('=').Append(WebUtility.UrlEncode(value));
-        }
-
-        public void AddField(string fieldName, int i)
-        {
-            AddField(fieldName, i.ToString());
-        }
-
-        public byte[] data
-        {
-            get { return Encoding.UTF8.GetBytes(body.ToString()); }
-        }
-
-        public Dictionary<string, string> headers
-        {
-            get { return new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } }; }
+            fields.Add(new KeyValuePair<string, string>(fieldName, value));
         }
     }
 
@@ -44,42 +27,34 @@ namespace UnityEngine
         byte[] responseBytes = new byte[0];
         string responseError;
 
-        public WWW(string url) : this(url, null, null)
+        public WWW(string url) : this(url, null)
         {
         }
 
-        public WWW(string url, WWWForm form) : this(url, form.data, form.headers)
+        public WWW(string url, WWWForm form)
         {
+            task = Receive(Send(url, form == null ? HttpMethod.Get : HttpMethod.Post, form?.fields));
         }
 
-        public WWW(string url, byte[] postData, Dictionary<string, string> headers)
-        {
-            this.url = url;
-            var request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, Redirect(url));
-            if (postData != null)
-            {
-                request.Content = new ByteArrayContent(postData);
-                foreach (KeyValuePair<string, string> h in headers ?? new Dictionary<string, string>())
-                    request.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
-            }
-            task = Send(request);
-        }
-
-        // The address GAME_SERVER names, keeping the request's own path and query.
-        public static string Redirect(string url)
+        // Sends to the address GAME_SERVER names, keeping the request's own path and query; fields go as an url-encoded
+        // form body. Shared with the BestHTTP stand-in.
+        internal static Task<HttpResponseMessage> Send(string url, HttpMethod method, List<KeyValuePair<string, string>> fields)
         {
             string server = Environment.GetEnvironmentVariable("GAME_SERVER");
             Uri uri;
-            if (string.IsNullOrEmpty(server) || !Uri.TryCreate(url, UriKind.Absolute, out uri))
-                return url;
-            return server.TrimEnd('/') + uri.PathAndQuery;
+            if (!string.IsNullOrEmpty(server) && Uri.TryCreate(url, UriKind.Absolute, out uri))
+                url = server.TrimEnd('/') + uri.PathAndQuery;
+            var request = new HttpRequestMessage(method, url);
+            if (fields != null && fields.Count > 0)
+                request.Content = new FormUrlEncodedContent(fields);
+            return client.SendAsync(request);
         }
 
-        async Task Send(HttpRequestMessage request)
+        async Task Receive(Task<HttpResponseMessage> sending)
         {
             try
             {
-                using (HttpResponseMessage response = await client.SendAsync(request).ConfigureAwait(false))
+                using (HttpResponseMessage response = await sending.ConfigureAwait(false))
                 {
                     responseBytes = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
                     if (!response.IsSuccessStatusCode)
@@ -91,8 +66,6 @@ namespace UnityEngine
                 responseError = e is TaskCanceledException ? "Request timeout" : e.GetBaseException().Message;
             }
         }
-
-        public string url { get; private set; }
 
         public bool isDone
         {

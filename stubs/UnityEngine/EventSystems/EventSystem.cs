@@ -4,24 +4,8 @@ using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
 {
-    public abstract class UIBehaviour : MonoBehaviour
-    {
-        protected virtual void OnEnable()
-        {
-        }
-
-        protected virtual void OnDisable()
-        {
-        }
-
-        public virtual bool IsActive()
-        {
-            return isActiveAndEnabled;
-        }
-    }
-
     // As in Unity, current is the first enabled event system; a disabled one is no longer current.
-    public class EventSystem : UIBehaviour
+    public class EventSystem : MonoBehaviour
     {
         static readonly List<EventSystem> systems = new List<EventSystem>();
 
@@ -30,54 +14,32 @@ namespace UnityEngine.EventSystems
             EngineHost.ResetHooks += systems.Clear;
         }
 
-        public static EventSystem current
-        {
-            get { return systems.Count > 0 ? systems[0] : null; }
-            set
-            {
-                if (systems.Remove(value))
-                    systems.Insert(0, value);
-            }
-        }
+        public static EventSystem current => systems.Count > 0 ? systems[0] : null;
 
-        protected override void OnEnable()
+        void OnEnable()
         {
             systems.Add(this);
         }
 
-        protected override void OnDisable()
+        void OnDisable()
         {
             systems.Remove(this);
         }
     }
 
-    public class BaseEventData
+    public class PointerEventData
     {
-        public BaseEventData(EventSystem eventSystem)
+        public PointerEventData(EventSystem eventSystem)
         {
         }
     }
 
-    public class PointerEventData : BaseEventData
-    {
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem)
-        {
-        }
-
-        public int pointerId { get; set; }
-        public Vector2 position { get; set; }
-    }
-
-    public interface IEventSystemHandler
-    {
-    }
-
-    public interface IPointerDownHandler : IEventSystemHandler
+    public interface IPointerDownHandler
     {
         void OnPointerDown(PointerEventData eventData);
     }
 
-    public interface IPointerUpHandler : IEventSystemHandler
+    public interface IPointerUpHandler
     {
         void OnPointerUp(PointerEventData eventData);
     }

@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.Events (engine not on this machine): events with listeners added in code.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.Events
@@ -8,33 +7,13 @@ namespace UnityEngine.Events
 
     public delegate void UnityAction<T0>(T0 arg0);
 
-    [Serializable]
-    public abstract class UnityEventBase
+    public class UnityEvent
     {
-        protected readonly List<Delegate> listeners = new List<Delegate>();
+        readonly List<UnityAction> listeners = new List<UnityAction>();
 
-        public void RemoveAllListeners()
-        {
-            listeners.Clear();
-        }
-
-        public int GetPersistentEventCount()
-        {
-            return 0;
-        }
-    }
-
-    [Serializable]
-    public class UnityEvent : UnityEventBase
-    {
         public void AddListener(UnityAction call)
         {
             listeners.Add(call);
-        }
-
-        public void RemoveListener(UnityAction call)
-        {
-            listeners.Remove(call);
         }
 
         public void Invoke()
@@ -44,17 +23,13 @@ namespace UnityEngine.Events
         }
     }
 
-    [Serializable]
-    public class UnityEvent<T0> : UnityEventBase
+    public class UnityEvent<T0>
     {
+        readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
+
         public void AddListener(UnityAction<T0> call)
         {
             listeners.Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            listeners.Remove(call);
         }
 
         public void Invoke(T0 arg0)

@@ -1,11 +1,6 @@
-// Stand-in for Unity's SceneManager and Scene (engine not on this machine). Scenes are builders the host registers.
+// Stand-in for Unity's SceneManager (engine not on this machine). Scenes are builders the host registers.
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public string name { get; internal set; }
-    }
-
     public static class SceneManager
     {
         // Loads at the end of the frame, as Unity does.
@@ -18,7 +13,5 @@ namespace UnityEngine.SceneManagement
             }
             EngineHost.pendingScene = sceneName;
         }
-
-        public static Scene GetActiveScene() => new Scene { name = EngineHost.activeScene };
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for Unity's Social API and UnityEngine.SocialPlatforms (engine not on this machine). The default platform
-// is a local one: it signs in a local user and records the reported scores and achievements.
+// is a local one: it signs in a local user and, once signed in, records the reported scores and achievements.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,54 +7,40 @@ using UnityEngine.SocialPlatforms;
 
 namespace UnityEngine.SocialPlatforms
 {
-    public interface IUserProfile
+    public interface ILocalUser
     {
         string userName { get; }
-        string id { get; }
-    }
-
-    public interface ILocalUser : IUserProfile
-    {
         void Authenticate(Action<bool> callback);
         bool authenticated { get; }
     }
 
     public interface IAchievement
     {
-        string id { get; set; }
-        double percentCompleted { get; set; }
+        string id { get; }
         bool completed { get; }
     }
 
-    public interface ISocialPlatform
-    {
-        ILocalUser localUser { get; }
-        void ReportProgress(string achievementID, double progress, Action<bool> callback);
-        void LoadAchievements(Action<IAchievement[]> callback);
-        void ReportScore(long score, string board, Action<bool> callback);
-        void ShowAchievementsUI();
-        void ShowLeaderboardUI();
-    }
-
-    public class Local : ISocialPlatform
+    // Unity's local platform; the Play Games stand-in is the same with its own names.
+    public class Local
     {
         class User : ILocalUser
         {
+            internal Local platform;
+
             public string userName
             {
-                get { return "Local user"; }
+                get { return authenticated ? platform.userName : string.Empty; }
             }
 
-            public string id
+            public bool authenticated
             {
-                get { return "0"; }
+                get { return platform.signedIn; }
             }
-
-            public bool authenticated { get; private set; }
 
             public void Authenticate(Action<bool> callback)
             {
-                authenticated = true;
+                platform.signedIn = true;
+                platform.Log("signed in as " + userName);
                 callback?.Invoke(true);
             }
         }
@@ -70,10 +56,29 @@ namespace UnityEngine.SocialPlatforms
             }
         }
 
-        readonly User user = new User();
+        readonly string userName, logName;
+        readonly User user;
+        internal bool signedIn;
         readonly Dictionary<string, Achievement> achievements = new Dictionary<string, Achievement>();
 
+        // Reported scores by leaderboard id.
         public readonly Dictionary<string, long> Scores = new Dictionary<string, long>();
+
+        public Local() : this("Local user", "Social")
+        {
+        }
+
+        protected Local(string userName, string logName)
+        {
+            this.userName = userName;
+            this.logName = logName;
+            user = new User { platform = this };
+        }
+
+        internal void Log(string message)
+        {
+            Debug.Log(logName + ": " + message);
+        }
 
         public ILocalUser localUser
         {
@@ -82,12 +87,15 @@ namespace UnityEngine.SocialPlatforms
 
         public void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
-            Achievement a;
-            if (!achievements.TryGetValue(achievementID, out a))
-                achievements[achievementID] = a = new Achievement { id = achievementID };
-            a.percentCompleted = Math.Max(a.percentCompleted, progress);
-            Debug.Log("Social.ReportProgress " + achievementID + " " + progress);
-            callback?.Invoke(user.authenticated);
+            if (signedIn)
+            {
+                Achievement a;
+                if (!achievements.TryGetValue(achievementID, out a))
+                    achievements[achievementID] = a = new Achievement { id = achievementID };
+                a.percentCompleted = Math.Max(a.percentCompleted, progress);
+                Log("achievement " + achievementID + " " + progress);
+            }
+            callback?.Invoke(signedIn);
         }
 
         public void LoadAchievements(Action<IAchievement[]> callback)
@@ -97,19 +105,22 @@ namespace UnityEngine.SocialPlatforms
 
         public void ReportScore(long score, string board, Action<bool> callback)
         {
-            Scores[board] = score;
-            Debug.Log("Social.ReportScore " + board + " " + score);
-            callback?.Invoke(user.authenticated);
+            if (signedIn)
+            {
+                Scores[board] = score;
+                Log("score " + score + " to " + board);
+            }
+            callback?.Invoke(signedIn);
         }
 
         public void ShowAchievementsUI()
         {
-            Debug.Log("Social.ShowAchievementsUI");
+            Log("achievements UI");
         }
 
         public void ShowLeaderboardUI()
         {
-            Debug.Log("Social.ShowLeaderboardUI");
+            Log("leaderboard UI");
         }
     }
 }
@@ -118,14 +129,14 @@ namespace UnityEngine
 {
     public static class Social
     {
-        static ISocialPlatform active;
+        static Local active;
 
         static Social()
         {
             EngineHost.ResetHooks += () => active = null;
         }
 
-        public static ISocialPlatform Active
+        public static Local Active
         {
             get { return active ?? (active = new Local()); }
             set { active = value; }

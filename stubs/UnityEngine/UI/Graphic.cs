@@ -1,26 +1,20 @@
 // Stand-in for UnityEngine.UI's graphics (Graphic, Text, Image, RawImage) (engine not on this machine): they hold what
 // they show; nothing is drawn.
-using UnityEngine.EventSystems;
-
 namespace UnityEngine.UI
 {
-    public abstract class Graphic : UIBehaviour
+    public abstract class Graphic : MonoBehaviour
     {
-        public virtual Color color { get; set; } = Color.white;
+        public Color color { get; set; } = Color.white;
         public bool raycastTarget { get; set; } = true;
     }
 
-    public abstract class MaskableGraphic : Graphic
+    public class Text : Graphic
     {
-    }
-
-    public class Text : MaskableGraphic
-    {
-        public virtual string text { get; set; } = "";
+        public string text { get; set; } = "";
         public Font font { get; set; }
     }
 
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         public Sprite sprite { get; set; }
         public float fillAmount { get; set; } = 1f;
@@ -31,7 +25,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class RawImage : MaskableGraphic
+    public class RawImage : Graphic
     {
         public Texture texture { get; set; }
     }

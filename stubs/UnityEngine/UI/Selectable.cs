@@ -1,39 +1,26 @@
 // Stand-in for UnityEngine.UI's controls and layout components (engine not on this machine): they keep their state and
 // raise their events as Unity does; layout is not computed.
-using System;
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine.Events;
-using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Selectable : UIBehaviour
+    public class Selectable : MonoBehaviour
     {
         public bool interactable { get; set; } = true;
     }
 
     public class Button : Selectable
     {
-        [Serializable]
-        public class ButtonClickedEvent : UnityEvent
-        {
-        }
-
-        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+        public UnityEvent onClick { get; } = new UnityEvent();
     }
 
     public class Toggle : Selectable
     {
-        [Serializable]
-        public class ToggleEvent : UnityEvent<bool>
-        {
-        }
-
         bool on;
         ToggleGroup toggleGroup;
 
-        public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
+        public UnityEvent<bool> onValueChanged { get; } = new UnityEvent<bool>();
 
         public ToggleGroup group
         {
@@ -46,8 +33,8 @@ namespace UnityEngine.UI
             }
         }
 
-        // As in Unity: a change raises onValueChanged; turning one on in a group first turns the others off, and a
-        // group that may not be all off keeps it on.
+        // As in Unity: a change raises onValueChanged; turning one on in a group first turns the others off, and the
+        // group's last one on stays on.
         public bool isOn
         {
             get { return on; }
@@ -56,50 +43,28 @@ namespace UnityEngine.UI
                 if (on == value)
                     return;
                 on = value;
-                if (toggleGroup != null && IsActive())
+                if (toggleGroup != null && isActiveAndEnabled && (on || !toggleGroup.toggles.Exists(t => t.on)))
                 {
-                    if (on || (!toggleGroup.AnyTogglesOn() && !toggleGroup.allowSwitchOff))
-                    {
-                        on = true;
-                        toggleGroup.NotifyToggleOn(this);
-                    }
+                    on = true;
+                    foreach (Toggle t in toggleGroup.toggles.ToArray())
+                        if (t != this)
+                            t.isOn = false;
                 }
                 onValueChanged.Invoke(on);
             }
         }
     }
 
-    public class ToggleGroup : UIBehaviour
+    public class ToggleGroup : MonoBehaviour
     {
         internal readonly List<Toggle> toggles = new List<Toggle>();
-
-        public bool allowSwitchOff { get; set; }
-
-        public void NotifyToggleOn(Toggle toggle)
-        {
-            foreach (Toggle t in toggles.ToArray())
-            {
-                if (t != toggle)
-                    t.isOn = false;
-            }
-        }
-
-        public bool AnyTogglesOn()
-        {
-            return toggles.Any(t => t.isOn);
-        }
     }
 
     public class InputField : Selectable
     {
-        [Serializable]
-        public class OnChangeEvent : UnityEvent<string>
-        {
-        }
-
         string value = "";
 
-        public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
+        public UnityEvent<string> onValueChanged { get; } = new UnityEvent<string>();
 
         public string text
         {
@@ -115,16 +80,16 @@ namespace UnityEngine.UI
         }
     }
 
-    public class GridLayoutGroup : UIBehaviour
+    public class GridLayoutGroup : MonoBehaviour
     {
         public Vector2 cellSize { get; set; } = new Vector2(100f, 100f);
     }
 
-    public class LayoutElement : UIBehaviour
+    public class LayoutElement : MonoBehaviour
     {
     }
 
-    public class CanvasScaler : UIBehaviour
+    public class CanvasScaler : MonoBehaviour
     {
     }
 }
