@@ -129,6 +129,8 @@ public static class Scenes
         GameObject root = Root("SceneTestTool");
         var tool = root.AddComponent<SceneTestTool>();
         tool.PrefabGamePool = Use(tool.PrefabGamePool, gamePool);
+        // The GameManager SongParser reads, not running a game (disabled, so it never starts one).
+        Add<GameManager>(root.transform, "GameManager").enabled = false;
         var parser = Go("SongParser", root.transform).AddComponent<SongParser>();
         parser.isTestTool = true;
         parser.inputField.transform.localPosition = new Vector3(0, 700);

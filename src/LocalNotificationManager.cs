@@ -32,6 +32,11 @@ public class LocalNotificationManager : MonoSingleton<LocalNotificationManager>
 
 	private void SetNotification()
 	{
+		string title = MonoSingleton<LocalizingStringManager>.Inst.GetLangValue("APP_NAME");
+		string body = GetNotiString();
+		ScheduleNotification(0, body, title, body, 48 * 60 * 60);
+		body = GetNotiString();
+		ScheduleNotification(1, body, title, body, 72 * 60 * 60);
 	}
 
 	private void ScheduleNotification(int id, string ticker, string title, string body, int second)

@@ -133,7 +133,7 @@ public class PlayerDataManager : MonoSingleton<PlayerDataManager>
 
         VIP = ObscuredPrefs.GetBool(KEY_VIP);
 
-        IsOnSoundEffect = true;
+        IsOnSoundEffect = PlayerPrefsX.GetBool(KEY_OPTION_SOUND_EFFECT, true);
         SoundManager.Instance.offTheSFX = !IsOnSoundEffect;
 
         TotalPlayCount = PlayerPrefsX.GetInt(KEY_PLAY_COUNT, 0);

@@ -120,12 +120,9 @@ public class QuestManager : MonoSingleton<QuestManager>
                 if (todayQuestData.questDatas[i].progress < dicQuestSheetDatas[todayQuestData.questDatas[i].index].Param1)
                 {
                     todayQuestData.questDatas[i].progress = Math.Min(dicQuestSheetDatas[todayQuestData.questDatas[i].index].Param1, todayQuestData.questDatas[i].progress + clearCount);
+                    SaveQuestProgress();
                     if (todayQuestData.questDatas[i].isRecvReward == false && todayQuestData.questDatas[i].progress == dicQuestSheetDatas[todayQuestData.questDatas[i].index].Param1)
                     {
-                        // Only reaching the goal saves here. Progress below the goal stays in
-                        // memory until a later save.
-                        SaveQuestProgress();
-
                         // Only the first quest completed by this call opens a banner.
                         if(cnt++ == 0)
                         {

@@ -38,6 +38,8 @@ public class SceneLobby : SceneClass
     {
         if (PlayerPrefsX.GetInt(KEY_GDPR_NOTICE, 0) == 0)
         {
+            Dorteria.GDPR.PopupDorteriaGDPR.Instance.CheckGDPR(MonoSingleton<PlayerDataManager>.Inst.IsFirstPlayer, GlobalSetting.storeMarket.ToString(), GlobalSetting.ConfigData.AppVersion);
+            CheckGDPRNotice();
         }
 
         // Only when there is no previous scene type, so the version check runs once per launch.

@@ -215,7 +215,7 @@ public class UIPopupJewelShop : Popup
 
     void OnPressRestorePurchaseOKButton()
     {
-
+        MonoSingleton<IAPManager>.Inst.RestorePurchases();
     }
     #endregion
 }

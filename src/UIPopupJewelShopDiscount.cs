@@ -241,5 +241,6 @@ public class UIPopupJewelShopDiscount : Popup
 
     void OnPressRestorePurchaseOKButton()
     {
+        MonoSingleton<IAPManager>.Inst.RestorePurchases();
     }
 }

@@ -15,7 +15,8 @@ namespace DG.Tweening
     public abstract class Tween
     {
         internal float duration;
-        internal float elapsed;
+        // Kept in double, as the engine keeps its clock, so a tween ends on the frame that a wait of its length does.
+        internal double elapsed;
         internal Ease ease = Ease.OutQuad;
         internal int loops = 1;
         internal int loopsDone;
@@ -69,11 +70,11 @@ namespace DG.Tweening
             Start();
             elapsed += deltaTime;
             if (elapsed < duration)
-                return Apply(DOTween.Evaluate(ease, elapsed / duration));
+                return Apply(DOTween.Evaluate(ease, (float)(elapsed / duration)));
             if (duration > 0f && (loops < 0 || ++loopsDone < loops))
             {
                 elapsed %= duration;
-                return Apply(DOTween.Evaluate(ease, elapsed / duration));
+                return Apply(DOTween.Evaluate(ease, (float)(elapsed / duration)));
             }
             Finish();
             return false;

@@ -72,8 +72,8 @@ namespace UnityEngine
             Time.frameCount++;
             Engine.RunStarts();
             Engine.RunUpdates();
-            Engine.RunCoroutines();
             TweenStep?.Invoke(Time.deltaTime);
+            Engine.RunCoroutines();
             Engine.RunPendingDestroys();
             Engine.behaviours.RemoveAll(mb => mb.destroyed);
             if (pendingScene != null)

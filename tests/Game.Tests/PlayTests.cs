@@ -113,6 +113,7 @@ public class PlayTests
             g.Do("call ItemListMusic#1 OnPressButtonPlay", "wait 1");
             Assert.False(Play.Rows().Single(r => r.currentRow == -1).buttonStartEndless.activeSelf);
             Play.PressStart(g);
+            UnityEngine.UI.Image bg = Play.Gm.ImgBG;
             foreach ((int tier, float bpm, int jewels) in new[] { (0, 130f, 3), (1, 140f, 7), (2, 150f, 12) })
             {
                 Play.Tap(g, () => Play.Gm.tier == tier);
@@ -120,6 +121,8 @@ public class PlayTests
                 Assert.True(Play.Gm.ObjTierStar[tier].activeSelf);
             }
             Play.Tap(g, () => Play.Result != null);
+            // After the tier-ups' background fades, the background was white again.
+            Assert.Equal(Color.white, bg.color);
             int gems = LastBonusCount(g.Log);
             Assert.InRange(gems, 18, 21);
             g.Do("wait 1.5");

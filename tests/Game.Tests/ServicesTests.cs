@@ -239,8 +239,8 @@ public class ServicesTests
     {
         using var s = new Servers("DE");
         using GameRun g = Steps.Lobby();
+        // The first lobby show asks for consent.
         var gdpr = GameRun.Find<PopupDorteriaGDPR>();
-        g.Do("call PopupDorteriaGDPR CheckGDPR true");
         Steps.Until(g, () => gdpr.ObjView.activeSelf);
         Assert.True(s.Got("POST /common/gdpr_info", "deviceID=local-device-0001"));
         Assert.Equal("Consent text from the GDPR server stand-in.", gdpr.TextDesc1.text);
@@ -250,6 +250,8 @@ public class ServicesTests
         g.Do("call PopupDorteriaGDPR OnPressOK");
         Assert.Equal(1, PlayerPrefsX.GetInt("PPAgree", 0));
         Assert.False(gdpr);
+        g.Relaunch();
+        Assert.Single(s.Log, l => l.StartsWith("POST /common/gdpr_info"));
     }
 
     [Fact]
@@ -258,12 +260,9 @@ public class ServicesTests
         using var s = new Servers("US");
         using GameRun g = Steps.Lobby();
         var gdpr = GameRun.Find<PopupDorteriaGDPR>();
-        g.Do("call PopupDorteriaGDPR CheckGDPR true");
         Steps.Until(g, () => PlayerPrefsX.GetInt("PPAgree", 0) == 1);
         Assert.False(gdpr.ObjView.activeSelf);
         Assert.False(s.Got("POST /common/gdpr_info"));
-        g.Do("call PopupDorteriaGDPR CheckGDPR true");
-        Assert.False(gdpr);
     }
 
     [Fact]
@@ -278,7 +277,7 @@ public class ServicesTests
         Assert.Equal("", PlayerPrefsX.GetString("CountryCode", ""));
         // A failed lookup counts as Europe, but with no consent answer nothing shows and nothing is saved.
         var gdpr = GameRun.Find<PopupDorteriaGDPR>();
-        g.Do("call PopupDorteriaGDPR CheckGDPR true", "wait 0.2");
+        g.Do("wait 0.2");
         Assert.False(gdpr.ObjView.activeSelf);
         Assert.Equal(0, PlayerPrefsX.GetInt("PPAgree", 0));
         Assert.Empty(EngineHost.Errors);
@@ -293,10 +292,13 @@ public class ServicesTests
         int n = Steps.Count(g.Log, cancel);
         g.Do("pause");
         Assert.Equal(n + 1, Steps.Count(g.Log, cancel));
+        // The come-back reminders, 48 and 72 hours ahead, with the app's name and a reminder text.
+        Assert.Matches("Notification #\\d+ in 2\\.00:00:00: Tile Music / (New tiles are waiting for you!|Your songs miss you\\. Come back and play!)\n.*Notification #\\d+ in 3\\.00:00:00: Tile Music / ", g.Log);
         g.Do("resume");
         Assert.Equal(n + 2, Steps.Count(g.Log, cancel));
         g.Do("quit");
         Assert.Equal(n + 3, Steps.Count(g.Log, cancel));
+        Assert.Equal(4, Steps.Count(g.Log, "Notification #"));
     }
 
     // Job 29.

@@ -31,6 +31,8 @@ public class ShopAndRewardTests
             Assert.Equal(jewels + 15, Play.Jewels);
             g.Do("call UIPopupJewelShopDiscount OnPressRestorePurchase");
             Assert.Contains("SimplePopup: Restore your earlier purchases?", g.Log);
+            g.Do("call SimplePopupManager PressButton Yes");
+            Assert.Contains("RestorePurchases FAIL. Not supported on this platform. Current = Android", g.Log);
             Assert.Empty(EngineHost.Errors);
         }
     }
@@ -141,8 +143,16 @@ public class ShopAndRewardTests
     {
         using (var g = new GameRun())
         {
-            Play.Quests("{\"index\":1,\"progress\":2},{\"index\":3},{\"index\":6}");
+            Play.Quests("{\"index\":1,\"progress\":1},{\"index\":3},{\"index\":6}");
             g.ToLobby();
+            g.CloseAll();
+            Play.Start(g);
+            Play.Miss(g);
+            g.Do("call UIPopupContinueGame OnPressButtonGotoLobby", "wait 1");
+            // Progress below the goal is kept at the next launch the same day.
+            g.Relaunch();
+            Assert.Equal(2, QuestManager.Inst.TodayQuestData.questDatas[0].progress);
+            g.CloseAll();
             g.Do("call UITopMenu OnPressButtonDailyQuest", "pause", "resume");
             Assert.Equal(2, QuestManager.Inst.TodayQuestData.questDatas[0].progress);
             Assert.NotNull(GameRun.Find<UIPopupDailyQuest>());

@@ -33,6 +33,11 @@ public class SystemTests
 
         g.Do("call UITopMenu OnPressVIPMail");
         Assert.Contains("Application.OpenURL mailto:support@mail.example?subject=Support%20request&body=Please tell us what happened:", g.Log);
+
+        // Sound off stays off at the next launch.
+        g.Relaunch();
+        Assert.False(PlayerDataManager.Inst.IsOnSoundEffect);
+        Assert.True(SoundManager.Instance.offTheSFX);
     }
 
     // Job 18.
@@ -101,6 +106,7 @@ public class SystemTests
         Assert.NotEmpty(parser.listScoreByEachTier);
         g.Do("set " + GameRun.Id(parser.inputField) + " Songs/missing");
         Assert.Equal("파일이 없어요.", parser.feedback.text);
+        Assert.Empty(EngineHost.Errors);
     }
 
     // Job 27.
