@@ -90,10 +90,15 @@ public static class Popups
                 q.ObjsActiveByAllComplete = new[] { q.ButtonAllCompleteReward.gameObject };
                 break;
             case UIPopupPeriodEvent e:
-                // The Christmas pack: the songs the song list puts first during the event (146-150) that exist here.
+                // The Christmas pack as its prefab holds it: the songs (3, 4) and tiles (3-5) the sheets ship locked, and
+                // jewels; the tiles show as their images with their names.
                 e.periodEvent = PeriodEvent.Christmas;
-                e.strRewardMusicList = string.Join(",", Enumerable.Range(146, 5).Where(i => i <= SongCount()));
-                e.TextMusicLists = Texts(p.transform, "TextMusic", 5);
+                e.strRewardMusicList = "3,4";
+                e.strRewardTileList = "3,4,5";
+                e.RewardJewelCount = 500;
+                e.TextMusicLists = Texts(p.transform, "TextMusic", 2);
+                for (int tile = 3; tile <= 5; tile++)
+                    Label(Img(Go("Tile" + tile, p.transform, tile * 150 - 600, -200), "tile_lobby_" + tile).transform, "TextTile", "CAT_NAME_" + tile);
                 e.ObjBuyEffect = Use(e.ObjBuyEffect, Effect("BuyEffect"));
                 break;
             case UIPopupSpecialPack s:
@@ -129,11 +134,6 @@ public static class Popups
                 break;
         }
         return p;
-    }
-
-    static int SongCount()
-    {
-        return Resources.Load<SongSheet>("SongSheet").dataArray.Length;
     }
 
     static void Items(ItemJewelShop[] items, ItemJewelShop ad, params float[] prices)

@@ -71,6 +71,11 @@ public static class Scenes
         }
         foreach (GameObject button in new[] { lobby.ObjCrossPromotionIcon, lobby.objBuyVIPPackageButton, lobby.objBuyAdFreeButton, lobby.objBuyPeriodEventPackChristmas })
             Img(button, button.name);
+        // The event's dressing: a decoration shown only in its window, and the background's Christmas sprite.
+        Img(Go("DecoChristmas", lobby.transform, 0, 1040), "deco_xmas").AddComponent<UIActivateByPeriodEvent>().periodEvent = PeriodEvent.Christmas;
+        GameObject bg = Img(Go("BG", lobby.transform, 0, Height / 2), "bg_lobby");
+        bg.transform.SetAsFirstSibling();
+        bg.AddComponent<UIReplaceSpriteByPeriodEvent>().replaceSprites = new[] { Sp("bg_lobby_xmas") };
 
         // The promotion banner: shown with the cached image once the promotion data says so.
         var banner = Add<FFCrossPromotionImage>(lobby.transform, "CrossPromotionBanner", 0, 60);

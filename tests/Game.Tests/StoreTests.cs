@@ -1,6 +1,8 @@
+using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using UnityEngine.Purchasing;
+using UnityEngine.UI;
 using Xunit;
 
 public class StoreTests
@@ -135,6 +137,20 @@ public class StoreTests
     [Fact]
     public void ThePackageDeliveryGrantsTilesSongsAndJewels()
     {
+        // The Christmas pack grants what its popup lists, to a new user.
+        using (GameRun c = Steps.Lobby())
+        {
+            int before = Play.Jewels;
+            c.Do("call UILobby OnPressButtonPeriodEventChristmas", "wait 0.1");
+            var pack = (UIPopupPeriodEvent)PopupManager.Inst.CurrentPopup;
+            Assert.Equal(new[] { "Star Parade", "Little Waltz" }, pack.TextMusicLists.Select(t => t.text));
+            Assert.Equal(new[] { "Hamster", "Panda", "Bunny" }, pack.GetComponentsInChildren<Text>().Where(t => t.name == "TextTile").Select(t => t.text));
+            Assert.Equal("500", pack.TextRewardJewel.text);
+            Assert.True(Locked(3) && Locked(4) && !TileFree(3) && !TileFree(4) && !TileFree(5));
+            Steps.Private(pack, "SuccessPurchase", new object[] { null });
+            Assert.False(Locked(3) || Locked(4) || !TileFree(3) || !TileFree(4) || !TileFree(5));
+            Assert.Equal(before + 500, Play.Jewels);
+        }
         using GameRun g = Steps.Lobby();
         InAppPackageData packages = UIManager.Inst.inAppPackageData;
         int jewels = Play.Jewels;

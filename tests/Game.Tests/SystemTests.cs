@@ -77,14 +77,9 @@ public class SystemTests
         Assert.Equal(christmas, GameRun.Find<UILobby>().objBuyPeriodEventPackChristmas.activeSelf);
         Assert.Contains(christmas ? "SFX mcpt_lobby_signal_xmas" : "SFX mcpt_lobby_signal\n", g.Log.Replace("\r", ""));
 
-        var marked = new GameObject("EventOnly");
-        marked.AddComponent<UIActivateByPeriodEvent>().periodEvent = PeriodEvent.Christmas;
-        var image = marked.AddComponent<Image>();
-        image.sprite = new Sprite { name = "plain" };
-        marked.AddComponent<UIReplaceSpriteByPeriodEvent>().replaceSprites[0] = new Sprite { name = "xmas" };
-        g.Do("wait 0.1");
-        Assert.Equal(christmas, marked.activeSelf);
-        Assert.Equal(christmas ? "xmas" : "plain", image.sprite.name);
+        UILobby lobby = GameRun.Find<UILobby>();
+        Assert.Equal(christmas, lobby.GetComponentInChildren<UIActivateByPeriodEvent>(true).gameObject.activeSelf);
+        Assert.Equal(christmas ? "bg_lobby_xmas" : "bg_lobby", lobby.GetComponentInChildren<UIReplaceSpriteByPeriodEvent>().GetComponent<Image>().sprite.name);
     }
 
     // Job 26.
