@@ -17,7 +17,7 @@ public static class Program
             string value = i + 1 < args.Length ? args[i + 1] : null;
             if (args[i] == "--data" && value != null)
                 data = value;
-            else if (args[i] == "--lang" && value != null)
+            else if (args[i] == "--lang" && Enum.TryParse(value, true, out SystemLanguage _))
                 lang = value;
             else if (args[i] == "--scene" && value != null)
                 scene = value;

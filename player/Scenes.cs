@@ -71,6 +71,8 @@ public static class Scenes
         }
         foreach (GameObject button in new[] { lobby.ObjCrossPromotionIcon, lobby.objBuyVIPPackageButton, lobby.objBuyAdFreeButton, lobby.objBuyPeriodEventPackChristmas })
             Img(button, button.name);
+        // The title logo, drawn per language: the scene holds a Korean and a Japanese sprite for it.
+        Img(Go("Logo", lobby.transform, 0, 1160), "logo").AddComponent<LocalizingImageSelector>();
 
         // The promotion banner: shown with the cached image once the promotion data says so.
         var banner = Add<FFCrossPromotionImage>(lobby.transform, "CrossPromotionBanner", 0, 60);
@@ -250,6 +252,7 @@ public static class Scenes
         Img(item.BtnUnlockAd, "btn_unlock_ad").SetActive(false);
         Place(item.textPrice.transform, item.BtnUnlockJewel.transform, 0, 0);
         Place(item.textStepOpenDesc.transform, item.LockStepOpenBadge.transform, 0, 0);
+        item.textStepOpenDesc.gameObject.AddComponent<LocalizingFont>();
         item.LockStepOpenBadge.SetActive(false);
         foreach (GameObject badge in new[] { item.StarBadge, item.CrownBadge, item.LockBadge, item.LockStepOpenBadge, item.NewBadge, item.HotBadge })
             Img(badge, badge.name);

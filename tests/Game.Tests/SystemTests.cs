@@ -39,28 +39,21 @@ public class SystemTests
     [Fact]
     public void TextsFontsAndImagesFollowTheSystemLanguage()
     {
-        using (GameRun g = Steps.Lobby())
-        {
-            Assert.Equal(new[] { "Music", "Like" }, GameRun.Find<UILobby>().ToggleTabMenu.Select(t => t.GetComponentInChildren<Text>().text));
-            Assert.Equal("Morning Walk", GameRun.Find<ItemListMusic>().musicTitle.text);
-            Assert.NotSame(LocalizingStringManager.Inst.FontJapanese, GameRun.Find<ItemListMusic>().musicTitle.font);
-        }
-        foreach (string lang in new[] { "Japanese", "Korean" })
-            using (GameRun g = new GameRun(null, lang).ToLobby())
-            {
-                Font japanese = LocalizingStringManager.Inst.FontJapanese;
-                var go = new GameObject("Localized");
-                Text text = go.AddComponent<Text>();
-                go.AddComponent<LocalizingFont>();
-                Image image = go.AddComponent<Image>();
-                var selector = go.AddComponent<LocalizingImageSelector>();
-                selector.SpriteJapanese = new Sprite { name = "jp" };
-                selector.SpriteKorean = new Sprite { name = "kr" };
-                g.Do("wait 0.1");
-                Assert.Equal(lang == "Japanese", text.font == japanese);
-                Assert.Equal(lang == "Japanese", GameRun.Find<UILobby>().ToggleTabMenu[0].GetComponentInChildren<Text>().font == japanese);
-                Assert.Equal(lang == "Japanese" ? "jp" : "kr", image.sprite.name);
-            }
+        // The lobby's own texts and title logo; the step-open text is filled by code and gets its font by LocalizingFont.
+        string[] Tabs() => GameRun.Find<UILobby>().ToggleTabMenu.Select(t => t.GetComponentInChildren<Text>().text).ToArray();
+        Text StepOpen() => UnityEngine.Object.FindObjectsOfType<ItemListMusic>().Single(i => i.LockStepOpenBadge.activeSelf).textStepOpenDesc;
+        Sprite Logo() => GameRun.Find<LocalizingImageSelector>().GetComponent<Image>().sprite;
+        using GameRun g = Steps.Lobby();
+        Assert.Equal(new[] { "Music", "Like" }, Tabs());
+        Assert.Equal("'Morning Walk' opens at 2 stars", StepOpen().text);
+        Assert.NotSame(LocalizingStringManager.Inst.FontJapanese, StepOpen().font);
+        Assert.Equal("logo", Logo().name);
+
+        g.Relaunch("Japanese");
+        Assert.Equal(new[] { "音楽", "お気に入り" }, Tabs());
+        Assert.Equal("'朝の散歩' 星2個で解放", StepOpen().text);
+        Assert.Same(LocalizingStringManager.Inst.FontJapanese, StepOpen().font);
+        Assert.Equal("SpriteJapanese", Logo().name);
     }
 
     // Job 19: the game's clock decides; the window is Dec 11-30 (local time), the event shows in it and nothing of it outside.
