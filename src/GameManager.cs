@@ -296,7 +296,7 @@ public class GameManager : MonoSingleton<GameManager>
 		yield return new WaitForSeconds(2f);
 		UITier.SetActive(value: false);
 		textScore.gameObject.SetActive(value: true);
-		UIJewel.SetActive(value: false);
+		UIJewel.SetActive(value: isBonusPlaying);
 	}
 
 	/// <summary>
@@ -306,7 +306,8 @@ public class GameManager : MonoSingleton<GameManager>
 	private IEnumerator ProcessBonusTime()
 	{
 		SoundSFX.Play(SFXIndex.BonusTimeStart);
-		// Stops a running tier effect so its delayed UI reset cannot hide the bonus jewel display.
+		// Stops the latest tier effect; a tier effect that ends during the bonus round leaves the
+		// bonus jewel display shown.
 		if (upgradeTier != null)
 		{
 			StopCoroutine(upgradeTier);
@@ -333,7 +334,8 @@ public class GameManager : MonoSingleton<GameManager>
 		int createdBonusRowCount = 0;
 		List<TileRow> listBonusTiled = new List<TileRow>();
 		// After the tile target is met, spawning stops and the round waits twice as many empty
-		// intervals as bonus rows were made, plus one, so the last rows can scroll out.
+		// intervals as bonus rows were made, plus one; bonus rows still in play then are despawned,
+		// so none keeps a row number that the song's rows reach next.
 		while (WaitDestroying < createdBonusRowCount * 2 + 1)
 		{
 			if (isPlaying)
@@ -372,7 +374,10 @@ public class GameManager : MonoSingleton<GameManager>
 		}
 		foreach (TileRow item in listBonusTiled)
 		{
-			item.ResetBonusTile();
+			if (item.gameObject.activeSelf)
+			{
+				PoolManager.TilePool.Despawn(item.transform);
+			}
 		}
 		listBonusTiled.Clear();
 		currentTime = prevCurrentTime;
@@ -573,8 +578,9 @@ public class GameManager : MonoSingleton<GameManager>
 
 	public void PauseGame()
 	{
-		// Pausing is ignored during the bonus round.
-		if (!isBonusPlaying)
+		// Pausing is ignored during the bonus round, and before it while the clear row is not
+		// spawned yet (the song's last row is cleared), as there is no row to resume from.
+		if (!isBonusPlaying && clearRow < createdNoteRow)
 		{
 			isPlaying = false;
 			isPausing = true;

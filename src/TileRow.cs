@@ -109,10 +109,11 @@ public class TileRow : MonoBehaviour
             checkDestroyPos.y += height;
 
             // The row has reached its own height above the container's parent while tiles are
-            // still enabled, which means a tile was missed. The container slides back by the
-            // offset from the background image so the missed row comes back into view.
+            // still enabled in play, which means a tile was missed. The container slides back by the
+            // offset from the background image so the missed row comes back into view; the fail
+            // stops play, so the miss is not counted again while the row slides back.
             if (GameManager.Inst.tileRowContainer.parent.position.y > transform.TransformPoint(checkDestroyPos).y
-                 && enabledTileCount > 0)
+                 && enabledTileCount > 0 && GameManager.Inst.isPlaying)
             {
                 var diff = GameManager.Inst.ImgBG.transform.position - transform.position;
                 GameManager.Inst.tileRowContainer.transform.DOLocalMoveY(GameManager.Inst.tileRowContainer.transform.localPosition.y + transform.InverseTransformVector(diff).y, 0.5f);

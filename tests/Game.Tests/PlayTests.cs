@@ -143,9 +143,11 @@ public class PlayTests
     {
         using (var g = new GameRun().ToLobby())
         {
-            PlayerPrefs.SetString("ListTier", "2,-1,-1,-1");
+            // Song 3 (unlocked): its tier-ups come under 3 s apart, the last just before the bonus round.
+            PlayerPrefs.SetString("ListTier", "-1,-1,2,-1");
+            PlayerPrefs.SetString("ListLock", "0,1,0,1");
             g.Relaunch();
-            Play.Start(g);
+            Play.Start(g, 3);
             Play.Tap(g, () => Play.Gm.isBonusPlaying);
             g.Do("pause", "resume");
             Assert.True(Play.Gm.isPlaying);
@@ -165,7 +167,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void Endless_RushBpm_SongLoopsAfterBonus_CrownTierCountsForCrownQuest()
+    public void Endless_RushBpm_SongLoopsAfterBonus_CrownTierCountsForCrownQuest_MissedRowFailsOnce()
     {
         using (var g = new GameRun())
         {
@@ -182,13 +184,48 @@ public class PlayTests
             Play.Tap(g, () => Play.Gm.tier == 3);
             Assert.Equal(190f, Play.Gm.curBPM);
             Assert.True(Play.Gm.ObjTierCrown[0].activeSelf);
-            Play.Miss(g);
-            g.Do("call UIPopupContinueGame OnPressButtonGotoLobby", "wait 1.5");
+            // Eight rows on, no more taps: the row due next scrolls past, one continue popup, one result when it ends.
+            int row = Play.Gm.clearRow;
+            Play.Tap(g, () => Play.Gm.clearRow >= row + 8);
+            g.Do("wait 3");
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<UIPopupContinueGame>());
+            g.Do("wait 8.2");
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<UIPopupGameResult>());
+            Assert.Single(g.Log.Split('\n'), l => l.Contains("GAME_ENDED"));
             Assert.True(Play.Result.ObjIconsCrown.activeSelf);
             List<QuestData> quests = QuestManager.Inst.TodayQuestData.questDatas;
             Assert.Equal(new[] { 1, 1, 1 }, quests.Select(q => q.progress));
             Assert.Equal("3,-1,-1,-1", PlayerPrefs.GetString("ListTier"));
             Assert.True(Play.Songs()[0].CrownBadge.activeSelf);
+            Assert.Empty(EngineHost.Errors);
+        }
+    }
+
+    [Fact]
+    public void Endless_ShortBonusRound_LeavesNoRowToClearASongRowAfterTheLoop()
+    {
+        using (var g = new GameRun().ToLobby())
+        {
+            PlayerPrefs.SetInt("FirstPlay", 0);
+            PlayerPrefs.SetString("ListTier", "-1,-1,2,-1");
+            PlayerPrefs.SetString("ListLock", "0,1,0,1");
+            g.Relaunch();
+            // Games of song 3 until a bonus round of five rows or fewer (8 gems, one tile in four), whose last rows are
+            // still in play when the song loops.
+            for (int rows = 6, i = 0; rows > 5; i++)
+            {
+                Assert.True(i < 100, "no short bonus round");
+                int from = g.Log.Length;
+                Play.Start(g, 3, endless: true);
+                Play.Tap(g, () => Play.Gm.isBonusPlaying);
+                Play.Tap(g, () => !Play.Gm.isBonusPlaying);
+                rows = g.Log.Substring(from).Split('\n').Count(l => l.Contains("bonusTileCOunt"));
+                int row = Play.Gm.clearRow;
+                Play.Tap(g, () => Play.Gm.clearRow >= row + 8 || !Play.Gm.isPlaying);
+                Assert.True(Play.Gm.isPlaying);
+                g.Do("wait 3", "call UIPopupContinueGame OnPressButtonGotoLobby", "wait 1.5");
+                g.CloseAll();
+            }
             Assert.Empty(EngineHost.Errors);
         }
     }
@@ -323,7 +360,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void Tutorial_ShownOnceOnFirstGame_CancelGoesToLobby_AppPauseMidGameShowsResume()
+    public void Tutorial_ShownOnceOnFirstGame_CancelGoesToLobby_AppPauseMidGameShowsResume_AtSongEndPlayGoesOn()
     {
         using (var g = new GameRun().ToLobby())
         {
@@ -347,6 +384,11 @@ public class PlayTests
             Play.PressStart(g);
             Assert.True(Play.Gm.isPlaying);
             Play.Tap(g, () => Play.Gm.clearRow >= 16);
+            // A pause once the song's 85 rows are cleared, before the bonus round: play goes on to the result.
+            Play.Tap(g, () => Play.Gm.clearRow == 85);
+            Assert.False(Play.Gm.isBonusPlaying);
+            g.Do("pause", "resume");
+            Play.Tap(g, () => Play.Result != null);
             Assert.Empty(EngineHost.Errors);
         }
     }
