@@ -26,6 +26,7 @@ public class AdNetworkManager : MonoSingleton<AdNetworkManager>
     private bool readyRewardedVideoClosed = false;
     private bool readyRewardedVideoReward = false;
     private bool readyInterstitalClosed = false;
+    private bool readyInterstitalFailed = false;
 
     private void Start()
     {
@@ -44,7 +45,7 @@ public class AdNetworkManager : MonoSingleton<AdNetworkManager>
     private void Update()
     {
         // This flag is also raised by a failed rewarded load. A failure therefore requests again
-        // and reports Closed, which runs the cancel handler.
+        // and reports Closed, with no handler left to run once the show's result was handled.
         if(readyRewardedVideoClosed)
         {
             RequestRewardBasedVideo();
@@ -55,16 +56,26 @@ public class AdNetworkManager : MonoSingleton<AdNetworkManager>
             // Set by OnAdRewarded during the show. It decides between payout and cancel.
             if (readyRewardedVideoReward == true)
             {
+                // Cleared with the payout, so a failed reload after it pays nothing again.
+                readyRewardedVideoReward = false;
                 HandleShowResult(AdNetworkState.Rewarded);
             }
             else
             {
                 HandleShowResult(AdNetworkState.Closed);
             }
+            // A show's handlers run once.
+            eventAdClose = null;
+            eventAdCancel = null;
         }
 
-        // Also raised by a failed interstitial load, so a failure repeats the request and sends
-        // these same events.
+        // A failed interstitial load only repeats the request.
+        if(readyInterstitalFailed)
+        {
+            readyInterstitalFailed = false;
+            RequestInterstitial();
+        }
+
         if(readyInterstitalClosed == true)
         {
             RequestInterstitial();
@@ -381,7 +392,7 @@ public class AdNetworkManager : MonoSingleton<AdNetworkManager>
     public void HandleInterstitialFailedToLoad(object sender, AdFailedToLoadEventArgs args)
     {
         MonoBehaviour.print("HandleFailedToReceiveAd event received with message: " + args.Message);
-        readyInterstitalClosed = true;
+        readyInterstitalFailed = true;
     }
 
     public void HandleInterstitialOpened(object sender, EventArgs args)

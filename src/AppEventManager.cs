@@ -293,11 +293,10 @@ public class AppEventManager : MonoSingleton<AppEventManager>
 
         string stateStr = "ETC";
         // A tier of -1 means failure, tiers 0 to 2 map to "1 Star" through "3 Star", and 3 or more
-        // means "Endless Mode". IS_ENDLESS_MODE uses tier > 1, so tier 2 reports "3 Star" together
-        // with IS_ENDLESS_MODE "YES".
+        // means "Endless Mode", as IS_ENDLESS_MODE does.
         if (tier == -1) stateStr = "Failed"; else if (tier < 3) stateStr = (tier + 1) + " Star"; else stateStr = "Endless Mode";
         param_Dic["END_STATE"] = stateStr;
-        param_Dic["IS_ENDLESS_MODE"] = tier > 1 ? "YES" : "NO";
+        param_Dic["IS_ENDLESS_MODE"] = tier > 2 ? "YES" : "NO";
         param_Dic["BPM_FINAL"] = curBPM;
         param_Dic["BPM_BASE"] = MonoSingleton<SongParser>.Inst.bpm;
         param_Dic["SCORE"] = score;
@@ -341,7 +340,7 @@ public class AppEventManager : MonoSingleton<AppEventManager>
         string stateStr = "ETC";
         if (tier == -1) stateStr = "Failed"; else if (tier < 3) stateStr = (tier + 1) + " Star"; else stateStr = "Endless Mode";
         param_Dic["END_STATE"] = stateStr;
-        param_Dic["IS_ENDLESS_MODE"] = tier > 1 ? "YES" : "NO";
+        param_Dic["IS_ENDLESS_MODE"] = tier > 2 ? "YES" : "NO";
         param_Dic["BPM_CURRENT"] = curBPM;
         param_Dic["BPM_BASE"] = MonoSingleton<SongParser>.Inst.bpm;
 

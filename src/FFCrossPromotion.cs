@@ -200,7 +200,10 @@ public class FFCrossPromotion : MonoSingleton<FFCrossPromotion>
             var filePath = GetCachePath(fileName);
 
             if (filePath == null)
+            {
+                www.Dispose();
                 yield break;
+            }
 
             if (System.IO.File.Exists(filePath))
                 System.IO.File.Delete(filePath);
@@ -220,6 +223,7 @@ public class FFCrossPromotion : MonoSingleton<FFCrossPromotion>
 
             Debug.Log("[XPM] completed download file : " + fileName);
         }
+        www.Dispose();
     }
 
     /// <summary>

@@ -103,6 +103,7 @@ public class GameServerLogManager : MonoBehaviour
 		{
 			Debug.LogWarning(www.error);
 		}
+		www.Dispose();
 	}
 
 	public static void SendInAppLog(string order_id, string price, string receipt)

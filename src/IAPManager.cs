@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.Purchasing.Security;
@@ -68,8 +69,8 @@ public class IAPManager : MonoSingleton<IAPManager>, IStoreListener
 	};
 
 	/// <summary>
-	/// These are the jewels granted when a validated purchase arrives while m_selectedStoreIndex is
-	/// -1. A 0 grants nothing. For example, index 13 grants 2100.
+	/// These are the jewels granted when a validated purchase arrives that no BuyProduct in this
+	/// run started. A 0 grants nothing. For example, index 13 grants 2100.
 	/// </summary>
 	public readonly int[] restoreJewelCount = new int[36]
 	{
@@ -148,8 +149,13 @@ public class IAPManager : MonoSingleton<IAPManager>, IStoreListener
 		if (Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.OSXPlayer || Application.platform == RuntimePlatform.OSXEditor)
 		{
 			Debug.Log("RestorePurchases started ...");
-			// m_AppleExtensions is assigned in OnInitialized, so the store must be initialized
-			// before this call. The callback here only logs.
+			// m_AppleExtensions is assigned in OnInitialized, so nothing is restored before the
+			// store is initialized. The callback here only logs.
+			if (m_AppleExtensions == null)
+			{
+				Debug.Log("RestorePurchases FAIL. Not initialized.");
+				return;
+			}
 			m_AppleExtensions.RestoreTransactions(delegate(bool result)
 			{
 				Debug.Log("RestorePurchases continuing: " + result + ". If no further messages, no purchases available to restore.");
@@ -231,6 +237,9 @@ public class IAPManager : MonoSingleton<IAPManager>, IStoreListener
 		Debug.Log("Purchase OK: " + e.purchasedProduct.definition.id);
 		Debug.Log("Receipt: " + e.purchasedProduct.receipt);
 		bool flag = true;
+		// BuyProduct's index and callback belong to this purchase only when it is of that product;
+		// any other, such as a deferred one, is handled as one that no BuyProduct started.
+		int selectedStoreIndex = (m_selectedStoreIndex != -1 && e.purchasedProduct.definition.storeSpecificId == productIds[m_selectedStoreIndex]) ? m_selectedStoreIndex : -1;
 		// The validator checks the receipt signature against the tangle data and this app's
 		// identifier. It throws IAPSecurityException when the receipt does not match.
 		CrossPlatformValidator crossPlatformValidator = new CrossPlatformValidator(GooglePlayTangle.Data(), AppleTangle.Data(), Application.identifier);
@@ -254,23 +263,23 @@ public class IAPManager : MonoSingleton<IAPManager>, IStoreListener
 		// Only a validated receipt reaches the success callback, the logs or the jewel grant.
 		if (flag)
 		{
-			if (actionPurchaseSuccess != null)
+			if (selectedStoreIndex != -1 && actionPurchaseSuccess != null)
 			{
 				actionPurchaseSuccess(e);
 			}
 			// This branch is for purchases started through BuyProduct. The caller's success
 			// callback is the only grant here, and this code only sends the server log and the
 			// analytics event.
-			if (m_selectedStoreIndex != -1)
+			if (selectedStoreIndex != -1)
 			{
-				GameServerLogManager.SendInAppLog(productIds[m_selectedStoreIndex], strPriceDollar[m_selectedStoreIndex], e.purchasedProduct.receipt);
+				GameServerLogManager.SendInAppLog(productIds[selectedStoreIndex], strPriceDollar[selectedStoreIndex], e.purchasedProduct.receipt);
 				decimal result = 0m;
-				decimal.TryParse(strPriceDollar[m_selectedStoreIndex], out result);
+				decimal.TryParse(strPriceDollar[selectedStoreIndex], out result);
 				Dictionary<string, string> dictionary = new Dictionary<string, string>();
 				dictionary.Add("af_currency", e.purchasedProduct.metadata.isoCurrencyCode);
 				// Revenue is reported from the store's localized price and currency, not from
 				// strPriceDollar.
-				dictionary.Add("af_revenue", e.purchasedProduct.metadata.localizedPrice.ToString());
+				dictionary.Add("af_revenue", e.purchasedProduct.metadata.localizedPrice.ToString(CultureInfo.InvariantCulture));
 				dictionary.Add("af_quantity", "1");
 				dictionary.Add("af_content_id", e.purchasedProduct.definition.id);
 				dictionary.Add("af_description", e.purchasedProduct.metadata.localizedDescription);
@@ -278,7 +287,7 @@ public class IAPManager : MonoSingleton<IAPManager>, IStoreListener
 			}
 			else
 			{
-				// This branch handles purchases arriving before any BuyProduct in this run. The
+				// This branch handles purchases that no BuyProduct in this run started. The
 				// product is matched by its store id and the jewels from restoreJewelCount are
 				// granted; an unknown id grants nothing.
 				for (int j = 0; j < productIds.Length; j++)

@@ -14,9 +14,9 @@ public class ItemJewelShop : MonoBehaviour
   void Awake()
   {
     textJewelCount.text = "+" + jewelCount;
-    // A price of 0 shows "Free". Otherwise the float's default text is used, so 4.99 shows "US$
+    // A price of 0 shows "Free". Otherwise the float's invariant text is used, so 4.99 shows "US$
     // 4.99" and 5 shows "US$ 5".
-    textJewelPrice.text = (jewelPrice == 0) ? "Free" : "US$ " + jewelPrice;
+    textJewelPrice.text = (jewelPrice == 0) ? "Free" : "US$ " + jewelPrice.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
     if (textPrevDiscountPrice != null)
     {

@@ -104,6 +104,8 @@ public class ItemListMusic : MonoBehaviour
     if (music.index > 1 && music.stepOpen > 0)
     {
       LockBadge.SetActive(false);
+      BtnUnlockJewel.SetActive(false);
+      BtnUnlockAd.SetActive(false);
       LockStepOpenBadge.SetActive(MonoSingleton<SongData>.Inst.dicMusic[music.index - 1].Tier < music.stepOpen - 1);
 
       // A stepOpen above 3 counts crowns: stepOpen 5 asks for 2.
@@ -159,9 +161,15 @@ public class ItemListMusic : MonoBehaviour
       objTouchThis.transform.SetParent(transform, false);
       objTouchThis.transform.localPosition = new Vector2(152f, -1.2f);
     }
-    else if (index == 1 && objTouchThis != null)
+    else if (objTouchThis != null)
     {
       Destroy(objTouchThis);
+      if (btnPlayTweener != null)
+      {
+        btnPlayTweener.Kill();
+        BtnPlay.transform.localScale = Vector3.one;
+        btnPlayTweener = null;
+      }
     }
   }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using CodeStage.AntiCheat.ObscuredTypes;
 using Dorteria.GDPR;
 using Facebook.Unity;
@@ -119,7 +120,7 @@ public class PlayerDataManager : MonoSingleton<PlayerDataManager>
 
     void Start()
     {
-        JewelCount = PlayerPrefsX.GetInt(KEY_JEWEL, 99999789);
+        JewelCount = PlayerPrefsX.GetInt(KEY_JEWEL, 0);
         TileIndex = PlayerPrefsX.GetInt(KEY_TILE_INDEX, 1);
         Debug.Log("saved TileIndex : " + TileIndex);
 
@@ -426,8 +427,7 @@ public class PlayerDataManager : MonoSingleton<PlayerDataManager>
             PlayerPrefsX.SetBool("KorThanksGiving", true);
             MonoSingleton<TileData>.Inst.SetUnlock(21); // 각호
             MonoSingleton<TileData>.Inst.SetUnlock(28); // 라운드
-            // Sets the index in memory only; unlike SetTileIndex it is not written to PlayerPrefs.
-            TileIndex = 28;
+            SetTileIndex(28);
             MonoSingleton<UITopMenu>.Inst.uiTileSelector.Refresh();
 
             MonoSingleton<PopupManager>.Inst.Open(PopupType.PopupKoreaThanksGivingDayReward);
@@ -462,9 +462,9 @@ public class PlayerDataManager : MonoSingleton<PlayerDataManager>
         }
         else
         {
-            // Parses the string written by DateTime.Now.ToString() with the current culture, so a
-            // culture change between save and load can break parsing.
-            lastRecvDateTime = Convert.ToDateTime(lastRecvDailyBonusDate);
+            // Parses the string written by DateTime.Now.ToString() in the invariant culture, so a
+            // culture change between save and load does not matter.
+            lastRecvDateTime = Convert.ToDateTime(lastRecvDailyBonusDate, CultureInfo.InvariantCulture);
         }
 
         if (Utils.IsDifferentDay(lastRecvDateTime))
@@ -485,7 +485,7 @@ public class PlayerDataManager : MonoSingleton<PlayerDataManager>
     /// </summary>
     public void RecvDailyBonus()
     {
-        ObscuredPrefs.SetString("LastDailyBonus", DateTime.Now.ToString());
+        ObscuredPrefs.SetString("LastDailyBonus", DateTime.Now.ToString(CultureInfo.InvariantCulture));
         int todayRemainBonusCount = ObscuredPrefs.GetInt("RemainDailyBonus", dailyBonusRewardJewelCounts.Length);
         IncreaseJewel(dailyBonusRewardJewelCounts[dailyBonusRewardJewelCounts.Length - todayRemainBonusCount], AppEventManager.EarnedBy.Daily_Bonus);
 

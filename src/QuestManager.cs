@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO.Compression;
 using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
@@ -39,8 +40,8 @@ public class QuestManager : MonoSingleton<QuestManager>
     void SetNewQuest()
     {
         // The date is written and read back with DateTime.ToString and Convert.ToDateTime in the
-        // current culture's format.
-        ObscuredPrefs.SetString(KEY_DAILY_QUEST_DATE, DateTime.Now.ToString());
+        // invariant culture's format, whatever the device's culture.
+        ObscuredPrefs.SetString(KEY_DAILY_QUEST_DATE, DateTime.Now.ToString(CultureInfo.InvariantCulture));
 
         todayQuestData = new TodayQuestData();
 
@@ -72,10 +73,11 @@ public class QuestManager : MonoSingleton<QuestManager>
     void CheckRefreshQuest(bool isResume)
     {
         // A missing key defaults to yesterday, so the first launch always generates quests.
-        DateTime lastDate = Convert.ToDateTime(ObscuredPrefs.GetString(KEY_DAILY_QUEST_DATE, DateTime.Now.AddDays(-1).ToString()));
+        DateTime lastDate = Convert.ToDateTime(ObscuredPrefs.GetString(KEY_DAILY_QUEST_DATE, DateTime.Now.AddDays(-1).ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture);
         if (Utils.IsDifferentDay(lastDate))
         {
             SetNewQuest();
+            objDailyQuestClearAlarm.SetActive(ExistRecvReward());
             // The quests were just replaced, so an open daily quest popup is closed.
             if (MonoSingleton<PopupManager>.Inst.CurrentPopupType == PopupType.PopupDailyQuest)
             {

@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Globalization;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 
@@ -95,9 +96,9 @@ public class SROptions
     [Category("Quest")]
     public void ResetDailyQuest()
     {
-        // Backdates the stored date by one day. DateTime.ToString uses the current culture's
-        // format.
-        ObscuredPrefs.SetString("LastDailyQuestDate", DateTime.Now.AddDays(-1).ToString());
+        // Backdates the stored date by one day, in the invariant culture's format that
+        // QuestManager reads.
+        ObscuredPrefs.SetString("LastDailyQuestDate", DateTime.Now.AddDays(-1).ToString(CultureInfo.InvariantCulture));
     }
 
     [Category("Quest")]
@@ -115,7 +116,7 @@ public class SROptions
     public void OpenDailyBonusAndReset()
     {
         // Backdates the last bonus date by one day before opening the popup.
-        ObscuredPrefs.SetString("LastDailyBonus", DateTime.Now.AddDays(-1).ToString());
+        ObscuredPrefs.SetString("LastDailyBonus", DateTime.Now.AddDays(-1).ToString(CultureInfo.InvariantCulture));
         PopupManager.Inst.Open(PopupType.PopupDailyBonus);
     }
     

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
+using System.Globalization;
 using CodeStage.AntiCheat.ObscuredTypes;
 
 public class UIFreeJewelByTime : MonoBehaviour {
@@ -18,8 +19,8 @@ public class UIFreeJewelByTime : MonoBehaviour {
 	void Start ()
 	{
 		// The fallback is one day ago, so a first run shows the free button at once. The stored
-		// string is written and read with DateTime's culture-dependent text format.
-		lastRecvDateTime = Convert.ToDateTime(ObscuredPrefs.GetString("LastRecvFreeJewel", DateTime.Now.AddDays(-1).ToString()));
+		// string is written and read in the invariant culture's text format.
+		lastRecvDateTime = Convert.ToDateTime(ObscuredPrefs.GetString("LastRecvFreeJewel", DateTime.Now.AddDays(-1).ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture);
 
 		TextRewardJewelCount.text = "+" + REWARD_JEWEL_COUNT.ToString();
 	}
@@ -59,7 +60,7 @@ public class UIFreeJewelByTime : MonoBehaviour {
 		// persists it, then grants the jewels.
 		MonoSingleton<AdNetworkManager>.Inst.ShowRewardVideoAd (AppEventManager.AdPlacement.Free_Jewel_Lobby, delegate() {
 			lastRecvDateTime = DateTime.Now;
-			ObscuredPrefs.SetString ("LastRecvFreeJewel", lastRecvDateTime.ToString ());
+			ObscuredPrefs.SetString ("LastRecvFreeJewel", lastRecvDateTime.ToString (CultureInfo.InvariantCulture));
 
 			MonoSingleton<PlayerDataManager>.Inst.IncreaseJewel (REWARD_JEWEL_COUNT, AppEventManager.EarnedBy.Reward_AD);
 

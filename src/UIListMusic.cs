@@ -15,7 +15,7 @@ public class UIListMusic : MonoBehaviour
 
     private List<GameObject> objLists = new List<GameObject>();
     /// <summary>
-    /// Static so other screens can mark likes as changed. Whichever list refreshes first clears it.
+    /// Static so other screens can mark likes as changed. The like list clears it when it rebuilds.
     /// </summary>
     public static bool likeMusicDirtyChanged = false;
 
@@ -96,8 +96,7 @@ public class UIListMusic : MonoBehaviour
         else if (tabMenu == UILobby.TabMenu.Like)
         {
             CreateLikeList();
+            likeMusicDirtyChanged = false;
         }
-
-        likeMusicDirtyChanged = false;
     }
 }

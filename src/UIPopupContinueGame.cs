@@ -223,6 +223,7 @@ public class UIPopupContinueGame : Popup
     {
         SoundSFX.Play(SFXIndex.Click);
 
+        priceOfRevive = 0;
         Revive(false);
     }
 
@@ -231,7 +232,7 @@ public class UIPopupContinueGame : Popup
         OnEventOK();
         MonoSingleton<AppEventManager>.Inst.SendAppEventGameContinued(MonoSingleton<GameManager>.Inst.tier,
             (int)MonoSingleton<GameManager>.Inst.curBPM, MonoSingleton<GameManager>.Inst.retryCount,
-            isReviveForAd ? "AD" : "Jewel", isReviveForAd ? 0 : priceOfRevive,
+            isReviveForAd ? "AD" : priceOfRevive == 0 ? "Free" : "Jewel", isReviveForAd ? 0 : priceOfRevive,
             MonoSingleton<SongParser>.Inst.curMusic.musicTitle, MonoSingleton<SongParser>.Inst.curMusic.index);
         // Must be set before OnEventClose, which reports this step.
         if (isReviveForAd)

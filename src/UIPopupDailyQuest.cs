@@ -121,6 +121,10 @@ public class UIPopupDailyQuest : Popup
             {
                 ObjInfoAllCompleted.SetActive(true);
                 ButtonAllCompleteReward.interactable = false;
+            }
+            else
+            {
+                // The double-reward ad is offered.
                 MonoSingleton<AppEventManager>.Inst.SendAppsFlyerEventRewardADPrompt(
                     AppEventManager.AdPlacement.Daily_Quest);
             }

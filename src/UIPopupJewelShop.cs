@@ -50,10 +50,10 @@ public class UIPopupJewelShop : Popup
 
         // When nothing is stored yet, the default is yesterday, so a first visit can earn the
         // bonus.
-        string lastCatTouchStr = ObscuredPrefs.GetString("LastJewelShopBonus", System.DateTime.Now.AddDays(-1).ToString());
-        // The stored value is written and read with the current culture's format, so the two must
-        // match.
-        System.DateTime lastCatTouch = System.Convert.ToDateTime(lastCatTouchStr);
+        string lastCatTouchStr = ObscuredPrefs.GetString("LastJewelShopBonus", System.DateTime.Now.AddDays(-1).ToString(System.Globalization.CultureInfo.InvariantCulture));
+        // The stored value is written and read in the invariant culture's format, so the two
+        // match whatever the device's culture.
+        System.DateTime lastCatTouch = System.Convert.ToDateTime(lastCatTouchStr, System.Globalization.CultureInfo.InvariantCulture);
 
         if (Utils.IsDifferentDay(lastCatTouch))
         {
@@ -197,7 +197,7 @@ public class UIPopupJewelShop : Popup
                 
                 // Storing the time now blocks the bonus until Utils.IsDifferentDay reports a new
                 // day.
-                ObscuredPrefs.SetString("LastJewelShopBonus", System.DateTime.Now.ToString());
+                ObscuredPrefs.SetString("LastJewelShopBonus", System.DateTime.Now.ToString(System.Globalization.CultureInfo.InvariantCulture));
 
                 // 퍼시스턴트 저장
                 MonoSingleton<PlayerDataManager>.Inst.IncreaseJewel( this.BONUS_JEWEL_BY_PRESS_CAT, AppEventManager.EarnedBy.Jewel_Shop_Touch_Cat );

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -68,10 +69,10 @@ public class UIPopupJewelShopDiscount : Popup
 
         // With no stored date the default is yesterday, so a first-time player gets the cat bonus
         // on the first day.
-        string lastJewelShopBonus = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetString("LastJewelShopBonus", DateTime.Now.AddDays(-1).ToString());
-        // The stored value is parsed with the current culture's format, the same one
+        string lastJewelShopBonus = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetString("LastJewelShopBonus", DateTime.Now.AddDays(-1).ToString(CultureInfo.InvariantCulture));
+        // The stored value is parsed in the invariant culture's format, the same one
         // DateTime.ToString used when saving it.
-        DateTime dt = Convert.ToDateTime(lastJewelShopBonus);
+        DateTime dt = Convert.ToDateTime(lastJewelShopBonus, CultureInfo.InvariantCulture);
         if (Utils.IsDifferentDay(dt))
         {
             canRecvBonusJewel = true;
@@ -227,7 +228,7 @@ public class UIPopupJewelShopDiscount : Popup
                 canRecvBonusJewel = false;
                 // The date is saved before the grant, so reopening the shop the same day cannot
                 // claim it again.
-                CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetString("LastJewelShopBonus", DateTime.Now.ToString());
+                CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetString("LastJewelShopBonus", DateTime.Now.ToString(CultureInfo.InvariantCulture));
                 MonoSingleton<PlayerDataManager>.Inst.IncreaseJewel(BONUS_JEWEL_BY_PRESS_CAT, AppEventManager.EarnedBy.Jewel_Shop_Touch_Cat);
                 UIPopupRewardJewel rewardJewelPopup = MonoSingleton<PopupManager>.Inst.Open(PopupType.PopupRewardJewel) as UIPopupRewardJewel;
                 if (rewardJewelPopup)

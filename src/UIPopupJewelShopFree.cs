@@ -54,6 +54,10 @@ public class UIPopupJewelShopFree : Popup
 
     IEnumerator PlayPurchaseEffect(int index, int jewelCount, AppEventManager.EarnedBy earnedBy)
     {
+        // Gems are credited before the effect, as in the discount shop, so closing the popup
+        // early can't lose them.
+        ///. AppsFlyer
+        MonoSingleton<PlayerDataManager>.Inst.IncreaseJewel(jewelCount, earnedBy);
         MonoSingleton<UIManager>.Inst.HideLoading();
         effPurchaseJewel.SetActive(true);
         float duration = 1f;
@@ -66,11 +70,7 @@ public class UIPopupJewelShopFree : Popup
             duration = 1.417f;
         }
 
-        // Unlike the discount shop, gems are credited only after the 1s delay, so closing the
-        // popup early could stop the coroutine before the grant.
         yield return new WaitForSeconds(duration);
-        ///. AppsFlyer
-        MonoSingleton<PlayerDataManager>.Inst.IncreaseJewel(jewelCount, earnedBy);
         textCurJewel.text = MonoSingleton<PlayerDataManager>.Inst.JewelCount.ToString();
 
         // The whole effect lasts 2.083s, the same as the discount shop.

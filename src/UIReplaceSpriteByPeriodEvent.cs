@@ -1,6 +1,6 @@
 using UnityEngine;
 
-[RequireComponent (typeof(Sprite))]
+[RequireComponent (typeof(UnityEngine.UI.Image))]
 
 public class UIReplaceSpriteByPeriodEvent : MonoBehaviour {
 

@@ -20,10 +20,10 @@ public class Utils
         return (int)elapsedTime.TotalSeconds;
     }
 
-    public static float ConvertToTimestampFloat(DateTime value)
+    public static double ConvertToTimestampFloat(DateTime value)
     {
         TimeSpan elapsedTime = value - Epoch;
-        return (float)elapsedTime.TotalSeconds;
+        return elapsedTime.TotalSeconds;
     }
 
     public static string GetCurrencyNumberString(int number)

@@ -1,5 +1,6 @@
 // Stand-in for the Google Mobile Ads SDK (GoogleMobileAds.Api, + AppLovin mediation): no ad network here. An ad loads
-// as soon as it is requested (OnAdLoaded at once); Show raises opening, (rewarded: started, OnAdRewarded) and closed at once.
+// as soon as it is requested (OnAdLoaded at once), or with no network fails a frame later (OnAdFailedToLoad); Show raises
+// opening, (rewarded: started, OnAdRewarded) and closed at once.
 using System;
 using UnityEngine;
 
@@ -85,6 +86,11 @@ namespace GoogleMobileAds.Api
 
         protected void Load()
         {
+            if (Application.internetReachability == NetworkReachability.NotReachable)
+            {
+                PluginLoop.Post(() => OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = "Network Error" }));
+                return;
+            }
             loaded = true;
             OnAdLoaded?.Invoke(this, EventArgs.Empty);
         }

@@ -21,6 +21,8 @@ public class GameServer : IDisposable
 
     public string Url { get; private set; }
     public List<string> Log { get; } = new List<string>();
+    // A path answered as a failing server does: 500 with an HTML error page.
+    public string Failing { get; set; }
 
     // Port 0 takes a free port (for tests); Url tells which.
     public GameServer(int port, string country)
@@ -85,6 +87,12 @@ public class GameServer : IDisposable
             return;
         }
         string json;
+        if (path == Failing)
+        {
+            context.Response.StatusCode = 500;
+            Send(context.Response, Encoding.UTF8.GetBytes("<html><body><h1>500 Internal Server Error</h1></body></html>"), "text/html");
+            return;
+        }
         if (path == "/log_ng/" || path == "/log_ng/payment")
         {
             string kind = path.EndsWith("payment", StringComparison.Ordinal) ? "payment" : "session";

@@ -7,16 +7,18 @@ internal static class Program
     public static void Main(string[] args)
     {
         int port = 8090;
-        string country = "DE";
+        string country = "DE", failing = null;
         for (int i = 0; i + 1 < args.Length; i++)
         {
             if (args[i] == "--port")
                 port = int.Parse(args[++i]);
             else if (args[i] == "--country")
                 country = args[++i];
+            else if (args[i] == "--fail")
+                failing = args[++i];
         }
 
-        using (GameServer server = new GameServer(port, country))
+        using (GameServer server = new GameServer(port, country) { Failing = failing })
         {
             server.Start();
             Console.WriteLine("[server] listening on " + server.Url + " (country " + country + "); set GAME_SERVER=" + server.Url.TrimEnd('/'));

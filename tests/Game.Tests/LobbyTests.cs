@@ -98,8 +98,10 @@ public class LobbyTests
     [Fact]
     public void Unlock_ByJewelPlaysSong_ByAdSecondUnlockOffersMusicPackThenPlays()
     {
-        using (var g = new GameRun().ToLobby())
+        using (var g = new GameRun())
         {
+            PlayerPrefs.SetInt("JewelCount", 100);
+            g.ToLobby();
             int jewels = Play.Jewels;
             g.Do("call " + GameRun.Id(Play.Songs()[2].BtnUnlockJewel) + " OnPressButtonUnlockJewel");
             Assert.Equal(jewels - 30, Play.Jewels);
@@ -143,8 +145,10 @@ public class LobbyTests
     [Fact]
     public void TileSkins_SelectFreeTile_UnlockByJewelsSelectsIt_Saved()
     {
-        using (var g = new GameRun().ToLobby())
+        using (var g = new GameRun())
         {
+            PlayerPrefs.SetInt("JewelCount", 100);
+            g.ToLobby();
             int jewels = Play.Jewels;
             g.Do("call UITileSelector OnPressTileSelect");
             ItemListTile[] tiles = Tiles();
@@ -169,8 +173,10 @@ public class LobbyTests
     [Fact]
     public void TileByAd_NeedsThreeAdsCountSaved_SecondUnlockOffersTilePack_LockedTileNotSelectable()
     {
-        using (var g = new GameRun().ToLobby())
+        using (var g = new GameRun())
         {
+            PlayerPrefs.SetInt("JewelCount", 100);
+            g.ToLobby();
             g.Do("call UITileSelector OnPressTileSelect");
             ItemListTile ad = Tiles()[2];
             g.Do("call " + GameRun.Id(ad) + " OnPressSelectTile");

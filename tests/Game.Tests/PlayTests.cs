@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -56,7 +57,7 @@ static class Play
 
     public static void Quests(string list)
     {
-        PlayerPrefs.SetString("LastDailyQuestDate", DateTime.Now.ToString());
+        PlayerPrefs.SetString("LastDailyQuestDate", DateTime.Now.ToString(CultureInfo.InvariantCulture));
         PlayerPrefs.SetString("DailyQuestProgress", "{\"questDatas\":[" + list + "]}");
     }
 }
@@ -246,6 +247,7 @@ public class PlayTests
             Assert.True(c.objReviveForFree.activeSelf);
             Assert.False(c.objReviveForJewel.activeSelf || c.objReviveForAdButton.activeSelf);
             g.Do("call " + GameRun.Id(c.objReviveForFree) + " OnPressOneTimeFree");
+            Assert.Contains("COST_TYPE=Free COST_IN_JEWELS=0", g.Log);
             Assert.Null(GameRun.Find<UIPopupContinueGame>());
             Assert.Equal(1, Play.Gm.retryCount);
             Play.PressStart(g);
@@ -303,8 +305,10 @@ public class PlayTests
     [Fact]
     public void Result_SavesBestAndJewels_DoubleByAd_Like_RecommendedSongUnlocksAndPlays()
     {
-        using (var g = new GameRun().ToLobby())
+        using (var g = new GameRun())
         {
+            PlayerPrefs.SetInt("JewelCount", 100);
+            g.ToLobby();
             int jewels = Play.Jewels;
             Play.Start(g);
             Play.Tap(g, () => Play.Gm.tier == 0);

@@ -167,12 +167,14 @@ public class ServicesTests
             UIManager.Inst.WatchedADInGamePlay = true;
             Assert.False(InterstitialAfter(g, 9));
             // A rewarded video asked for again before the next has loaded (no press can): the out-of-ads popup, one reward.
-            int rewards = 0, more = 0;
-            AdNetworkManager.Inst.ShowRewardVideoAd(AppEventManager.AdPlacement.Free_Jewel, () => rewards++);
+            // Reloads that fail after it (no network) pay and cancel nothing.
+            int rewards = 0, more = 0, cancels = 0, paid = PlayerPrefsX.GetInt("PlayerTotalRewardAdCount", 0);
+            AdNetworkManager.Inst.ShowRewardVideoAd(AppEventManager.AdPlacement.Free_Jewel, () => rewards++, () => cancels++);
             AdNetworkManager.Inst.ShowRewardVideoAd(AppEventManager.AdPlacement.Free_Jewel, () => more++);
             Assert.Equal(PopupType.PopupOutOfAds, Steps.Top);
+            Application.internetReachability = NetworkReachability.NotReachable;
             g.Do("wait 0.1");
-            Assert.Equal((1, 0), (rewards, more));
+            Assert.Equal((1, 0, 0, paid + 1), (rewards, more, cancels, PlayerPrefsX.GetInt("PlayerTotalRewardAdCount", 0)));
         }
     }
 
@@ -252,6 +254,12 @@ public class ServicesTests
         Assert.False(gdpr);
         g.Relaunch();
         Assert.Single(s.Log, l => l.StartsWith("POST /common/gdpr_info"));
+        // An error page in place of the server's answer: the popup shows with its own texts.
+        s.Server.Failing = "/common/gdpr_info";
+        PlayerPrefsX.SetInt("PPAgree", 0);
+        PlayerPrefsX.SetInt("GDPRNotice", 0);
+        g.Relaunch();
+        Steps.Until(g, () => GameRun.Find<PopupDorteriaGDPR>().ObjView.activeSelf);
     }
 
     [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -25,10 +26,13 @@ public class ShopAndRewardTests
             Assert.Equal(jewels + 15, Play.Jewels);
             Assert.Equal("+10", GameRun.Find<UIPopupRewardJewel>().TextRecvedJewelCount.text);
             g.CloseAll();
+            // The free shop's ad, the popup closed at once: the jewels are kept.
+            g.Do("call PopupManager Open PopupJewelShopFree", "call UIPopupJewelShopFree OnPressShowAd", "call UIPopupJewelShopFree OnEventClose", "wait 1.2");
+            Assert.Equal(jewels + 20, Play.Jewels);
             g.Do("call UITopMenu OnPressButtonJewelShop");
             for (int i = 0; i < 10; i++)
                 g.Do("call UIPopupJewelShopDiscount OnPressCat");
-            Assert.Equal(jewels + 15, Play.Jewels);
+            Assert.Equal(jewels + 20, Play.Jewels);
             g.Do("call UIPopupJewelShopDiscount OnPressRestorePurchase");
             Assert.Contains("SimplePopup: Restore your earlier purchases?", g.Log);
             g.Do("call SimplePopupManager PressButton Yes");
@@ -53,7 +57,7 @@ public class ShopAndRewardTests
             g.Relaunch();
             t = GameRun.Find<UIFreeJewelByTime>();
             Assert.True(t.ObjButtonRemainTime.activeSelf && !t.ObjButtonFree.activeSelf);
-            PlayerPrefs.SetString("LastRecvFreeJewel", DateTime.Now.AddMinutes(-6).ToString());
+            PlayerPrefs.SetString("LastRecvFreeJewel", DateTime.Now.AddMinutes(-6).ToString(CultureInfo.InvariantCulture));
             g.Relaunch();
             Assert.True(GameRun.Find<UIFreeJewelByTime>().ObjButtonFree.activeSelf);
             Assert.Empty(EngineHost.Errors);
@@ -90,14 +94,48 @@ public class ShopAndRewardTests
     {
         using (var g = new GameRun())
         {
-            PlayerPrefs.SetString("LastDailyBonus", DateTime.Now.ToString());
+            PlayerPrefs.SetString("LastDailyBonus", DateTime.Now.ToString(CultureInfo.InvariantCulture));
             PlayerPrefs.SetInt("RemainDailyBonus", 0);
             g.ToLobby();
             Assert.Null(GameRun.Find<UIPopupDailyBonus>());
-            PlayerPrefs.SetString("LastDailyBonus", DateTime.Now.AddDays(-1).ToString());
+            PlayerPrefs.SetString("LastDailyBonus", DateTime.Now.AddDays(-1).ToString(CultureInfo.InvariantCulture));
             g.Relaunch();
             Assert.True(GameRun.Find<UIPopupDailyBonus>().ObjButtonClaim.activeSelf);
             Assert.Equal(2, PlayerPrefs.GetInt("RemainDailyBonus"));
+        }
+    }
+
+    [Fact]
+    public void DailyDates_SavedUnderOneCulture_ReadUnderAnother()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        try
+        {
+            using (var g = new GameRun())
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                g.ToLobby();
+                g.Do("call UIPopupDailyBonus OnPressClaim", "call UIFreeJewelByTime OnPressViewAD", "wait 0.1");
+                g.CloseAll();
+                g.Do("call UITopMenu OnPressButtonJewelShop");
+                for (int i = 0; i < 11; i++)
+                    g.Do("call UIPopupJewelShopDiscount OnPressCat");
+                CultureInfo.CurrentCulture = new CultureInfo("en-US");
+                g.Relaunch();
+                Assert.Equal(1, PlayerPrefs.GetInt("RemainDailyBonus"));
+                Assert.True(GameRun.Find<UIFreeJewelByTime>().ObjButtonRemainTime.activeSelf);
+                g.CloseAll();
+                int jewels = Play.Jewels;
+                g.Do("call UITopMenu OnPressButtonJewelShop", "call PopupManager Open PopupJewelShop");
+                for (int i = 0; i < 11; i++)
+                    g.Do("call UIPopupJewelShop OnPressCat", "call UIPopupJewelShopDiscount OnPressCat");
+                Assert.Equal(jewels, Play.Jewels);
+                Assert.Empty(EngineHost.Errors);
+            }
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
         }
     }
 
@@ -156,13 +194,13 @@ public class ShopAndRewardTests
             g.Do("call UITopMenu OnPressButtonDailyQuest", "pause", "resume");
             Assert.Equal(2, QuestManager.Inst.TodayQuestData.questDatas[0].progress);
             Assert.NotNull(GameRun.Find<UIPopupDailyQuest>());
-            PlayerPrefs.SetString("LastDailyQuestDate", DateTime.Now.AddDays(-1).ToString());
+            PlayerPrefs.SetString("LastDailyQuestDate", DateTime.Now.AddDays(-1).ToString(CultureInfo.InvariantCulture));
             g.Do("pause", "resume", "wait 0.1");
             Assert.Null(GameRun.Find<UIPopupDailyQuest>());
             var quests = QuestManager.Inst.TodayQuestData.questDatas;
             Assert.All(quests, d => Assert.Equal(0, d.progress));
             Assert.Equal(new[] { 1, 2, 3 }, quests.Select(d => QuestManager.Inst.GetQuestSheetCustomData(d.index).Type));
-            Assert.Equal(DateTime.Now.Date, Convert.ToDateTime(PlayerPrefs.GetString("LastDailyQuestDate")).Date);
+            Assert.Equal(DateTime.Now.Date, Convert.ToDateTime(PlayerPrefs.GetString("LastDailyQuestDate"), CultureInfo.InvariantCulture).Date);
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
@@ -13,9 +14,9 @@ public class SystemTests
     {
         using GameRun g = Steps.Lobby();
         UITopMenu menu = GameRun.Find<UITopMenu>();
-        Assert.Equal(Play.Jewels.ToString(), menu.jewelUpdate.GetComponent<Text>().text);
+        Assert.Equal("0", menu.jewelUpdate.GetComponent<Text>().text);
         g.Do("call SROptions IncreaseJewel100", "wait 0.1");
-        Assert.Equal(Play.Jewels.ToString(), menu.jewelUpdate.GetComponent<Text>().text);
+        Assert.Equal("100", menu.jewelUpdate.GetComponent<Text>().text);
         Assert.False(menu.objVIPMail.activeSelf);
 
         g.Do("set " + GameRun.Id(menu.toggleSound) + " off");
@@ -110,7 +111,7 @@ public class SystemTests
         g.Do("call SROptions IncreaseJewel100");
         Assert.Equal(jewels + 100, Play.Jewels);
         g.Do("call SROptions ResetDailyQuest");
-        Assert.Equal(DateTime.Now.Date.AddDays(-1), Convert.ToDateTime(ObscuredPrefs.GetString("LastDailyQuestDate")).Date);
+        Assert.Equal(DateTime.Now.Date.AddDays(-1), Convert.ToDateTime(ObscuredPrefs.GetString("LastDailyQuestDate"), CultureInfo.InvariantCulture).Date);
         g.Do("call SROptions ClearQuest");
         foreach (QuestData q in QuestManager.Inst.TodayQuestData.questDatas)
         {

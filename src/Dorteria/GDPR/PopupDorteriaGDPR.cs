@@ -198,7 +198,15 @@ namespace Dorteria.GDPR
                 // An empty reply shows no popup and saves nothing.
                 if (wwwGameServer != null && !string.IsNullOrEmpty(wwwGameServer.text))
                 {
-                    GDPRStatus mPPStatus = JsonUtility.FromJson<GDPRStatus>(wwwGameServer.text);
+                    GDPRStatus mPPStatus = null;
+                    try
+                    {
+                        mPPStatus = JsonUtility.FromJson<GDPRStatus>(wwwGameServer.text);
+                    }
+                    catch (ArgumentException)
+                    {
+                        // An error page or other text that is not JSON counts as unparsable.
+                    }
 
                     // A missing or unparsable status, or status 2, always shows the popup. Status
                     // 1 shows it only for a first user. Any other value shows nothing.
