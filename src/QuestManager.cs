@@ -77,7 +77,6 @@ public class QuestManager : MonoSingleton<QuestManager>
         if (Utils.IsDifferentDay(lastDate))
         {
             SetNewQuest();
-            objDailyQuestClearAlarm.SetActive(ExistRecvReward());
             // The quests were just replaced, so an open daily quest popup is closed.
             if (MonoSingleton<PopupManager>.Inst.CurrentPopupType == PopupType.PopupDailyQuest)
             {
@@ -98,6 +97,8 @@ public class QuestManager : MonoSingleton<QuestManager>
         if(pause == false)
         {
             CheckRefreshQuest(true);
+            // As in Start: quests dealt for a new day leave no stale alarm.
+            objDailyQuestClearAlarm.SetActive(ExistRecvReward());
         }
     }
 
