@@ -77,7 +77,6 @@ sealed class Servers : IDisposable
 
 public class ServicesTests
 {
-    // Job 20.
     [Fact]
     public void AnalyticsEventsCarryTheirParameters()
     {
@@ -108,7 +107,6 @@ public class ServicesTests
         Assert.Contains("FB.LogAppEvent JEWEL_EARNED", g.Log.Substring(from));
     }
 
-    // Job 21.
     [Fact]
     public void AdsShowBannersRewardedVideosAndInterstitials()
     {
@@ -178,7 +176,6 @@ public class ServicesTests
         }
     }
 
-    // Job 22.
     [Fact]
     public void TheGameServerGetsTheLaunchAndPaymentLogs()
     {
@@ -203,7 +200,6 @@ public class ServicesTests
         Assert.True(s.Got("POST /log_ng/ ", "\"byEvent\":\"resume\""));
     }
 
-    // Job 23.
     [Fact]
     public void TheCrossPromotionBannerIsCachedShownAndLinked()
     {
@@ -235,7 +231,6 @@ public class ServicesTests
         Assert.Single(s.Log, l => l.Contains("xpm_banner.png"));
     }
 
-    // Job 24.
     [Fact]
     public void TheConsentPopupShowsTheServersTextAndSavesTheAgreement()
     {
@@ -291,7 +286,6 @@ public class ServicesTests
         Assert.Empty(EngineHost.Errors);
     }
 
-    // Job 25.
     [Fact]
     public void NotificationsAreClearedOnFocusChangesAndQuit()
     {
@@ -309,7 +303,6 @@ public class ServicesTests
         Assert.Equal(4, Steps.Count(g.Log, "Notification #"));
     }
 
-    // Job 29.
     [Fact]
     public void PlayGamesSignsInShowsTheBoardReportsTheScoreAndSignsOut()
     {

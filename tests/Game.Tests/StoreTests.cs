@@ -11,7 +11,7 @@ public class StoreTests
 
     static bool TileFree(int tile) => TileData.Inst.dicTileSheetData[tile].LockType == TileData.TileLockType.Free;
 
-    // Job 16: each pass and pack goes to the store, which answers unpaid.
+    // Each pass and pack goes to the store, which answers unpaid.
     [Fact]
     public void PackagesAndPassesAreAnsweredUnpaid()
     {

@@ -8,7 +8,6 @@ using Xunit;
 
 public class SystemTests
 {
-    // Job 17.
     [Fact]
     public void TheTopMenuTogglesSoundOpensCreditsSharesAndShowsJewels()
     {
@@ -41,7 +40,6 @@ public class SystemTests
         Assert.True(SoundManager.Instance.offTheSFX);
     }
 
-    // Job 18.
     [Fact]
     public void TextsFontsAndImagesFollowTheSystemLanguage()
     {
@@ -62,7 +60,7 @@ public class SystemTests
         Assert.Equal("SpriteJapanese", Logo().name);
     }
 
-    // Job 19: the game's clock decides; the window is Dec 11-30 (local time), the event shows in it and nothing of it outside.
+    // The game's clock decides; the window is Dec 11-30 (local time), the event shows in it and nothing of it outside.
     [Fact]
     public void TheChristmasEventShowsOnlyInItsWindow()
     {
@@ -81,7 +79,6 @@ public class SystemTests
         Assert.Equal(christmas ? "bg_lobby_xmas" : "bg_lobby", lobby.GetComponentInChildren<UIReplaceSpriteByPeriodEvent>().GetComponent<Image>().sprite.name);
     }
 
-    // Job 26.
     [Fact]
     public void TheTestToolParsesTheTypedSongFile()
     {
@@ -98,7 +95,6 @@ public class SystemTests
         Assert.Empty(EngineHost.Errors);
     }
 
-    // Job 27.
     [Fact]
     public void EachDebugOptionDoesWhatItSays()
     {
@@ -137,7 +133,6 @@ public class SystemTests
         Assert.Empty(EngineHost.Errors);
     }
 
-    // Job 28.
     [Fact]
     public void TheBackKeyClosesTheTopPopupThenAsksToQuit()
     {
