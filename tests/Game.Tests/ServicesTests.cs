@@ -141,8 +141,8 @@ public class ServicesTests
     [Fact]
     public void InterstitialsArePacedByPlaysAndCountry_AVideoAskedBeforeItLoadsIsOutOfAds()
     {
-        // (A first player's pacing, three plays an ad, is the job test's.) The first launch looks the country up; from the
-        // next launch on, outside the listed countries an ad every play.
+        // (A first player's pacing, three plays an ad, is AdsShowBannersRewardedVideosAndInterstitials' part.) The first
+        // launch looks the country up; from the next launch on, outside the listed countries an ad every play.
         using (var s = new Servers("DE"))
         using (GameRun g = Steps.Lobby())
         {
