@@ -388,7 +388,7 @@ public class UIPopupGameResult : Popup
                     SoundSFX.Play(SFXIndex.ResultPopupStar01 + i);
 
                 
-                    GameObject obj = Instantiate(prefabEffStar, PosStars[i]);
+                    Instantiate(prefabEffStar, PosStars[i]);
 
 
 
@@ -409,7 +409,7 @@ public class UIPopupGameResult : Popup
                     // 왕관 이펙트 소리 재생
                     SoundSFX.Play(SFXIndex.ResultPopupCrown01 + i);
 
-                    GameObject obj = Instantiate(prefabEffCrown, PosCrowns[i]);
+                    Instantiate(prefabEffCrown, PosCrowns[i]);
 
                     // 이펙트 대기 시간
                     yield return new WaitForSeconds(0.3f);
@@ -478,7 +478,7 @@ public class UIPopupGameResult : Popup
 		
 		// When OnEventUnlockMusic returns false, the song is played at once; otherwise the hook
 		// gets the play action to run itself.
-		if(!MonoSingleton<UIManager>.Inst.inAppPackageData.OnEventUnlockMusic(new System.Action(this.OnPressButtonRecommendSongPlay)))
+		if(!MonoSingleton<UIManager>.Inst.inAppPackageData.OnEventUnlockMusic(this.OnPressButtonRecommendSongPlay))
 		{
 			this.OnPressButtonRecommendSongPlay();
 		}
