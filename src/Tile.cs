@@ -79,8 +79,8 @@ public class Tile : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
         tileLoopValue = MonoSingleton<SongParser>.Inst.loop;
         if (isBonusTile)
         {
-            bool isTier = MonoSingleton<SongParser>.Inst.curMusic.Tier < 2 ? true : false;
-            int randomValue = Random.Range(0, isTier ? 2 : 4);
+            bool isLowTier = MonoSingleton<SongParser>.Inst.curMusic.Tier < 2 ? true : false;
+            int randomValue = Random.Range(0, isLowTier ? 2 : 4);
             if (randomValue == 0)
             {
                 tileImage.sprite = MonoSingleton<GameManager>.Inst.tileGameTextures.GetSprite(TileGameTexture.TileGameTextureType.BonusTile);
