@@ -175,8 +175,8 @@ public class ItemListMusic : MonoBehaviour
 
   private void SetTierIcon(GameObject prefab)
   {
-    GameObject star = Instantiate<GameObject>(prefab, iconTier);
-    star.SetActive(true);
+    GameObject icon = Instantiate<GameObject>(prefab, iconTier);
+    icon.SetActive(true);
   }
 
   public void OnPressButtonPlay()
