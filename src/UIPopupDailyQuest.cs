@@ -35,7 +35,7 @@ public class UIPopupDailyQuest : Popup
 
         QuestSheetCustomData csvQuest; // 미션 개별 데이터
         QuestData retData; // 진행 데이터
-        var countMissionProgrees11 = 0;
+        var countMissionReached = 0;
         for (var i = 0; i < NUM_MISSION; i++)
         {
             retData = MonoSingleton<QuestManager>.Inst.TodayQuestData.questDatas[i];
@@ -66,13 +66,13 @@ public class UIPopupDailyQuest : Popup
 
             // Counts missions that reached their target, claimed or not, for the x / 3 text.
             if (retData.progress >= csvQuest.Param1)
-                countMissionProgrees11++;
+                countMissionReached++;
         }
 
         //  올클리어 보상
         TextAllCompleteRewardJewelCount.text =
             MonoSingleton<PlayerDataManager>.Inst.dailyQuestAllClearRewardJewelCount.ToString();
-        TextAllMissionProgress.text = string.Format("{0} / {1}", countMissionProgrees11, NUM_MISSION);
+        TextAllMissionProgress.text = string.Format("{0} / {1}", countMissionReached, NUM_MISSION);
 
         RefreshView();
     }
