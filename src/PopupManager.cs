@@ -31,10 +31,10 @@ public class PopupManager : MonoSingleton<PopupManager>
     /// </summary>
     public Popup Open(PopupType type, Action ok = null, Action cancel = null, Action close = null)
     {
-        GameObject obj = Instantiate(Resources.Load<GameObject>("Popup/" + type));
-        DontDestroyOnLoad(obj);
+        GameObject popupObject = Instantiate(Resources.Load<GameObject>("Popup/" + type));
+        DontDestroyOnLoad(popupObject);
 
-        Popup popup = obj.GetComponent<Popup>();
+        Popup popup = popupObject.GetComponent<Popup>();
         popup.popupType = type;
         popup.actionOK = ok;
         popup.actionClose = close;
