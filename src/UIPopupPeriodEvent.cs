@@ -81,7 +81,7 @@ public class UIPopupPeriodEvent : Popup
             }
         }
 
-        var product = MonoSingleton<IAPManager>.Inst.GetProduct(11 + ((int)periodEvent - 1));
+        var product = MonoSingleton<IAPManager>.Inst.GetProduct((int)IAPManager.StoreProductType.PeriodEventChristmas + ((int)periodEvent - 1));
         if (product != null)
         {
             // Example: sale price 2.00 at 80% off gives 2.00 / 0.2 = 10.00 as the original price.
@@ -122,7 +122,7 @@ public class UIPopupPeriodEvent : Popup
         }
 
         // Stored so SuccessPurchase reports the same product id it bought.
-        buyingItemIndex = 11 + ((int)periodEvent - 1);
+        buyingItemIndex = (int)IAPManager.StoreProductType.PeriodEventChristmas + ((int)periodEvent - 1);
 
         if (MonoSingleton<IAPManager>.Inst.BuyProduct(buyingItemIndex, SuccessPurchase, OnPurchaseFailed))
         {

@@ -52,7 +52,7 @@ public class UIPopupSpecialPack : Popup
             }
         }
 
-        var product = MonoSingleton<IAPManager>.Inst.GetProduct(27 + (PackageIndex - 1));
+        var product = MonoSingleton<IAPManager>.Inst.GetProduct((int)IAPManager.StoreProductType.Package_Sale2_1 + (PackageIndex - 1));
         if (product != null)
         {
             // Original price is shown as sale price doubled (divided by 0.5), e.g. 4.99 shows as
@@ -86,7 +86,7 @@ public class UIPopupSpecialPack : Popup
             return;
         }
 
-        buyingItemIndex = (PackageIndex - 1) + 27;
+        buyingItemIndex = (PackageIndex - 1) + (int)IAPManager.StoreProductType.Package_Sale2_1;
 
         if (MonoSingleton<IAPManager>.Inst.BuyProduct(buyingItemIndex, SuccessPurchase, OnPurchaseFailed))
         {
