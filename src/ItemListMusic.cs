@@ -253,13 +253,13 @@ public class ItemListMusic : MonoBehaviour
     }
   }
 
-  private void UnlockMusic(bool isReviveForAd)
+  private void UnlockMusic(bool isUnlockByAd)
   {
     var keyUnlockedSongsCount = MonoSingleton<AppEventManager>.Inst.KEY_UNLOCKED_SONGS_COUNT;
     PlayerPrefsX.SetInt(keyUnlockedSongsCount, AppEventManager.m_TempBox.UnlockedSongsCount += 1);
     // Ad unlocks are reported with price 0.
-    MonoSingleton<AppEventManager>.Inst.SendAppEventSongUnlocked(isReviveForAd ? "AD" : "Jewel"
-                                                                        , isReviveForAd ? 0 : music.price
+    MonoSingleton<AppEventManager>.Inst.SendAppEventSongUnlocked(isUnlockByAd ? "AD" : "Jewel"
+                                                                        , isUnlockByAd ? 0 : music.price
                                                                         , music.musicTitle
                                                                         , music.index
                                                                         , "Lobby");

@@ -448,20 +448,20 @@ public class UIPopupGameResult : Popup
 	/// <summary>
 	/// The argument tells an ad unlock from a jewel unlock; an ad unlock reports a price of 0.
 	/// </summary>
-	private void UnlockRecommendSongMusic(bool isReviveForAd)
+	private void UnlockRecommendSongMusic(bool isUnlockByAd)
 	{
 		// The stored unlock count is increased before the event is sent.
 		PlayerPrefsX.SetInt(MonoSingleton<AppEventManager>.Inst.KEY_UNLOCKED_SONGS_COUNT, ++AppEventManager.m_TempBox.UnlockedSongsCount );
 
 		string buyingMethod = "";
-		if (isReviveForAd == false)
+		if (isUnlockByAd == false)
 			buyingMethod = "Jewel"; 
 		else
 			buyingMethod = "AD";
 		
 		MonoSingleton<AppEventManager>.Inst.SendAppEventSongUnlocked( // 노래 언락 이벤트
 		  															buyingMethod,
-  																	((isReviveForAd) ? 0 : MonoSingleton<SongData>.Inst.dicMusic[this.selectedRecommendSongIndex].price),
+  																	((isUnlockByAd) ? 0 : MonoSingleton<SongData>.Inst.dicMusic[this.selectedRecommendSongIndex].price),
                                                                     MonoSingleton<SongData>.Inst.dicMusic[this.selectedRecommendSongIndex].musicTitle,
                                                                     MonoSingleton<SongData>.Inst.dicMusic[this.selectedRecommendSongIndex].index, 
                                                                     "In-game" 
