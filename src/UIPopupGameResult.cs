@@ -388,7 +388,7 @@ public class UIPopupGameResult : Popup
                     SoundSFX.Play(SFXIndex.ResultPopupStar01 + i);
 
                 
-                    GameObject obj = Instantiate(prefabEffStar, PosStars[i]);
+                    Instantiate(prefabEffStar, PosStars[i]);
 
 
 
@@ -409,7 +409,7 @@ public class UIPopupGameResult : Popup
                     // 왕관 이펙트 소리 재생
                     SoundSFX.Play(SFXIndex.ResultPopupCrown01 + i);
 
-                    GameObject obj = Instantiate(prefabEffCrown, PosCrowns[i]);
+                    Instantiate(prefabEffCrown, PosCrowns[i]);
 
                     // 이펙트 대기 시간
                     yield return new WaitForSeconds(0.3f);
@@ -448,20 +448,20 @@ public class UIPopupGameResult : Popup
 	/// <summary>
 	/// The argument tells an ad unlock from a jewel unlock; an ad unlock reports a price of 0.
 	/// </summary>
-	private void UnlockRecommendSongMusic(bool isReviveForAd)
+	private void UnlockRecommendSongMusic(bool isUnlockByAd)
 	{
 		// The stored unlock count is increased before the event is sent.
 		PlayerPrefsX.SetInt(MonoSingleton<AppEventManager>.Inst.KEY_UNLOCKED_SONGS_COUNT, ++AppEventManager.m_TempBox.UnlockedSongsCount );
 
 		string buyingMethod = "";
-		if (isReviveForAd == false)
+		if (isUnlockByAd == false)
 			buyingMethod = "Jewel"; 
 		else
 			buyingMethod = "AD";
 		
 		MonoSingleton<AppEventManager>.Inst.SendAppEventSongUnlocked( // 노래 언락 이벤트
 		  															buyingMethod,
-  																	((isReviveForAd) ? 0 : MonoSingleton<SongData>.Inst.dicMusic[this.selectedRecommendSongIndex].price),
+  																	((isUnlockByAd) ? 0 : MonoSingleton<SongData>.Inst.dicMusic[this.selectedRecommendSongIndex].price),
                                                                     MonoSingleton<SongData>.Inst.dicMusic[this.selectedRecommendSongIndex].musicTitle,
                                                                     MonoSingleton<SongData>.Inst.dicMusic[this.selectedRecommendSongIndex].index, 
                                                                     "In-game" 
@@ -478,7 +478,7 @@ public class UIPopupGameResult : Popup
 		
 		// When OnEventUnlockMusic returns false, the song is played at once; otherwise the hook
 		// gets the play action to run itself.
-		if(!MonoSingleton<UIManager>.Inst.inAppPackageData.OnEventUnlockMusic(new System.Action(this.OnPressButtonRecommendSongPlay)))
+		if(!MonoSingleton<UIManager>.Inst.inAppPackageData.OnEventUnlockMusic(this.OnPressButtonRecommendSongPlay))
 		{
 			this.OnPressButtonRecommendSongPlay();
 		}
