@@ -54,13 +54,13 @@ public class UIPopupJewelShopDiscount : Popup
         {
             // Product 0+i gives the struck-through list price; product 23+i below gives the price
             // actually charged.
-            var product = MonoSingleton<IAPManager>.Inst.GetProduct(0 + i);
+            var product = MonoSingleton<IAPManager>.Inst.GetProduct((int)IAPManager.StoreProductType.Jewel1 + i);
             if (product != null)
             {
                 itemNormal[i].textPrevDiscountPrice.text = MonoSingleton<IAPManager>.Inst.GetPrettyLocalizedPriceString(product.metadata.localizedPriceString);
             }
 
-            product = MonoSingleton<IAPManager>.Inst.GetProduct(23 + i);
+            product = MonoSingleton<IAPManager>.Inst.GetProduct((int)IAPManager.StoreProductType.JewelDiscount2_1 + i);
             if (product != null)
             {
                 itemNormal[i].textJewelPrice.text = MonoSingleton<IAPManager>.Inst.GetPrettyLocalizedPriceString(product.metadata.localizedPriceString);
@@ -92,7 +92,7 @@ public class UIPopupJewelShopDiscount : Popup
         buyingItemIndex = index;
         // Loading is shown only when BuyProduct accepted the request; otherwise neither callback
         // needs to hide it.
-        if (MonoSingleton<IAPManager>.Inst.BuyProduct(23 + index, SuccessPurchase, OnPurchaseFailed))
+        if (MonoSingleton<IAPManager>.Inst.BuyProduct((int)IAPManager.StoreProductType.JewelDiscount2_1 + index, SuccessPurchase, OnPurchaseFailed))
         {
             MonoSingleton<UIManager>.Inst.ShowLoading();
         }
@@ -150,7 +150,7 @@ public class UIPopupJewelShopDiscount : Popup
             itemNormal[buyingItemIndex].jewelCount //. 구매로 획득한 재화량                                                            //. int gainedJewelCount
             , itemNormal[buyingItemIndex].jewelPrice
             , isFirstPurchase
-            , (IAPManager.StoreProductType)(23 + buyingItemIndex)
+            , IAPManager.StoreProductType.JewelDiscount2_1 + buyingItemIndex
         );
     }
 
