@@ -202,10 +202,10 @@ public class UIPopupJewelShop : Popup
                 // 퍼시스턴트 저장
                 MonoSingleton<PlayerDataManager>.Inst.IncreaseJewel( this.BONUS_JEWEL_BY_PRESS_CAT, AppEventManager.EarnedBy.Jewel_Shop_Touch_Cat );
 
-                UIPopupRewardJewel up = MonoSingleton<PopupManager>.Inst.Open(PopupType.PopupRewardJewel) as UIPopupRewardJewel;
-                if (up)
+                UIPopupRewardJewel rewardJewelPopup = MonoSingleton<PopupManager>.Inst.Open(PopupType.PopupRewardJewel) as UIPopupRewardJewel;
+                if (rewardJewelPopup)
                 {
-                    up.SetData(BONUS_JEWEL_BY_PRESS_CAT, UIPopupRewardJewel.ByWhere.ETC);
+                    rewardJewelPopup.SetData(BONUS_JEWEL_BY_PRESS_CAT, UIPopupRewardJewel.ByWhere.ETC);
                 }
 
                 textCurJewel.text = MonoSingleton<PlayerDataManager>.Inst.JewelCount.ToString();
