@@ -114,7 +114,7 @@ public class QuestManager : MonoSingleton<QuestManager>
     /// </summary>
     public void ClearQuest(QuestClearType clearType, int clearCount = 1)
     {
-        int cnt = 0;
+        int completedCount = 0;
         for (int i = 0; i < todayQuestData.questDatas.Count; i++)
         {
             if (dicQuestSheetDatas[todayQuestData.questDatas[i].index].questClearType == clearType)
@@ -127,7 +127,7 @@ public class QuestManager : MonoSingleton<QuestManager>
                     if (todayQuestData.questDatas[i].isRecvReward == false && todayQuestData.questDatas[i].progress == dicQuestSheetDatas[todayQuestData.questDatas[i].index].Param1)
                     {
                         // Only the first quest completed by this call opens a banner.
-                        if(cnt++ == 0)
+                        if(completedCount++ == 0)
                         {
                             BannerQuestProgress banner = MonoSingleton<BannerManager>.Inst.Open(BannerType.QuestProgress) as BannerQuestProgress;
                             banner.SetQuestIndex(dicQuestSheetDatas[todayQuestData.questDatas[i].index], todayQuestData.questDatas[i].progress);
@@ -180,12 +180,12 @@ public class QuestManager : MonoSingleton<QuestManager>
     /// </summary>
     public bool ExistRecvReward()
     {
-        int cnt = 0;
+        int completedCount = 0;
         foreach (var data in todayQuestData.questDatas)
         {
             if (data.progress >= dicQuestSheetDatas[data.index].Param1)
             {
-                cnt++;
+                completedCount++;
                 if (data.isRecvReward == false)
                 {
                     return true;
@@ -194,7 +194,7 @@ public class QuestManager : MonoSingleton<QuestManager>
         }
 
         // An empty quest list makes both counts 0, which counts as all complete.
-        if(cnt == todayQuestData.questDatas.Count && todayQuestData.isAllCompleteRecvReward == false)
+        if(completedCount == todayQuestData.questDatas.Count && todayQuestData.isAllCompleteRecvReward == false)
         {
             return true;
         }
