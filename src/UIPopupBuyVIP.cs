@@ -11,7 +11,7 @@ public class UIPopupBuyVIP : Popup
     /// <summary>
     /// Same index for the product, the strPriceDollar entry and the StoreProductType cast.
     /// </summary>
-    private readonly int buyingItemIndex = 35;
+    private readonly int buyingItemIndex = (int)IAPManager.StoreProductType.VIPPackage;
 
     // Use this for initialization
     public virtual void Start()
