@@ -155,42 +155,42 @@ public class GameManager : MonoSingleton<GameManager>
 		MonoSingleton<LocalizingStringManager>.Inst.SetFont(textDesc);
 		// Six song rows are spawned up front, plus one empty row at index -1 before the first
 		// note.
-		int num = 6;
+		int preSpawnedRowCount = 6;
 		// Starts the clock as if those six rows were already due, so GameLoop only spawns row 6
 		// onward.
-		currentTime = IntervalOfCreatingTime * (float)num;
-		for (int i = -1; i < num; i++)
+		currentTime = IntervalOfCreatingTime * preSpawnedRowCount;
+		for (int i = -1; i < preSpawnedRowCount; i++)
 		{
 			lastTileGeneratedPosition += ShowingTimePerTile;
 			if (i == -1)
 			{
-				GameObject gameObject = SpawnString.Spawn(SpawnStringType.TileRow);
-				gameObject.transform.SetParent(tileRowContainer);
-				gameObject.transform.localPosition = zero;
-				gameObject.transform.localScale = one;
-				TileRow component = gameObject.GetComponent<TileRow>();
-				component.transform.localPosition = new Vector3(0f, lastTileGeneratedPosition);
-				component.transform.SetAsFirstSibling();
-				component.SetData(null, i, bonusTile: false, MonoSingleton<PlayerDataManager>.Inst.TileIndex);
+				GameObject rowObject = SpawnString.Spawn(SpawnStringType.TileRow);
+				rowObject.transform.SetParent(tileRowContainer);
+				rowObject.transform.localPosition = zero;
+				rowObject.transform.localScale = one;
+				TileRow tileRow = rowObject.GetComponent<TileRow>();
+				tileRow.transform.localPosition = new Vector3(0f, lastTileGeneratedPosition);
+				tileRow.transform.SetAsFirstSibling();
+				tileRow.SetData(null, i, bonusTile: false, MonoSingleton<PlayerDataManager>.Inst.TileIndex);
 			}
 			else
 			{
 				ChordsOfCurrentRow = MonoSingleton<SongParser>.Inst.GetChords(createdNoteRow);
-				GameObject gameObject2 = SpawnString.Spawn(SpawnStringType.TileRow);
-				gameObject2.transform.SetParent(tileRowContainer);
-				gameObject2.transform.localPosition = zero;
-				gameObject2.transform.localScale = one;
-				TileRow component2 = gameObject2.GetComponent<TileRow>();
-				component2.transform.localPosition = new Vector3(0f, lastTileGeneratedPosition);
-				component2.transform.SetAsFirstSibling();
-				component2.SetData(ChordsOfCurrentRow, createdNoteRow, bonusTile: false, MonoSingleton<PlayerDataManager>.Inst.TileIndex);
+				GameObject rowObject = SpawnString.Spawn(SpawnStringType.TileRow);
+				rowObject.transform.SetParent(tileRowContainer);
+				rowObject.transform.localPosition = zero;
+				rowObject.transform.localScale = one;
+				TileRow tileRow = rowObject.GetComponent<TileRow>();
+				tileRow.transform.localPosition = new Vector3(0f, lastTileGeneratedPosition);
+				tileRow.transform.SetAsFirstSibling();
+				tileRow.SetData(ChordsOfCurrentRow, createdNoteRow, bonusTile: false, MonoSingleton<PlayerDataManager>.Inst.TileIndex);
 				createdNoteRow++;
 			}
 		}
 		// Shifts the container down by six row heights so the pre-spawned rows start in view; e.g.
 		// 6 * 285 = 1710 units.
-		tileRowContainer.transform.localPosition = new Vector3(0f, (0f - ShowingTimePerTile) * (float)num, 0f);
-		objButtonStartCancel.SetActive(value: true);
+		tileRowContainer.transform.localPosition = new Vector3(0f, -ShowingTimePerTile * preSpawnedRowCount, 0f);
+		objButtonStartCancel.SetActive(true);
 		if (!PlayerPrefsX.GetBool(MonoSingleton<PlayerDataManager>.Inst.KEY_IS_TUTORIAL_SHOWN))
 		{
 			MonoSingleton<PopupManager>.Inst.Open(PopupType.PopupTutorial);
@@ -210,7 +210,7 @@ public class GameManager : MonoSingleton<GameManager>
 			curBPM = MonoSingleton<SongParser>.Inst.rushBPM;
 			IntervalOfCreatingTime = GetDurationOfSingleNote(curBPM);
 		}
-		ObjTierStar[0].SetActive(value: true);
+		ObjTierStar[0].SetActive(true);
 		while (true)
 		{
 			if (isPlaying)
@@ -218,7 +218,7 @@ public class GameManager : MonoSingleton<GameManager>
 				currentTime += Time.deltaTime;
 				// Spawns at most one row per frame, so after a long frame spawning catches up over
 				// the following frames.
-				if (currentTime > IntervalOfCreatingTime * (float)createdNoteRow)
+				if (currentTime > IntervalOfCreatingTime * createdNoteRow)
 				{
 					bool isEndSong = MonoSingleton<SongParser>.Inst.IsEndOfSong(createdNoteRow);
 					// The bonus round runs only when the song reports its end and loop equals 1.
@@ -230,7 +230,7 @@ public class GameManager : MonoSingleton<GameManager>
 						// Bonus time may leave the interval and clock out of step, so both are
 						// recomputed so the next row is due at once.
 						IntervalOfCreatingTime = GetDurationOfSingleNote(curBPM);
-						currentTime = IntervalOfCreatingTime * (float)createdNoteRow;
+						currentTime = IntervalOfCreatingTime * createdNoteRow;
 						// Normal mode ends after the first bonus round; Endless falls through and
 						// keeps spawning rows from the song.
 						if (gameMode == GameMode.Normal)
@@ -242,14 +242,14 @@ public class GameManager : MonoSingleton<GameManager>
 					}
 					ChordsOfCurrentRow = MonoSingleton<SongParser>.Inst.GetChords(createdNoteRow);
 					lastTileGeneratedPosition += ShowingTimePerTile;
-					GameObject Obj = SpawnString.Spawn(SpawnStringType.TileRow);
-					Obj.transform.SetParent(tileRowContainer);
-					Obj.transform.localPosition = zero;
-					Obj.transform.localScale = one;
-					TileRow component = Obj.GetComponent<TileRow>();
-					component.transform.localPosition = new Vector3(0f, lastTileGeneratedPosition);
-					component.transform.SetAsFirstSibling();
-					component.SetData(ChordsOfCurrentRow, createdNoteRow, bonusTile: false, MonoSingleton<PlayerDataManager>.Inst.TileIndex);
+					GameObject rowObject = SpawnString.Spawn(SpawnStringType.TileRow);
+					rowObject.transform.SetParent(tileRowContainer);
+					rowObject.transform.localPosition = zero;
+					rowObject.transform.localScale = one;
+					TileRow tileRow = rowObject.GetComponent<TileRow>();
+					tileRow.transform.localPosition = new Vector3(0f, lastTileGeneratedPosition);
+					tileRow.transform.SetAsFirstSibling();
+					tileRow.SetData(ChordsOfCurrentRow, createdNoteRow, bonusTile: false, MonoSingleton<PlayerDataManager>.Inst.TileIndex);
 					createdNoteRow++;
 				}
 				// Scroll speed is one row height per note interval, so rows reach the same spot on
@@ -262,9 +262,9 @@ public class GameManager : MonoSingleton<GameManager>
 
 	private IEnumerator EffectUpgradeTier()
 	{
-		UITier.SetActive(value: true);
-		textScore.gameObject.SetActive(value: false);
-		UIJewel.SetActive(value: true);
+		UITier.SetActive(true);
+		textScore.gameObject.SetActive(false);
+		UIJewel.SetActive(true);
 		PlayEffectGetJewel();
 		// Tiers 0 to 2 light a star and change the background; tiers 3 to 5 hide the stars and
 		// light crown tier % 3.
@@ -274,29 +274,28 @@ public class GameManager : MonoSingleton<GameManager>
 			{
 				StartCoroutine(ProcessFadeBG(tier));
 			}
-			ObjTierStar[tier].SetActive(value: true);
-			GameObject gameObject = UnityEngine.Object.Instantiate(EffStarOn, ObjTierStar[tier].transform);
-			gameObject.transform.localPosition = Vector3.zero;
+			ObjTierStar[tier].SetActive(true);
+			GameObject starEffect = UnityEngine.Object.Instantiate(EffStarOn, ObjTierStar[tier].transform);
+			starEffect.transform.localPosition = Vector3.zero;
 			yield return new WaitForSeconds(1f);
-			UnityEngine.Object.Destroy(gameObject);
+			UnityEngine.Object.Destroy(starEffect);
 		}
 		else if (tier < 6)
 		{
-			GameObject[] objTierStar = ObjTierStar;
-			foreach (GameObject gameObject2 in objTierStar)
+			foreach (GameObject star in ObjTierStar)
 			{
-				gameObject2.SetActive(value: false);
+				star.SetActive(false);
 			}
-			ObjTierCrown[tier % 3].SetActive(value: true);
-			GameObject gameObject3 = UnityEngine.Object.Instantiate(EffCrownOn, ObjTierCrown[tier % 3].transform);
-			gameObject3.transform.localPosition = Vector3.zero;
+			ObjTierCrown[tier % 3].SetActive(true);
+			GameObject crownEffect = UnityEngine.Object.Instantiate(EffCrownOn, ObjTierCrown[tier % 3].transform);
+			crownEffect.transform.localPosition = Vector3.zero;
 			yield return new WaitForSeconds(1f);
-			UnityEngine.Object.Destroy(gameObject3);
+			UnityEngine.Object.Destroy(crownEffect);
 		}
 		yield return new WaitForSeconds(2f);
-		UITier.SetActive(value: false);
-		textScore.gameObject.SetActive(value: true);
-		UIJewel.SetActive(value: isBonusPlaying);
+		UITier.SetActive(false);
+		textScore.gameObject.SetActive(true);
+		UIJewel.SetActive(isBonusPlaying);
 	}
 
 	/// <summary>
@@ -313,8 +312,8 @@ public class GameManager : MonoSingleton<GameManager>
 			StopCoroutine(upgradeTier);
 		}
 		StartCoroutine(ProcessShowingTextDesc(MonoSingleton<LocalizingStringManager>.Inst.GetLangValue("GAME_TEXT_BONUS_TIME")));
-		UIJewel.SetActive(value: true);
-		UITier.SetActive(value: false);
+		UIJewel.SetActive(true);
+		UITier.SetActive(false);
 		float prevCurrentTime = currentTime;
 		float prevLastTileGeneratedPosition = lastTileGeneratedPosition;
 		int prevCreatedNotedRows = createdNoteRow;
@@ -341,23 +340,23 @@ public class GameManager : MonoSingleton<GameManager>
 			if (isPlaying)
 			{
 				currentTime += Time.deltaTime;
-				if (currentTime > IntervalOfCreatingTime * (float)createdNoteRow)
+				if (currentTime > IntervalOfCreatingTime * createdNoteRow)
 				{
 					if (bonusTileCount < settedBonusTileCount)
 					{
 						lastTileGeneratedPosition += ShowingTimePerTile;
 						createdNoteRow++;
-						GameObject gameObject = SpawnString.Spawn(SpawnStringType.TileRow);
-						gameObject.transform.SetParent(tileRowContainer);
-						gameObject.transform.localPosition = zero;
-						gameObject.transform.localScale = one;
-						TileRow component = gameObject.GetComponent<TileRow>();
-						component.transform.localPosition = new Vector3(0f, lastTileGeneratedPosition);
-						component.transform.SetAsFirstSibling();
+						GameObject rowObject = SpawnString.Spawn(SpawnStringType.TileRow);
+						rowObject.transform.SetParent(tileRowContainer);
+						rowObject.transform.localPosition = zero;
+						rowObject.transform.localScale = one;
+						TileRow bonusRow = rowObject.GetComponent<TileRow>();
+						bonusRow.transform.localPosition = new Vector3(0f, lastTileGeneratedPosition);
+						bonusRow.transform.SetAsFirstSibling();
 						// SetData returns the number of tiles in the row, so the count can
 						// overshoot the target by part of a row.
-						bonusTileCount += component.SetData(null, createdNoteRow, bonusTile: true, MonoSingleton<PlayerDataManager>.Inst.TileIndex);
-						listBonusTiled.Add(component);
+						bonusTileCount += bonusRow.SetData(null, createdNoteRow, bonusTile: true, MonoSingleton<PlayerDataManager>.Inst.TileIndex);
+						listBonusTiled.Add(bonusRow);
 						Debug.Log("bonusTileCOunt = " + bonusTileCount);
 						createdBonusRowCount++;
 					}
@@ -372,11 +371,11 @@ public class GameManager : MonoSingleton<GameManager>
 			}
 			yield return null;
 		}
-		foreach (TileRow item in listBonusTiled)
+		foreach (TileRow bonusRow in listBonusTiled)
 		{
-			if (item.gameObject.activeSelf)
+			if (bonusRow.gameObject.activeSelf)
 			{
-				PoolManager.TilePool.Despawn(item.transform);
+				PoolManager.TilePool.Despawn(bonusRow.transform);
 			}
 		}
 		listBonusTiled.Clear();
@@ -385,18 +384,18 @@ public class GameManager : MonoSingleton<GameManager>
 		createdNoteRow = prevCreatedNotedRows;
 		tileRowContainer.transform.localPosition = prevPosition;
 		StartCoroutine(ProcessShowingTextDesc(MonoSingleton<LocalizingStringManager>.Inst.GetLangValue("GAME_TEXT_ENDLESS_TIME")));
-		UIJewel.SetActive(value: false);
+		UIJewel.SetActive(false);
 	}
 
 	private IEnumerator ProcessShowingTextDesc(string text)
 	{
-		textScore.gameObject.SetActive(value: false);
-		UITier.SetActive(value: false);
-		textDesc.gameObject.SetActive(value: true);
+		textScore.gameObject.SetActive(false);
+		UITier.SetActive(false);
+		textDesc.gameObject.SetActive(true);
 		textDesc.text = text;
 		yield return new WaitForSeconds(3f);
-		textScore.gameObject.SetActive(value: true);
-		textDesc.gameObject.SetActive(value: false);
+		textScore.gameObject.SetActive(true);
+		textDesc.gameObject.SetActive(false);
 	}
 
 	private void ResetData()
@@ -411,24 +410,24 @@ public class GameManager : MonoSingleton<GameManager>
 		lastTileGeneratedPosition = GetCanvasScaleHeight() + ShowingTimePerTile * 2f;
 		tileRowContainer.transform.localPosition = Vector3.zero;
 		tier = -1;
-		UITier.SetActive(value: false);
-		UIJewel.SetActive(value: false);
-		textScore.gameObject.SetActive(value: true);
-		textDesc.gameObject.SetActive(value: false);
+		UITier.SetActive(false);
+		UIJewel.SetActive(false);
+		textScore.gameObject.SetActive(true);
+		textDesc.gameObject.SetActive(false);
 		curScore = 0;
 		SetCurScore(0);
 		clearRow = 0;
 		for (int i = 0; i < 3; i++)
 		{
-			ObjTierStar[i].SetActive(value: false);
-			ObjTierCrown[i].SetActive(value: false);
+			ObjTierStar[i].SetActive(false);
+			ObjTierCrown[i].SetActive(false);
 		}
 		MonoSingleton<SongParser>.Inst.ResetData();
 	}
 
 	public void OnPressButtonStart(GameMode gameMode)
 	{
-		objButtonStartCancel.SetActive(value: false);
+		objButtonStartCancel.SetActive(false);
 		// The loop coroutine is started only once per session; a resume or retry just sets
 		// isPlaying again.
 		if (retryCount == 0 && !isPausing)
@@ -446,7 +445,7 @@ public class GameManager : MonoSingleton<GameManager>
 
 	private void PlayPetSound()
 	{
-		SoundSFX.Play(SFXIndex.Voice_01 + ((int)(MonoSingleton<TileData>.Inst.dicTileSheetData[MonoSingleton<PlayerDataManager>.Inst.TileIndex].Voice) - 1));
+		SoundSFX.Play(SFXIndex.Voice_01 + (MonoSingleton<TileData>.Inst.dicTileSheetData[MonoSingleton<PlayerDataManager>.Inst.TileIndex].Voice - 1));
 	}
 
 	public float GetDurationOfSingleNote(float bpm)
@@ -459,7 +458,7 @@ public class GameManager : MonoSingleton<GameManager>
 	public double ChangeIntervalForCurBPM(double time)
 	{
 		// Converts a time written at the parser's base key duration into the current tempo.
-		return time / (double)MonoSingleton<SongParser>.Inst.singleKeyDuration * (double)GetDurationOfSingleNote(curBPM);
+		return time / MonoSingleton<SongParser>.Inst.singleKeyDuration * GetDurationOfSingleNote(curBPM);
 	}
 
 	/// <summary>
@@ -513,7 +512,7 @@ public class GameManager : MonoSingleton<GameManager>
 			IntervalOfCreatingTime = GetDurationOfSingleNote(curBPM);
 			// Rebases the clock so changing the interval neither spawns a burst of rows nor stalls
 			// spawning.
-			currentTime = IntervalOfCreatingTime * (float)createdNoteRow;
+			currentTime = IntervalOfCreatingTime * createdNoteRow;
 		}
 		clearRow += value;
 	}
@@ -539,41 +538,41 @@ public class GameManager : MonoSingleton<GameManager>
 	{
 		retryCount++;
 		TileRow tileRow = null;
-		foreach (Transform item in tileRowContainer)
+		foreach (Transform rowTransform in tileRowContainer)
 		{
-			tileRow = item.GetComponent<TileRow>();
-			if (tileRow != null && item.GetComponent<TileRow>().currentRow == clearRow)
+			tileRow = rowTransform.GetComponent<TileRow>();
+			if (tileRow != null && rowTransform.GetComponent<TileRow>().currentRow == clearRow)
 			{
-				tileRow = item.GetComponent<TileRow>();
+				tileRow = rowTransform.GetComponent<TileRow>();
 				break;
 			}
 			tileRow = null;
 		}
-		foreach (Transform item2 in tileRowContainer)
+		foreach (Transform rowTransform in tileRowContainer)
 		{
-			TileRow component = item2.GetComponent<TileRow>();
+			TileRow row = rowTransform.GetComponent<TileRow>();
 			// Only active rows are despawned, so rows already back in the pool are not returned
 			// twice.
-			if (component != null && item2.GetComponent<TileRow>().currentRow < clearRow && component.gameObject.activeSelf)
+			if (row != null && rowTransform.GetComponent<TileRow>().currentRow < clearRow && row.gameObject.activeSelf)
 			{
-				PoolManager.TilePool.Despawn(component.transform);
+				PoolManager.TilePool.Despawn(row.transform);
 			}
 		}
-		GameObject gameObject = SpawnString.Spawn(SpawnStringType.TileRow);
-		gameObject.transform.SetParent(tileRowContainer);
-		gameObject.transform.localPosition = new Vector3(0f, tileRow.transform.localPosition.y - ShowingTimePerTile);
-		gameObject.transform.localScale = one;
-		TileRow component2 = gameObject.GetComponent<TileRow>();
-		component2.transform.SetAsLastSibling();
-		component2.SetData(null, 0, bonusTile: false, MonoSingleton<PlayerDataManager>.Inst.TileIndex);
-		component2.transform.position = PosStartButton.transform.position;
+		GameObject resumeRowObject = SpawnString.Spawn(SpawnStringType.TileRow);
+		resumeRowObject.transform.SetParent(tileRowContainer);
+		resumeRowObject.transform.localPosition = new Vector3(0f, tileRow.transform.localPosition.y - ShowingTimePerTile);
+		resumeRowObject.transform.localScale = one;
+		TileRow resumeRow = resumeRowObject.GetComponent<TileRow>();
+		resumeRow.transform.SetAsLastSibling();
+		resumeRow.SetData(null, 0, bonusTile: false, MonoSingleton<PlayerDataManager>.Inst.TileIndex);
+		resumeRow.transform.position = PosStartButton.transform.position;
 		for (int i = 0; i < tileRow.tiles.Count; i++)
 		{
 			tileRow.tiles[i].ResetTile(null, 0);
 			tileRow.tiles[i].SetBaseData(bonusTile: false);
 		}
 		tileRow.ResetEnabledTileCount();
-		component2.SetResumeButton();
+		resumeRow.SetResumeButton();
 	}
 
 	public void PauseGame()
@@ -585,23 +584,23 @@ public class GameManager : MonoSingleton<GameManager>
 			isPlaying = false;
 			isPausing = true;
 			TileRow tileRow = null;
-			foreach (Transform item in tileRowContainer)
+			foreach (Transform rowTransform in tileRowContainer)
 			{
-				tileRow = item.GetComponent<TileRow>();
-				if (tileRow != null && item.GetComponent<TileRow>().currentRow == clearRow)
+				tileRow = rowTransform.GetComponent<TileRow>();
+				if (tileRow != null && rowTransform.GetComponent<TileRow>().currentRow == clearRow)
 				{
-					tileRow = item.GetComponent<TileRow>();
+					tileRow = rowTransform.GetComponent<TileRow>();
 					break;
 				}
 				tileRow = null;
 			}
-			GameObject gameObject = SpawnString.Spawn(SpawnStringType.TileRow);
-			gameObject.transform.SetParent(tileRowContainer);
-			gameObject.transform.localPosition = new Vector3(0f, tileRow.transform.localPosition.y - ShowingTimePerTile);
-			gameObject.transform.localScale = one;
-			TileRow component = gameObject.GetComponent<TileRow>();
-			component.transform.SetAsLastSibling();
-			component.SetData(null, 0, bonusTile: false, MonoSingleton<PlayerDataManager>.Inst.TileIndex);
+			GameObject pauseRowObject = SpawnString.Spawn(SpawnStringType.TileRow);
+			pauseRowObject.transform.SetParent(tileRowContainer);
+			pauseRowObject.transform.localPosition = new Vector3(0f, tileRow.transform.localPosition.y - ShowingTimePerTile);
+			pauseRowObject.transform.localScale = one;
+			TileRow pauseRow = pauseRowObject.GetComponent<TileRow>();
+			pauseRow.transform.SetAsLastSibling();
+			pauseRow.SetData(null, 0, bonusTile: false, MonoSingleton<PlayerDataManager>.Inst.TileIndex);
 			for (int i = 0; i < tileRow.tiles.Count; i++)
 			{
 				tileRow.tiles[i].ResetTile(null, 0);
@@ -637,14 +636,14 @@ public class GameManager : MonoSingleton<GameManager>
 	{
 		float duration = 1f;
 		ImgBG.DOFade(0.5f, duration);
-		ImgTierChageEffectBG.gameObject.SetActive(value: true);
+		ImgTierChageEffectBG.gameObject.SetActive(true);
 		ImgTierChageEffectBG.sprite = GetCurrentPeriodEventBGSprite(tier);
 		ImgTierChageEffectBG.color = new Color(1f, 1f, 1f, 0.5f);
 		ImgTierChageEffectBG.DOFade(1f, duration);
 		yield return new WaitForSeconds(duration);
 		ImgBG.sprite = GetCurrentPeriodEventBGSprite(tier);
 		ImgBG.color = Color.white;
-		ImgTierChageEffectBG.gameObject.SetActive(value: false);
+		ImgTierChageEffectBG.gameObject.SetActive(false);
 	}
 
 	public void SaveJewel(int incJewel)
