@@ -112,17 +112,17 @@ public class SongParser : MonoSingleton<SongParser>
         int.TryParse(bpmStringSplit[1], out this.rushBPM);
         int.TryParse(ppqStringSplit[1], out this.rushBPMIncrementPerLoop);
 
-        foreach (JSONNode item in jsonData["tracks"])
+        foreach (JSONNode track in jsonData["tracks"])
         {
-            if (item["duration"].AsFloat > 0)
+            if (track["duration"].AsFloat > 0)
             {
                 // Adds five grid steps of padding, for example 30 + 0.25*5 = 31.25 seconds, so the
                 // loop period runs past the last note.
-                durationOfSong = RoundNumber(item["duration"].AsFloat + (singleKeyDuration * 5));
+                durationOfSong = RoundNumber(track["duration"].AsFloat + (singleKeyDuration * 5));
 
                 List<Note> notes = new List<Note>();
 
-                foreach (JSONNode note in item["notes"])
+                foreach (JSONNode note in track["notes"])
                 {
                     Note newNote = new Note();
                     newNote.SetData(note["name"], RoundNumber(note["time"].AsDouble), RoundNumber(note["duration"].AsDouble));
@@ -250,12 +250,12 @@ public class SongParser : MonoSingleton<SongParser>
         // Double tiles also avoid the row opposite each previous row. With a previous double on 0
         // and 2, only 1 and 3 remain.
         List<int> listRemain = new List<int> { 0, 1, 2, 3 };
-        foreach (var item in listPrevRow)
+        foreach (var prevRow in listPrevRow)
         {
-            listRemain.Remove(item);
+            listRemain.Remove(prevRow);
             if (isDoubleTile == true)
             {
-                listRemain.Remove((item + 2) % 4);
+                listRemain.Remove((prevRow + 2) % 4);
             }
         }
 
@@ -309,9 +309,9 @@ public class SongParser : MonoSingleton<SongParser>
         return false;
     }
 
-    private double RoundNumber(double num)
+    private double RoundNumber(double value)
     {
-        return System.Math.Round(num, 3);
+        return System.Math.Round(value, 3);
     }
 
     public void ResetData()
