@@ -15,9 +15,9 @@ public class BannerManager : MonoSingleton<BannerManager>
             Destroy(currentBanner.gameObject);
         }
 
-        GameObject obj = Instantiate(Resources.Load<GameObject>("Banner/" + type));
-        DontDestroyOnLoad(obj);
-        currentBanner = obj.GetComponent<Banner>();
+        GameObject bannerObject = Instantiate(Resources.Load<GameObject>("Banner/" + type));
+        DontDestroyOnLoad(bannerObject);
+        currentBanner = bannerObject.GetComponent<Banner>();
         return currentBanner;
     }
 }
