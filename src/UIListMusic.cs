@@ -29,7 +29,7 @@ public class UIListMusic : MonoBehaviour
 
     private void CreateMusicList()
     {
-        var items = MonoSingleton<SongData>.Inst.dicMusic.Count;
+        var songCount = MonoSingleton<SongData>.Inst.dicMusic.Count;
         // Songs are ordered by listIndex, not by dictionary order.
         var sortedList = MonoSingleton<SongData>.Inst.dicMusic.OrderBy(i => i.Value.listIndex).ToList();
 
@@ -41,7 +41,7 @@ public class UIListMusic : MonoBehaviour
         Instantiate(prefabItemListMusicNew, content);
         // Each row is 152 units tall, with two rows added beyond the songs. For example, 10 songs
         // give 12 × 152 = 1824.
-        content.sizeDelta = new Vector2(0, (items + 2) * 152f);
+        content.sizeDelta = new Vector2(0, (songCount + 2) * 152f);
     }
 
     private void CreateLikeList()
