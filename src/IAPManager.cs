@@ -159,13 +159,13 @@ public class IAPManager : MonoSingleton<IAPManager>, IStoreListener
 			m_AppleExtensions.RestoreTransactions(delegate(bool result)
 			{
 				Debug.Log("RestorePurchases continuing: " + result + ". If no further messages, no purchases available to restore.");
-				int num = 0;
-				while (num < m_StoreController.products.all.Length)
+				int productIndex = 0;
+				while (productIndex < m_StoreController.products.all.Length)
 				{
-					Product product = m_StoreController.products.all[num];
+					Product product = m_StoreController.products.all[productIndex];
 					string message = string.Format("{0} - {1} - {2}", product.metadata.localizedTitle, product.metadata.localizedPriceString, product.hasReceipt);
 					Debug.Log(message);
-					num++;
+					productIndex++;
 				}
 			});
 		}
@@ -180,13 +180,12 @@ public class IAPManager : MonoSingleton<IAPManager>, IStoreListener
 		m_StoreController = controller;
 		m_AppleExtensions = extensions.GetExtension<IAppleExtensions>();
 		Debug.Log("Available items: " + controller.products.all.Length);
-		Product[] all = controller.products.all;
-		foreach (Product product in all)
+		foreach (Product product in controller.products.all)
 		{
 			Debug.Log("item : " + product);
 			if (product.availableToPurchase)
 			{
-				Debug.Log(string.Join(" - ", new string[5]
+				Debug.Log(string.Join(" - ", new string[]
 				{
 					product.metadata.localizedTitle,
 					product.metadata.localizedDescription,
@@ -196,13 +195,13 @@ public class IAPManager : MonoSingleton<IAPManager>, IStoreListener
 				}));
 			}
 		}
-		int num = 0;
-		while (num < m_StoreController.products.all.Length)
+		int productIndex = 0;
+		while (productIndex < m_StoreController.products.all.Length)
 		{
-			Product product2 = m_StoreController.products.all[num];
-			string message = string.Format("{0} - {1}", product2.metadata.localizedTitle, product2.metadata.localizedPriceString);
+			Product product = m_StoreController.products.all[productIndex];
+			string message = string.Format("{0} - {1}", product.metadata.localizedTitle, product.metadata.localizedPriceString);
 			Debug.Log(message);
-			num++;
+			productIndex++;
 		}
 	}
 
