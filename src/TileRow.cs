@@ -152,7 +152,7 @@ public class TileRow : MonoBehaviour
 
     void GameStart (GameManager.GameMode gameMode)
     {
-        AppEventManager.Inst.SendAppEventInitialLaunchFunnel(4, -1, "N/A", -1);
+        AppEventManager.Inst.SendAppEventInitialLaunchFunnel((int)AppEventManager.InitialLaunchFunnelSteps._05TouchedStartTile);
 
         GameManager.Inst.OnPressButtonStart(gameMode);
 
