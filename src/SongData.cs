@@ -39,7 +39,7 @@ public class SongData : MonoSingleton<SongData>
 			music.index = i + 1;
 			music.musicFile = listMusicFile[i];
 			music.price = songDatas.dataArray[i].Price;
-			music.IsLocked = ((songDatas.dataArray[i].Locked == 1) ? true : false);
+			music.IsLocked = songDatas.dataArray[i].Locked == 1;
 			music.playCount = 0;
 			music.Tag = songDatas.dataArray[i].Tag;
 			music.stepOpen = songDatas.dataArray[i].Stepopen;
@@ -55,33 +55,33 @@ public class SongData : MonoSingleton<SongData>
 			dicMusic.Add(music.index, music);
 			listMusic.Add(music);
 		}
-		int[] intArray = PlayerPrefsX.GetIntArray(KEY_LIST_HIGHEST_SCORE);
+		int[] highestScores = PlayerPrefsX.GetIntArray(KEY_LIST_HIGHEST_SCORE);
 		// Saved arrays may be shorter than the song list, and songs past their end keep sheet
 		// defaults; a longer array would index past listMusic.
-		for (int j = 0; j < intArray.Length; j++)
+		for (int i = 0; i < highestScores.Length; i++)
 		{
-			listMusic[j].HighestScore = intArray[j];
+			listMusic[i].HighestScore = highestScores[i];
 		}
-		int[] intArray2 = PlayerPrefsX.GetIntArray(KEY_LIST_TIER);
-		for (int k = 0; k < intArray2.Length; k++)
+		int[] tiers = PlayerPrefsX.GetIntArray(KEY_LIST_TIER);
+		for (int i = 0; i < tiers.Length; i++)
 		{
-			listMusic[k].Tier = intArray2[k];
+			listMusic[i].Tier = tiers[i];
 		}
-		bool[] boolArray = PlayerPrefsX.GetBoolArray(KEY_LIST_LOCK);
-		for (int l = 0; l < boolArray.Length; l++)
+		bool[] lockFlags = PlayerPrefsX.GetBoolArray(KEY_LIST_LOCK);
+		for (int i = 0; i < lockFlags.Length; i++)
 		{
 			// Saved lock flags override the sheet's Locked value.
-			listMusic[l].IsLocked = boolArray[l];
+			listMusic[i].IsLocked = lockFlags[i];
 		}
-		int[] intArray3 = PlayerPrefsX.GetIntArray(KEY_LIST_PLAY_COUNT);
-		for (int m = 0; m < intArray3.Length; m++)
+		int[] playCounts = PlayerPrefsX.GetIntArray(KEY_LIST_PLAY_COUNT);
+		for (int i = 0; i < playCounts.Length; i++)
 		{
-			listMusic[m].playCount = intArray3[m];
+			listMusic[i].playCount = playCounts[i];
 		}
-		bool[] boolArray2 = PlayerPrefsX.GetBoolArray(KEY_LIST_LIKE);
-		for (int n = 0; n < boolArray2.Length; n++)
+		bool[] likeFlags = PlayerPrefsX.GetBoolArray(KEY_LIST_LIKE);
+		for (int i = 0; i < likeFlags.Length; i++)
 		{
-			listMusic[n].IsLike = boolArray2[n];
+			listMusic[i].IsLike = likeFlags[i];
 		}
 	}
 
@@ -91,49 +91,45 @@ public class SongData : MonoSingleton<SongData>
 	public void SetHighestScore(int index, int value)
 	{
 		listMusic[index - 1].HighestScore = value;
-		List<int> list = new List<int>();
-		foreach (Music item in listMusic)
+		List<int> highestScores = new List<int>();
+		foreach (Music music in listMusic)
 		{
-			list.Add(item.HighestScore);
+			highestScores.Add(music.HighestScore);
 		}
-		int[] value2 = list.ToArray();
-		PlayerPrefsX.SetIntArray(KEY_LIST_HIGHEST_SCORE, value2);
+		PlayerPrefsX.SetIntArray(KEY_LIST_HIGHEST_SCORE, highestScores.ToArray());
 	}
 
 	public void SetTier(int index, int value)
 	{
 		listMusic[index - 1].Tier = value;
-		List<int> list = new List<int>();
-		foreach (Music item in listMusic)
+		List<int> tiers = new List<int>();
+		foreach (Music music in listMusic)
 		{
-			list.Add(item.Tier);
+			tiers.Add(music.Tier);
 		}
-		int[] value2 = list.ToArray();
-		PlayerPrefsX.SetIntArray(KEY_LIST_TIER, value2);
+		PlayerPrefsX.SetIntArray(KEY_LIST_TIER, tiers.ToArray());
 	}
 
 	public void SetLock(int index, bool value)
 	{
 		listMusic[index - 1].IsLocked = value;
-		List<bool> list = new List<bool>();
-		foreach (Music item in listMusic)
+		List<bool> lockFlags = new List<bool>();
+		foreach (Music music in listMusic)
 		{
-			list.Add(item.IsLocked);
+			lockFlags.Add(music.IsLocked);
 		}
-		bool[] value2 = list.ToArray();
-		PlayerPrefsX.SetBoolArray(KEY_LIST_LOCK, value2);
+		PlayerPrefsX.SetBoolArray(KEY_LIST_LOCK, lockFlags.ToArray());
 	}
 
 	public void SetPlayCount(int index, int value)
 	{
 		listMusic[index - 1].playCount = value;
-		List<int> list = new List<int>();
-		foreach (Music item in listMusic)
+		List<int> playCounts = new List<int>();
+		foreach (Music music in listMusic)
 		{
-			list.Add(item.playCount);
+			playCounts.Add(music.playCount);
 		}
-		int[] value2 = list.ToArray();
-		PlayerPrefsX.SetIntArray(KEY_LIST_PLAY_COUNT, value2);
+		PlayerPrefsX.SetIntArray(KEY_LIST_PLAY_COUNT, playCounts.ToArray());
 	}
 
 	/// <summary>
@@ -141,40 +137,38 @@ public class SongData : MonoSingleton<SongData>
 	/// </summary>
 	public void SaveSongLike()
 	{
-		List<bool> list = new List<bool>();
-		foreach (Music item in listMusic)
+		List<bool> likeFlags = new List<bool>();
+		foreach (Music music in listMusic)
 		{
-			list.Add(item.IsLike);
+			likeFlags.Add(music.IsLike);
 		}
-		bool[] value = list.ToArray();
-		PlayerPrefsX.SetBoolArray(KEY_LIST_LIKE, value);
+		PlayerPrefsX.SetBoolArray(KEY_LIST_LIKE, likeFlags.ToArray());
 	}
 
 	public int GetTotalScore()
 	{
-		int num = 0;
+		int totalScore = 0;
 		for (int i = 0; i < listMusic.Count; i++)
 		{
-			num += listMusic[i].HighestScore;
+			totalScore += listMusic[i].HighestScore;
 		}
-		return num;
+		return totalScore;
 	}
 
 	public void SetAllUnlockExceptStepOpen()
 	{
-		foreach (Music value in dicMusic.Values)
+		foreach (Music music in dicMusic.Values)
 		{
-			if (value.IsLocked && value.stepOpen == 0)
+			if (music.IsLocked && music.stepOpen == 0)
 			{
-				listMusic[value.index - 1].IsLocked = false;
+				listMusic[music.index - 1].IsLocked = false;
 			}
 		}
-		List<bool> list = new List<bool>();
-		foreach (Music item in listMusic)
+		List<bool> lockFlags = new List<bool>();
+		foreach (Music music in listMusic)
 		{
-			list.Add(item.IsLocked);
+			lockFlags.Add(music.IsLocked);
 		}
-		bool[] value2 = list.ToArray();
-		PlayerPrefsX.SetBoolArray(KEY_LIST_LOCK, value2);
+		PlayerPrefsX.SetBoolArray(KEY_LIST_LOCK, lockFlags.ToArray());
 	}
 }
