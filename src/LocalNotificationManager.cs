@@ -15,10 +15,10 @@ public class LocalNotificationManager : MonoSingleton<LocalNotificationManager>
 
 	private string GetNotiString()
 	{
-		// Range(int, int) excludes the maximum, so num is 0 or 1 and picks one of the two texts.
-		int num = UnityEngine.Random.Range(0, 2);
+		// Range(int, int) excludes the maximum, so textIndex is 0 or 1 and picks one of the two texts.
+		int textIndex = UnityEngine.Random.Range(0, 2);
 		string result = string.Empty;
-		switch (num)
+		switch (textIndex)
 		{
 		case 0:
 			result = MonoSingleton<LocalizingStringManager>.Inst.GetLangValue("LOCAL_PUSH_48H_OR_72H_1");
