@@ -35,7 +35,7 @@ public static class SpawnString
 	{
 		// Tile rows and long-tile sound spots come from TilePool; every other type comes from
 		// ObjectPool.
-		if( (int)spawnStringType == (int)SpawnStringType.Row || spawnStringType == SpawnStringType.LongTileSoundSpot )
+		if( spawnStringType == SpawnStringType.Row || spawnStringType == SpawnStringType.LongTileSoundSpot )
 		{
 			return PathologicalGames.PoolManager.TilePool.Spawn (Get (spawnStringType)).gameObject;
 		}
