@@ -23,7 +23,7 @@ public class FacebookManager : MonoSingleton<FacebookManager>
 		FB.ActivateApp();
 		if (FB.IsInitialized)
 		{
-			MonoSingleton<AppEventManager>.Inst.SendAppEventInitialLaunchFunnel(0, -1, "N/A", -1);
+			MonoSingleton<AppEventManager>.Inst.SendAppEventInitialLaunchFunnel(0);
 		}
 		else
 		{

@@ -151,7 +151,7 @@ public class GameManager : MonoSingleton<GameManager>
 		MonoSingleton<PlayerDataManager>.Inst.PlayCountForInterstitialAd++;
 		AppEventManager.m_TempBox.sessionGamePlayCount++;
 		MonoSingleton<AppEventManager>.Inst.SendAppEventGameStarted(MonoSingleton<SongParser>.Inst.curMusic.musicTitle, MonoSingleton<SongParser>.Inst.curMusic.index);
-		MonoSingleton<AppEventManager>.Inst.SendAppEventInitialLaunchFunnel(9, -1, "N/A", -1);
+		MonoSingleton<AppEventManager>.Inst.SendAppEventInitialLaunchFunnel(9);
 		MonoSingleton<LocalizingStringManager>.Inst.SetFont(textDesc);
 		// Six song rows are spawned up front, plus one empty row at index -1 before the first
 		// note.

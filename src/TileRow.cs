@@ -152,7 +152,7 @@ public class TileRow : MonoBehaviour
 
     void GameStart (GameManager.GameMode gameMode)
     {
-        AppEventManager.Inst.SendAppEventInitialLaunchFunnel((int)AppEventManager.InitialLaunchFunnelSteps._05TouchedStartTile);
+        AppEventManager.Inst.SendAppEventInitialLaunchFunnel(4);
 
         GameManager.Inst.OnPressButtonStart(gameMode);
 

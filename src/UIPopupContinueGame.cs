@@ -43,7 +43,7 @@ public class UIPopupContinueGame : Popup
 
     private void Start()
     {
-        MonoSingleton<AppEventManager>.Inst.SendAppEventInitialLaunchFunnel(5, -1, "N/A", -1);
+        MonoSingleton<AppEventManager>.Inst.SendAppEventInitialLaunchFunnel(5);
         adRewardReachedStep = AppEventManager.AdRewardReachedStep.Popup_Opened;
 
         DecreaseTime();

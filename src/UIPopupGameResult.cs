@@ -64,7 +64,7 @@ public class UIPopupGameResult : Popup
 																	MonoSingleton<SongParser>.Inst.curMusic.musicTitle, 
 																	MonoSingleton<SongParser>.Inst.curMusic.index
 																   );
-		MonoSingleton<AppEventManager>.Inst.SendAppEventInitialLaunchFunnel(10, -1, "N/A", -1);
+		MonoSingleton<AppEventManager>.Inst.SendAppEventInitialLaunchFunnel(10);
 		MonoSingleton<PlayerDataManager>.Inst.SetPlayCount();
 	}
 
