@@ -9,7 +9,6 @@ public class IRVManager : MonoSingleton<IRVManager>
     {
         Online,
         Offline,
-        OFFLINE = Offline,
     }
 
     public NetworkStatus CurrentNetStatus

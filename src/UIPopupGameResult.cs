@@ -267,7 +267,7 @@ public class UIPopupGameResult : Popup
     {
         SoundSFX.Play(SFXIndex.Click);
 
-        if (MonoSingleton<IRVManager>.Inst.CurrentNetStatus == IRVManager.NetworkStatus.OFFLINE)
+        if (MonoSingleton<IRVManager>.Inst.CurrentNetStatus == IRVManager.NetworkStatus.Offline)
         {
             MonoSingleton<PopupManager>.Inst.Open(PopupType.PopupNetworkOffline);
         }
@@ -431,7 +431,7 @@ public class UIPopupGameResult : Popup
 	{
 		SoundSFX.Play(SFXIndex.Click);
 
-		if ( MonoSingleton<IRVManager>.Inst.CurrentNetStatus == IRVManager.NetworkStatus.OFFLINE )
+		if ( MonoSingleton<IRVManager>.Inst.CurrentNetStatus == IRVManager.NetworkStatus.Offline )
 		{
 			MonoSingleton<PopupManager>.Inst.Open(PopupType.PopupNetworkOffline);
 		}

@@ -70,7 +70,7 @@ public class UIPopupJewelShop : Popup
     {
         SoundSFX.Play(SFXIndex.Click);
 
-        if (MonoSingleton<IRVManager>.Inst.CurrentNetStatus == IRVManager.NetworkStatus.OFFLINE)
+        if (MonoSingleton<IRVManager>.Inst.CurrentNetStatus == IRVManager.NetworkStatus.Offline)
         {
             MonoSingleton<PopupManager>.Inst.Open(PopupType.PopupNetworkOffline);
         }
@@ -90,7 +90,7 @@ public class UIPopupJewelShop : Popup
     {
         SoundSFX.Play(SFXIndex.Click);
 
-        if (MonoSingleton<IRVManager>.Inst.CurrentNetStatus == IRVManager.NetworkStatus.OFFLINE)
+        if (MonoSingleton<IRVManager>.Inst.CurrentNetStatus == IRVManager.NetworkStatus.Offline)
         {
             MonoSingleton<PopupManager>.Inst.Open(PopupType.PopupNetworkOffline);
         }
